@@ -1,0 +1,6 @@
+/// <summary>
+/// State with no own behaviour beyond GUIEstadoBase.
+/// </summary>
+public class GUIAsignarPuntosFinalReto : GUIEstadoBase
+{
+}

@@ -1,0 +1,186 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Signing screen: shows the new player's card, then on accept sends the created character to the
+/// server and loads Home.
+/// </summary>
+public class GUIFirmaContrato : GUIEstadoBase
+{
+	public UILabel LabelNombreJugador = null;
+	public UILabel LabelEdadJugador = null;
+	public UILabel LabelDorsalJugador = null;
+	public UILabel LabelPosicionJugador = null;
+	public UILabel LabelNacionalidad = null;
+	public UILabel LabelDineroInicial = null;
+	public UILabel LabelEscudosInicial = null;
+	public UILabel LabelAtaque = null;
+	public UILabel LabelDefensa = null;
+	public UILabel LabelMoral = null;
+	public UILabel LabelTecnica = null;
+	public UILabel LabelVelocidad = null;
+	public UILabel LabelEnergia = null;
+	public GameObject BotonFirmar = null;
+	public GameObject FirmaJugador = null;
+	public GameObject PanelFirma = null;
+	public ScreenshotCamera CamaraScreenShots = null;
+	public UITexture TexturaRetrato = null;
+	public float FirmaTimeout = 0.5F;
+	
+	/// <summary>
+	/// Zero means no signature started; OnAceptar sets it to the tween length plus FirmaTimeout, so
+	/// it also blocks a second accept.
+	/// </summary>
+	private float _waitTimeout = 0;
+	/// <summary>
+	/// True while SetPersonaje is pending; AnimacionFirma polls it and PersonajeCreado clears it.
+	/// </summary>
+	private bool _datosPedidos = false;
+	
+	public override void BeginState()
+	{
+		base.BeginState();
+		
+		this.TexturaRetrato.mainTexture = CamaraScreenShots.LastScreenShot;
+
+		// Inicializar los botones y texturas
+		NGUITools.SetActive(this.FirmaJugador, false);
+		NGUITools.SetActive(this.BotonFirmar, false);
+		
+		// Lanzar toda la animaciÃ³n de entrada
+		UtilidadesNGUI.PlayAllTweens(this.PanelFirma, true, true);
+		
+		ActualizarDatos();
+	}
+
+	/// <summary>
+	/// Clears the pending flag on every reply, even a null or failed one, so the coroutine always
+	/// goes on to Home.
+	/// </summary>
+	private void PersonajeCreado (ErrorRedBase error, string ignore)
+	{
+		if (error != null) {
+			if (error.isOK) {
+				Debug.Log("Personaje creado con Ã©xito !");
+			} else {
+				ColaMensajes.EncolarMensajeBasicoServer(error);
+			}
+		}
+		
+		_datosPedidos = false;
+	}
+
+	/// <summary>
+	/// Waits for the server reply, then for the signature animation time, then stores the data in
+	/// the account and loads Home.
+	/// </summary>
+	private IEnumerator AnimacionFirma()
+	{
+		// Crear al jugador en nuestra cuenta
+		
+		GUICreadorPersonajes _creador = StateManager.Instance.GetComponentInChildren<GUICreadorPersonajes>();
+		GUIDatosPersonaje _datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
+		
+		if (_creador != null && _datos != null) {
+			// PELO
+			int cabeza = _creador.CabezaSeleccionada;
+			int piel = _creador.PielSeleccionada;
+			int pelo = _creador.PeloSeleccionado;
+			int colorpelo = _creador.ColorPeloSeleccionado;
+			int barba = _creador.VelloSeleccionado;
+			int equipo = _creador.RopaSeleccionada;
+			
+			// DATOS
+			int edad = _datos.EdadJugador;
+			int posicion = (int)_datos.PosicionJugador;
+			int dorsal = _datos.DorsalJugador;
+			string pais = _datos.IdPaisJugador.ToString();
+			// An empty name is sent and stored as "JUGADOR".
+			string nombre = (string.IsNullOrEmpty(_datos.NombreJugador))?"JUGADOR":_datos.NombreJugador;
+			
+			// Comunicar con el servidor
+			_datosPedidos = true;
+			// Outfit index is sent one higher than the creator's selection, e.g. selection 0 goes
+			// as 1.
+			StartCoroutine(UtilidadesRedJugador.SetPersonaje
+				(cabeza, piel, pelo, colorpelo, barba, edad, posicion, pais, dorsal, nombre, equipo + 1, this.PersonajeCreado));
+			
+			while(_datosPedidos)
+			{
+				yield return new WaitForEndOfFrame();
+			}
+			
+			// Lets the signature animation finish; with a tween of 1.2 s and FirmaTimeout 0.5 this
+			// waits 1.7 s after the reply.
+			yield return new WaitForSeconds(_waitTimeout);
+			
+			// Guardar los datos
+			if (Config.ConfigActual != null && Config.ConfigActual.cuenta != null) {
+				Config.ConfigActual.cuenta.nombreusuario = nombre;
+				Config.ConfigActual.cuenta.paispersonaje = pais;
+				Config.ConfigActual.cuenta.dorsal = dorsal;
+				Config.ConfigActual.cuenta.idposicion = posicion;
+			}
+
+			StateManager.Instance.LoadLevel("Home");
+		} else {
+			Debug.Log("No pude obtener los datos del personaje ni sus caracterÃ\u00ADsticas fÃ\u00ADsicas");
+		}
+	}
+
+	public void OnAceptar()
+	{
+		// Only the first press starts the signature, because _waitTimeout stays non-zero
+		// afterwards.
+		if(this._waitTimeout == 0) {
+			// Activar animaciÃ³n 
+			NGUITools.SetActive(this.FirmaJugador, true);
+			this._waitTimeout = UtilidadesNGUI.PlayAllTweens(this.FirmaJugador, true, true) + this.FirmaTimeout;
+			
+			// Envio los datos y cambio de escena
+			StopCoroutine("AnimacionFirma");
+			StartCoroutine("AnimacionFirma");
+		}
+	}
+
+	public void OnAtras()
+	{
+		StateManager.Instance.currentState = "GUICreadorPersonajes";
+	}
+	
+	
+	private void ActivarBotonFirma()
+	{
+		NGUITools.SetActive(this.BotonFirmar, true);
+	}
+
+	/// <summary>
+	/// Copies the texts entered in GUIDatosPersonaje and the current player's starting resources
+	/// and skills onto the card.
+	/// </summary>
+	void ActualizarDatos()
+	{
+		GUIDatosPersonaje _datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
+		
+		if (_datos != null) {
+			Jugador_Habilidades _habilidades = DatosJugador.Jugador.habilidades;
+			Jugador_Recursos _recursos = DatosJugador.Jugador.recursos;
+			
+			this.LabelNombreJugador.text = _datos.LabelNombreJugadorInput.text;
+			this.LabelEdadJugador.text = _datos.LabelEdadJugadorInput.text;
+			this.LabelPosicionJugador.text = _datos.GetNombrePosicionBreve().ToUpper();
+			this.LabelDorsalJugador.text = _datos.LabelDorsalJugador.text;
+			this.LabelNacionalidad.text = string.Format("{0} {1}", I18N.GetString("NACIONALIDAD").ToUpper(), _datos.PaisJugador.ToUpper());
+			this.LabelDineroInicial.text = string.Format("{0:N0}", _recursos.dinero);
+			this.LabelEscudosInicial.text = string.Format("{0}", _recursos.escudos);
+			this.LabelAtaque.text = string.Format("+{0} {1}", _habilidades.ataque, I18N.GetString("ATAQUE").ToUpper());
+			this.LabelDefensa.text = string.Format("+{0} {1}", _habilidades.defensa, I18N.GetString("DEFENSA").ToUpper());
+			this.LabelMoral.text = string.Format("+{0} {1}", _habilidades.moral, I18N.GetString("MORAL").ToUpper());
+			this.LabelVelocidad.text = string.Format("+{0} {1}", _habilidades.velocidad, I18N.GetString("VELOCIDAD").ToUpper());
+			this.LabelTecnica.text = string.Format("+{0} {1}", _habilidades.tecnica, I18N.GetString("TECNICA").ToUpper());
+			this.LabelEnergia.text = string.Format("+{0} {1}", _habilidades.energia, I18N.GetString("ENERGIA").ToUpper());
+		}
+	}
+
+}

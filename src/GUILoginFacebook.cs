@@ -1,0 +1,23 @@
+using FTB;
+using UnityEngine;
+using I18N = Internationalization.I18N;
+
+/// <summary>
+/// Controlador para entrar por facebook
+/// </summary>
+public class GUILoginFacebook : GUIEstadoBase
+{
+    /// <summary>
+    /// Constructor vacio
+    /// </summary>
+    public GUILoginFacebook() {}
+
+    /// <summary>
+    /// Muestra el fondo de la pantalla
+    /// </summary>
+    public override void BeginState()
+    {
+        base.BeginState();
+        pnFullScreen.MostrarFondo();
+    }
+}
