@@ -1,0 +1,84 @@
+// Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout and their
+// styles). Nothing is drawn headless; controls report no input and hand back what they were given.
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+	public class GUIStyleState
+	{
+		public Color textColor;
+		public Texture2D background;
+	}
+
+	public class GUIStyle
+	{
+		public string name = "";
+		public TextAnchor alignment;
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+
+		public GUIStyle() { }
+		public GUIStyle(GUIStyle other)
+		{
+			if (other == null) return;
+			name = other.name;
+			alignment = other.alignment;
+			fontSize = other.fontSize;
+			normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
+		}
+		/// <summary>Un estilo del skin por su nombre ("label", "button"...).</summary>
+		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+	}
+
+	public class GUIContent
+	{
+		public string text = "";
+		public Texture image;
+		public GUIContent() { }
+		public GUIContent(string text) { this.text = text; }
+		public static GUIContent none { get { return new GUIContent(); } }
+	}
+
+	public sealed class GUILayoutOption
+	{
+		internal readonly string tipo;
+		internal readonly float valor;
+		internal GUILayoutOption(string tipo, float valor) { this.tipo = tipo; this.valor = valor; }
+	}
+
+	public static class GUI
+	{
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		/// <summary>Nadie pulsa: false.</summary>
+		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+		/// <summary>Nadie escribe: devuelve el texto tal cual.</summary>
+		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+	}
+
+	public static class GUILayout
+	{
+		public static void BeginArea(Rect screenRect, GUIStyle style) { }
+		public static void EndArea() { }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void FlexibleSpace() { }
+		public static void Space(float pixels) { }
+		public static GUILayoutOption Width(float width) { return new GUILayoutOption("ancho", width); }
+		public static GUILayoutOption Height(float height) { return new GUILayoutOption("alto", height); }
+	}
+
+	public static class GUILayoutUtility
+	{
+		/// <summary>Sin maquetación real, el rectángulo pedido en el origen.</summary>
+		public static Rect GetRect(float width, float height) { return new Rect(0, 0, width, height); }
+	}
+
+	public static class GUIUtility
+	{
+		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
+	}
+}
