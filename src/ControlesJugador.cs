@@ -1,15 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum EPosicionesCamaraJugador {
-	General,
-	Cabeza,
-	Cuerpo,
-	Pantalones,
-	Zapatillas,
-	Muneca
-};
-
 public static class EPosicionesCamaraJugadorExtensions {
    /// <summary>
    /// Both casts rely on EPosicionesCamaraJugador and EInventarioSlot sharing the same numeric

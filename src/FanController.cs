@@ -1,5 +1,4 @@
 using UnityEngine;
-using I18N = Internationalization.I18N;
 
 public class FanController : MonoBehaviour {
 

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using com.zaldemex.Game;
-using LibCarreraWeb;
-using LibCore;
-using LibRetos;
 using UnityEngine;
 
 public class GUICiudad : GUIEstadoBase 

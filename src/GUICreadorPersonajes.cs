@@ -1,4 +1,3 @@
-using Hellfire;
 using JsonFx.Json;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using FTB;
-using KendoTween;
 using UnityEngine;
 
 public class GUIFans : GUIEstadoBase 

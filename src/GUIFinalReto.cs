@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using SimpleJSON;
 
 /// <summary>
 /// End-of-match screen state. It fills the score, rewards, goal list, star ratings, tournament page

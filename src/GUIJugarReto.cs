@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using FTB;
-using FTB.Reloj;
 using JsonFx.Json;
 using DataExportado = Config.Jugada;
 

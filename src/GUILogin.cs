@@ -1,8 +1,6 @@
 using System.Collections;
 using FTB;
-using KendoTween;
 using UnityEngine;
-using I18N = Internationalization.I18N;
 
 public class GUILogin : GUIEstadoBase
 {

@@ -1,6 +1,5 @@
 using FTB;
 using UnityEngine;
-using I18N = Internationalization.I18N;
 
 public class GUILoginSelect : GUIEstadoBase
 {

@@ -20,7 +20,7 @@ public class GUIMensajeObtencion : GUIPanelesFront
 
 
 
-        if (mensaje.tipoElementoRecibido == TiposElementosObtenibles.Item)
+        if (mensaje.tipoElementoRecibido == TiposElementosObtenibles.ItemIndividual)
         {
 			if (mensaje.comprado)
 			{

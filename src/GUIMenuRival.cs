@@ -46,7 +46,7 @@ public class GUIMenuRival : GUIEstadoBase
 			Debug.Log("Recibidos " + _listadoRivales.Length + " rivales");
 			_pidiendoListaRivales = false;
 			_spinnerRotation.Reset();
-			((TweenRotation)_spinnerRotation).enabled = false;
+			_spinnerRotation.enabled = false;
 			ActualizarListaRivales();
 		}
 		else
@@ -97,7 +97,7 @@ public class GUIMenuRival : GUIEstadoBase
 			_pidiendoListaRivales = true;
 
 			//para que el spinner gire.
-			((TweenRotation)_spinnerRotation).enabled = true;
+			_spinnerRotation.enabled = true;
 			_spinnerRotation.Play(true);
 
 			// The first load fetches the list; later reloads use the refresh call.
@@ -125,7 +125,7 @@ public class GUIMenuRival : GUIEstadoBase
 			{
 				Retos.Rival rival = _listadoRivales[i];
 				NGUITools.SetActive(celda, true);
-				UtilidadesNGUI.PlayAllTweens(celda);
+				UtilidadesNGUI.PlayAllTweens(celda, true, true);
 				
 				UILabel[] labels = celda.GetComponentsInChildren<UILabel>();
 				foreach (UILabel texto in labels)

@@ -231,7 +231,7 @@ public class GUIPreload : MonoBehaviour
         if (Config.ConfigActual.diccionario != null)
         {
             SetStatus("Setting language ... ");
-            Internationalization.I18N.ObtenerI18N()
+            I18N.ObtenerI18N()
                 .Init(Config.ConfigActual.diccionario, Config.ConfigActual.config.idiomas, Config.ConfigActual.idioma);
         } else
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using FTBiDebugging;
 
 /// <summary>
 /// Panel that lists gear by slot to equip or repair it, or shows a rival's kit. It reloads itself

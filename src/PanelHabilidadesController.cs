@@ -1,5 +1,4 @@
 using UnityEngine;
-using FTBiDebugging;
 
 /// <summary>
 /// Panel where skill points (hpuntos) are spent on attributes. Changes stay local until Aceptar

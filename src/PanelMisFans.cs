@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using I18N = Internationalization.I18N;
 
 /// <summary>
 /// Panel with your fans

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FTBiDebugging;
 
 /// <summary>
 /// Shows skill totals with equipment bonuses and animates the change since the last call.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UtilidadesRedConfig;
+using static UtilidadesRedConfig;
 
 /// <summary>
 /// Country entry; on click it sends its Pais to InvocarMetodo on InvocarObjeto.

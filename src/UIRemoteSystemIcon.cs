@@ -44,7 +44,7 @@ public class UIRemoteSystemIcon : MonoBehaviour
                 }
 
                 //cargo el icono de escudo
-                if (icono == SystemRemoteIcons.Escudo)
+                if (icono == SystemRemoteIcons.IconoEscudo)
                 {
                     remoteTextura.LoadTexture(Config.CDN, Config.Imagenes.iconoescudo);
                 }

@@ -209,7 +209,8 @@ public enum ETiposPropiedad
     casa,
     jardin,
     patio,
-    vehiculo
+    vehiculo,
+    NONE
 }
 
 public enum TabsFans

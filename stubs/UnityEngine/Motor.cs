@@ -49,8 +49,8 @@ namespace UnityEngine
 		internal static double tiempo;
 		internal static int fotograma;
 
-		/// <summary>Un fotograma: escenas aditivas pedidas, Start, Update, rutinas, LateUpdate, fin de
-		/// fotograma, destrucciones, nivel pedido; espera las descargas en curso y avanza el tiempo.</summary>
+		/// <summary>Un fotograma: nivel pedido, escenas aditivas pedidas, Start, Update, rutinas, LateUpdate,
+		/// fin de fotograma, destrucciones; espera las descargas en curso y avanza el tiempo.</summary>
 		public static void Fotograma()
 		{
 			if (enFotograma) throw new InvalidOperationException("Motor.Fotograma dentro de un fotograma");
@@ -58,6 +58,8 @@ namespace UnityEngine
 			fotograma++;
 			try
 			{
+				// El nivel pedido en el fotograma anterior se carga antes de que nada vuelva a correr
+				if (cargaPendiente != null) AplicarCarga(cargaPendiente.Value.nombre, cargaPendiente.Value.indice);
 				foreach (AsyncOperation op in aditivas.ToArray())
 				{
 					aditivas.Remove(op);
@@ -77,7 +79,6 @@ namespace UnityEngine
 				ReanudarRutinas(true);
 				foreach (Object o in porDestruir.ToArray()) Object.DestroyImmediate(o);
 				porDestruir.Clear();
-				if (cargaPendiente != null) AplicarCarga(cargaPendiente.Value.nombre, cargaPendiente.Value.indice);
 				EsperarDescargas();
 			}
 			finally

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// El motor sustituto es un solo mundo por proceso: las pruebas van de una en una
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base de las pruebas: el servidor sustituto arrancado en el proceso y el motor preparado como el
+/// reproductor del ejemplo, con las escenas que la prueba sabe construir.
+/// </summary>
+public abstract class PruebaJuego : IDisposable
+{
+  protected ServidorJuego Servidor;
+  /// <summary>Lo que el jugador ve cambiar: textos de la precarga y estados en los que entra</summary>
+  protected readonly List<string> Vistos = new List<string>();
+
+  protected PruebaJuego()
+  {
+    Servidor = ServidorJuego.Iniciar();
+    Reproductor.Preparar(Servidor.Url, ConstruirEscena);
+  }
+
+  /// <summary>Las escenas que el ejemplo no construye y la prueba si</summary>
+  protected virtual bool ConstruirEscena(string nombre)
+  {
+    return false;
+  }
+
+  public virtual void Dispose()
+  {
+    Motor.Reiniciar();
+    Servidor?.Detener();
+  }
+
+  /// <summary>Corre fotogramas hasta que se cumpla la condicion (falla la prueba si no llega)</summary>
+  protected void Correr(Func<bool> condicion, float maxSegundos = 120f)
+  {
+    bool llego = Motor.EjecutarHasta(() =>
+    {
+      Reproductor.Observar(Vistos.Add);
+      return condicion();
+    }, maxSegundos);
+    Assert.True(llego, "No se llego a la condicion; visto: " + string.Join(" | ", Vistos)
+      + "\nRegistro: " + string.Join("\n", Motor.Registro.Where(l => l.StartsWith("ERROR")).Take(20)));
+  }
+
+  /// <summary>Corre fotogramas durante ese tiempo de juego, mirando la pantalla</summary>
+  protected void Pasar(float segundos)
+  {
+    Motor.EjecutarHasta(() =>
+    {
+      Reproductor.Observar(Vistos.Add);
+      return false;
+    }, segundos);
+  }
+
+  /// <summary>Desde el arranque (Preloader) hasta la escena Login</summary>
+  protected void Precargar()
+  {
+    Application.LoadLevel("Preloader");
+    Correr(() => Application.loadedLevelName == "Login");
+  }
+
+  /// <summary>Dispara el manejador de un boton como hace NGUI: su nombre enviado como mensaje</summary>
+  protected static void Pulsar(Component estado, string manejador, object valor = null)
+  {
+    estado.SendMessage(manejador, valor, SendMessageOptions.RequireReceiver);
+  }
+
+  protected static T Estado<T>(string nombre = null) where T : GUIEstadoBase
+  {
+    return Escenas.Estado<T>(nombre);
+  }
+
+  protected string EstadoActual()
+  {
+    return Vistos.LastOrDefault(v => v.StartsWith("Estado: "))?.Substring(8);
+  }
+}
