@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +27,7 @@ public abstract class PruebaJuego : IDisposable
   /// <summary>Las escenas que el ejemplo no construye y la prueba si</summary>
   protected virtual bool ConstruirEscena(string nombre)
   {
-    return false;
+    return EscenasPrueba.Construir(nombre);
   }
 
   public virtual void Dispose()
@@ -64,6 +65,19 @@ public abstract class PruebaJuego : IDisposable
     Correr(() => Application.loadedLevelName == "Login");
   }
 
+  /// <summary>Desde el arranque hasta Home, entrando con la cuenta sembrada del servidor</summary>
+  protected void EntrarComoJugador()
+  {
+    Precargar();
+    Correr(() => EstadoActual() == "GUILoginSelect");
+    Pulsar(Estado<GUILoginSelect>(), "OnFTBLogin");
+    Correr(() => EstadoActual() == "GUILoginFTB");
+    Pulsar(Estado<GUILoginFTB>(), "OnUser", "jugador");
+    Pulsar(Estado<GUILoginFTB>(), "OnPass", "secreto");
+    Pulsar(Estado<GUILoginFTB>(), "OnLogin");
+    Correr(() => Application.loadedLevelName == "Home");
+  }
+
   /// <summary>Dispara el manejador de un boton como hace NGUI: su nombre enviado como mensaje</summary>
   protected static void Pulsar(Component estado, string manejador, object valor = null)
   {
@@ -78,5 +92,35 @@ public abstract class PruebaJuego : IDisposable
   protected string EstadoActual()
   {
     return Vistos.LastOrDefault(v => v.StartsWith("Estado: "))?.Substring(8);
+  }
+}
+
+/// <summary>
+/// Las escenas que construyen las pruebas: cada una es un metodo EscenaNombre de esta clase (repartida
+/// en un fichero por grupo de escenas)
+/// </summary>
+public static partial class EscenasPrueba
+{
+  public static bool Construir(string nombre)
+  {
+    MethodInfo escena = typeof(EscenasPrueba).GetMethod("Escena" + nombre, BindingFlags.Public | BindingFlags.Static);
+    if (escena == null)
+    {
+      return false;
+    }
+    escena.Invoke(null, null);
+    return true;
+  }
+
+  /// <summary>
+  /// Lo que tiene toda escena de juego: la raiz de paneles a pantalla completa, las barras de recursos
+  /// y de menu, y el gestor con sus estados (el primero es el de por defecto)
+  /// </summary>
+  public static StateManager Base(params (string nombre, Type tipo)[] estados)
+  {
+    Escenas.RaizFullScreen();
+    Escenas.Crear<BarraRecursosBehavior>("BarraRecursos");
+    Escenas.Crear<BarraMenuBehavior>("BarraMenu");
+    return Escenas.Estados(estados);
   }
 }

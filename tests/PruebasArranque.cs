@@ -56,16 +56,8 @@ public class PruebasArranque : PruebaJuego
   [Fact]
   public void UnDispositivoConSesionVaACasa()
   {
-    Precargar();
-    Correr(() => EstadoActual() == "GUILoginSelect");
     // La sesion del dispositivo se abre con usuario y contrasena; al volver a Login se recupera
-    Pulsar(Estado<GUILoginSelect>(), "OnFTBLogin");
-    Correr(() => EstadoActual() == "GUILoginFTB");
-    Pulsar(Estado<GUILoginFTB>(), "OnUser", "jugador");
-    Pulsar(Estado<GUILoginFTB>(), "OnPass", "secreto");
-    Pulsar(Estado<GUILoginFTB>(), "OnLogin");
-    Correr(() => Application.loadedLevelName == "Home");
-
+    EntrarComoJugador();
     Application.LoadLevel("Login");
     Correr(() => Application.loadedLevelName == "Home");
     Assert.False(UtilidadesRedRegistro.TicketActual.alta);
