@@ -121,6 +121,20 @@ public static partial class EscenasPrueba
     Escenas.RaizFullScreen();
     Escenas.Crear<BarraRecursosBehavior>("BarraRecursos");
     Escenas.Crear<BarraMenuBehavior>("BarraMenu");
-    return Escenas.Estados(estados);
+    StateManager sm = Escenas.Estados(estados);
+    foreach (GUIEstadoBase estado in sm.GetComponentsInChildren<GUIEstadoBase>(true))
+    {
+      if (Detalles.TryGetValue(estado.GetType(), out Action<GUIEstadoBase> detallar))
+      {
+        detallar(estado);
+      }
+    }
+    return sm;
   }
+
+  /// <summary>
+  /// Lo que la escena enlaza a cada tipo de estado ademas de sus widgets (prefabs, casillas...): cada
+  /// fichero de escenas registra los de sus estados con un [ModuleInitializer]
+  /// </summary>
+  public static readonly Dictionary<Type, Action<GUIEstadoBase>> Detalles = new Dictionary<Type, Action<GUIEstadoBase>>();
 }
