@@ -105,7 +105,7 @@ public static class Escenas
       }
       return Crear(tipo, nombre, go, nivel + 1);
     }
-    if (tipo.IsClass && tipo.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(tipo)
+    if (tipo.IsClass && (tipo.Attributes & TypeAttributes.Serializable) != 0 && !typeof(UnityEngine.Object).IsAssignableFrom(tipo)
         && tipo.GetConstructor(Type.EmptyTypes) != null && !typeof(IEnumerable).IsAssignableFrom(tipo))
     {
       object valor = Activator.CreateInstance(tipo);
