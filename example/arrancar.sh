@@ -5,7 +5,7 @@ cd "$(dirname "$0")/.."
 dotnet build stubs/Servidor/Servidor.csproj -v q -nologo >/dev/null
 dotnet build example/Ejemplo.csproj -v q -nologo >/dev/null
 salida=$(mktemp)
-dotnet run --no-build --project stubs/Servidor -- 0 >"$salida" 2>&1 &
+dotnet stubs/Servidor/bin/Debug/net10.0/Servidor.dll 0 >"$salida" 2>&1 &
 servidor=$!
 trap 'kill $servidor 2>/dev/null' EXIT
 for _ in $(seq 1 100); do
@@ -13,4 +13,4 @@ for _ in $(seq 1 100); do
   [ -n "$direccion" ] && break
   sleep 0.1
 done
-dotnet run --no-build --project example -- "$direccion"
+dotnet example/bin/Debug/net10.0/Ejemplo.dll "$direccion"

@@ -110,7 +110,8 @@ public partial class ServidorJuego
         HashSet<int> jefes = Jefes();
         List<(int id, int nivel)> candidatos = Mundo["rivales"].Where(r => !jefes.Contains((int)r["idpersonaje"])).Select(r => ((int)r["idpersonaje"], (int)r["nivel"]))
           .Concat(Personajes.Where(x => x.creado && x != j).Select(x => (x.idpersonaje, x.nivel))).ToList();
-        j.rivales = candidatos.OrderBy(c => Math.Abs(c.nivel - j.nivel) * 1000 + Azar.Next(1000)).Take(6).Select(c => c.id).ToList();
+        // Al recargar van delante los que no estaban en la lista
+        j.rivales = candidatos.OrderBy(c => (j.rivales.Contains(c.id) ? 1000000 : 0) + Math.Abs(c.nivel - j.nivel) * 1000 + Azar.Next(1000)).Take(6).Select(c => c.id).ToList();
       }
       foreach (int id in j.rivales)
         rivales.Add(RivalJson(id));

@@ -90,12 +90,15 @@ public partial class ServidorJuego
     s.app = builder.Build();
     s.app.MapMethods("/cdn/{**ruta}", new[] { "GET", "POST" }, (HttpContext ctx, string ruta) => s.ServirCdn(ctx, ruta));
     s.app.MapPost("/{**ruta}", (HttpContext ctx) => s.Atender(ctx));
-    s.app.StartAsync().GetAwaiter().GetResult();
-
-    string direccion = s.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-    s.Url = direccion.TrimEnd('/') + "/";
-    s.PrepararConfig();
-    s.SembrarCuenta();
+    // Las peticiones esperan al cerrojo hasta que la configuracion y la cuenta esten listas
+    lock (s.Cerrojo)
+    {
+      s.app.StartAsync().GetAwaiter().GetResult();
+      string direccion = s.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+      s.Url = direccion.TrimEnd('/') + "/";
+      s.PrepararConfig();
+      s.SembrarCuenta();
+    }
     return s;
   }
 
