@@ -59,6 +59,7 @@ public class PruebasArranque : PruebaJuego
     // La sesion del dispositivo se abre con usuario y contrasena; al volver a Login se recupera
     EntrarComoJugador();
     Application.LoadLevel("Login");
+    Assert.Equal("Login", Application.loadedLevelName);
     Correr(() => Application.loadedLevelName == "Home");
     Assert.False(UtilidadesRedRegistro.TicketActual.alta);
   }
