@@ -75,9 +75,9 @@ public class GUIMiCuenta : GUIEstadoBase
         this.lbMail.text = Config.ConfigActual.cuenta.emailregistrado;
         this.lbIdioma.text = I18N.ObtenerI18N().idiomaActual.ToString();
 
-        // Anonymous accounts are labelled "close session" and registered accounts "delete
-        // account"; OnLogout asks for confirmation only in the anonymous case.
-        this.lbCerrarSesion.text = I18N.GetString( Config.ConfigActual.cuenta.cuentaanonima? "settings_cerrarsesion": "settings_borrarcuenta" ).ToUpper();
+        // Anonymous accounts are labelled "delete account" (leaving loses them) and registered
+        // accounts "close session"; OnLogout asks for confirmation only in the anonymous case.
+        this.lbCerrarSesion.text = I18N.GetString( Config.ConfigActual.cuenta.cuentaanonima? "settings_borrarcuenta": "settings_cerrarsesion" ).ToUpper();
     }
 
     #region Eventos de botones de control

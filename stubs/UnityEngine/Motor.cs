@@ -111,8 +111,9 @@ namespace UnityEngine
 		/// registro, URLs y teclas, tiempo 0 y ningún nivel cargado.</summary>
 		public static void Reiniciar()
 		{
-			foreach (GameObject g in objetos.ToArray())
-				if (!g.destruido && g.transform.parent == null) g.DestruirYa();
+			// Otra vuelta por lo que creen los OnDestroy (un singleton pedido de nuevo, como ImageManager)
+			for (GameObject[] raices; (raices = objetos.Where(g => !g.destruido && g.transform.parent == null).ToArray()).Length > 0; )
+				foreach (GameObject g in raices) g.DestruirYa();
 			objetos.Clear();
 			foreach (Coroutine c in rutinas.ToArray()) TerminarRutina(c);
 			rutinas.Clear();
