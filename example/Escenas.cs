@@ -166,8 +166,19 @@ public static class Escenas
     Panel<GUIMensajeObtencion>(raiz, TiposPanelesMensajes.Obtenciones);
     Panel<GUIMensajeSelector>(raiz, TiposPanelesMensajes.Selector);
     Panel<GUICompraGenerica>(raiz, TiposPanelesMensajes.Tienda);
-    Panel<GUICompraEscudos>(raiz, TiposPanelesMensajes.TiendaEscudos);
-    Panel<GUICompraEscudos>(raiz, TiposPanelesMensajes.TiendaDinero).Dinero = true;
+    // Cada paquete de escudos o de creditos de la tienda de la plataforma es un PaqueteEscudos. Los
+    // paneles de compra son su propio UIPanel: cerrados quedan inactivos, y el aviso de compra de la
+    // tienda (PurchaseSuccess) solo llega al abierto
+    PaqueteEscudos paquete = Crear<PaqueteEscudos>("PaqueteEscudos");
+    Crear<UISprite>("Fondo", paquete.widgets.btComprar.gameObject);
+    foreach (TiposPanelesMensajes tipo in new[] { TiposPanelesMensajes.TiendaEscudos, TiposPanelesMensajes.TiendaDinero })
+    {
+      GUICompraEscudos compra = Panel<GUICompraEscudos>(raiz, tipo);
+      compra.Dinero = tipo == TiposPanelesMensajes.TiendaDinero;
+      compra.PrefabPaquete = Motor.ComoPrefab(paquete.gameObject);
+      UnityEngine.Object.DestroyImmediate(compra.pMain.gameObject);
+      compra.pMain = compra.gameObject.AddComponent<UIPanel>();
+    }
     return raiz;
   }
 

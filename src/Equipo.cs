@@ -62,18 +62,23 @@ public class Equipo
 		return false;
 	}
 
+	/// <summary>
+	/// El objeto puesto en ese hueco; un hueco vacío da un objeto sin nombre ni incrementos (la tienda
+	/// lo muestra como el objeto actual).
+	/// </summary>
 	public Item GetItemSlot(EInventarioSlot slot)
 	{
+		Item objeto = null;
 		switch (slot)
 		{
-			case EInventarioSlot.Camiseta: return camiseta;
-			case EInventarioSlot.Pantalon: return pantalon;
-			case EInventarioSlot.Medias: return medias;
-			case EInventarioSlot.Botas: return botas;
-			case EInventarioSlot.Balon: return balon;
-			case EInventarioSlot.Amuleto: return amuleto;
+			case EInventarioSlot.Camiseta: objeto = camiseta; break;
+			case EInventarioSlot.Pantalon: objeto = pantalon; break;
+			case EInventarioSlot.Medias: objeto = medias; break;
+			case EInventarioSlot.Botas: objeto = botas; break;
+			case EInventarioSlot.Balon: objeto = balon; break;
+			case EInventarioSlot.Amuleto: objeto = amuleto; break;
 		}
-		return null;
+		return objeto ?? new Item { nombre = string.Empty };
 	}
 
 	/// <summary>

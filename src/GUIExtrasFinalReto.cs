@@ -117,7 +117,7 @@ public class GUIExtrasFinalReto : GUIEstadoBase
 			break;
 		case EPantallasExtraFinalReto.MejorasPersonaje:
 			OnCerrar();
-			break;
+			return;
 		case EPantallasExtraFinalReto.ActualizacionTorneo:
 			OnCerrar();
 			break;

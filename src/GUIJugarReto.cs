@@ -813,7 +813,11 @@ public class GUIJugarReto : GUIEstadoBase
 		int numevento = _numeroEvento;
 		Debug.Log("Poniendo los segundos de respuesta del evento a ... "+_segundosEvento+" para "+numevento);
 
-		yield return new WaitForSeconds( TiempoRespuestaEvento );
+		// esperar la respuesta: al agotarse el tiempo la elige Update al azar (y la accion se pierde)
+		while ( !_opcionEscogida )
+		{
+			yield return null;
+		}
 		Debug.Log("Finalze el tiempo de respuesta al evento para "+numevento);
 	}
 	

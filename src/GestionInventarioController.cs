@@ -64,6 +64,7 @@ public class GestionInventarioController : GUIInventarioInterface {
 					// interface refresh below works on a closing screen.
 					RealmenteAceptar(true);
 				}
+				cargaIncorporacionrocesandose = false;
 			}
 			else
 			{

@@ -7,13 +7,19 @@ using System.Collections.Generic;
 public class Jugador
 {
 	public Jugador_Habilidades habilidades;
-	public Jugador_Recursos recursos;
+	/// <summary>
+	/// Existe desde el principio con nivel 0, que se lee como "aún sin datos" (barra de menú, bloqueos).
+	/// </summary>
+	public Jugador_Recursos recursos = new Jugador_Recursos();
 	public Jugador_Caracteristicas caracteristicas;
 	public Equipo equipo;
 	public Equipamiento equipamiento;
 	public Inventario inventario;
 	public Carrera carrera;
-	public Tienda tienda;
+	/// <summary>
+	/// Existe desde el principio, vacía: comprar huecos para lo que no cupo borra el último sobre aunque no se haya entrado en la tienda.
+	/// </summary>
+	public Tienda tienda = new Tienda();
 	public IndiceCrafting recetario;
 	public PropiedadesJugador propiedades;
 	public Misiones misiones;

@@ -118,9 +118,11 @@ public static partial class EscenasPrueba
   /// </summary>
   public static StateManager Base(params (string nombre, Type tipo)[] estados)
   {
-    Escenas.RaizFullScreen();
-    Escenas.Crear<BarraRecursosBehavior>("BarraRecursos");
-    Escenas.Crear<BarraMenuBehavior>("BarraMenu");
+    PanelesFullscreen raiz = Escenas.RaizFullScreen();
+    // Las recompensas del mensaje de obtencion (misiones...) van en su tabla de casillas
+    Recompensas(raiz.GetComponentInChildren<GUIMensajeObtencion>(true).widgets.widgetsRecompensas);
+    BarraRecursos();
+    BarraMenu();
     StateManager sm = Escenas.Estados(estados);
     foreach (GUIEstadoBase estado in sm.GetComponentsInChildren<GUIEstadoBase>(true))
     {

@@ -102,8 +102,8 @@ public partial class ServidorJuego
       {
         ["inventario"] = InventarioJson(j),
         ["itemspendientes"] = new JArray(j.espera.Select(x => MaterialJson(x.iditem, x.cantidad, x.id, x.cantidad))),
-        // ResultadosIncorporacionItemsEspera: TodosCupieron 0, AlgunosCupieron 1, NoCupoNinguno 2
-        ["resultadoIncorporacion"] = nocaben == 0 ? 0 : nocaben < espera.cantidad ? 1 : 2
+        // ResultadosIncorporacionItemsEspera: TodosCupieron 0 (ya no espera nada), AlgunosCupieron 1, NoCupoNinguno 2
+        ["resultadoIncorporacion"] = nocaben == 0 && j.espera.Count == 0 ? 0 : nocaben < espera.cantidad ? 1 : 2
       };
     });
 

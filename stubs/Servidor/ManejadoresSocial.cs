@@ -18,7 +18,7 @@ public partial class ServidorJuego
         ["cuerpomail"] = "Juega conmigo y escribe mi código de fan: " + CodigoFan(j),
         ["fans"] = new JArray(j.fans.Select(BuscarPersonaje).Where(f => f != null).Select(f => new JObject
         {
-          ["nombre"] = f.nombre, ["nivel"] = f.nivel, ["idpersonaje"] = f.idpersonaje, ["cdn"] = "",
+          ["nombre"] = f.nombre, ["nivel"] = f.nivel, ["idpersonaje"] = f.idpersonaje, ["cdn"] = Url + "cdn/",
           ["escudo"] = Mundo["config"]["imagenesestaticas"]["iconoescudocolor"]
         })),
         ["premios"] = new JArray(Mundo["premiosfans"].Select(x => new JObject { ["descripcion"] = x["descripcion"], ["imagen"] = x["imagen"], ["sociosnecesarios"] = x["sociosnecesarios"] }))
