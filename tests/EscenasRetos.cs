@@ -1,6 +1,7 @@
 // Escenas de los retos: Retos (elegir rival y torneos), JugarReto (alineacion y partido), FinalReto
 // (resultados) y Estadio (aditiva, solo 3D). Sirven tambien para el jefe de la carrera.
 using System;
+using System.Linq;
 using UnityEngine;
 
 public static partial class EscenasPrueba
@@ -12,6 +13,7 @@ public static partial class EscenasPrueba
       ("GUIMenuRival", typeof(GUIMenuRival)), ("GUISeleccionarTorneo", typeof(GUISeleccionarTorneo)),
       ("GUIPremiosTorneo", typeof(GUIPremiosTorneo)), ("GUIGestionInventario", typeof(GestionInventarioController)));
 
+    PiezasRetos.EnPanel<GUIRetos>(sm, "GUIRetos");
     GUISeleccionarRival sr = PiezasRetos.EnPanel<GUISeleccionarRival>(sm, "GUISeleccionarRival");
     sr.Jugador1 = Jugador(Escenas.Hijo("Jugador1", sr.gameObject), sr.CamaraJugador1, "jugador").transform;
     sr.Jugador2 = Jugador(Escenas.Hijo("Jugador2", sr.gameObject), sr.CamaraJugador2, "rival").transform;
@@ -231,12 +233,14 @@ public static partial class EscenasPrueba
 /// <summary>Piezas que montan las escenas de los retos</summary>
 public static class PiezasRetos
 {
-  /// <summary>Los escenarios del partido (categoria-escena) que RetosPlayer sabe poner</summary>
-  public static readonly string[] Escenarios = {
-    "saque-inical", "prejugada-bucle", "prejugada-1", "prejugada-2", "prejugada-3", "prejugada-4", "prejugada-5",
-    "prejugada-6", "prejugada-7", "prejugada-8", "prejugada-9", "jugada-pase", "jugada-regate", "jugada-disparo",
-    "jugada-vaselina", "jugada-entrada", "jugada-anticipacion", "jugada-presion", "jugada-despeje", "fallo-malpase",
-    "fallo-maldisparo", "oponente-robo", "oponente-despeje", "final-abrazo", "final-saludo" };
+  /// <summary>
+  /// Los escenarios del partido (categoria-escena) que RetosPlayer sabe poner: saque, prejugadas 1 a 9,
+  /// las jugadas de la configuracion, dos fallos, y al azar las del rival y las del final
+  /// </summary>
+  public static readonly string[] Escenarios = new[] { "saque-inical", "prejugada-bucle" }
+    .Concat(Enumerable.Range(1, 9).Select(i => "prejugada-" + i))
+    .Concat(new[] { "pase", "regate", "disparo", "vaselina", "entrada", "anticipacion", "presion", "despeje" }.Select(j => "jugada-" + j))
+    .Concat(new[] { "fallo-malpase", "fallo-maldisparo", "oponente-robo", "oponente-despeje", "final-abrazo", "final-saludo" }).ToArray();
 
   public static T Con<T>(GameObject go) where T : Component
   {
