@@ -128,16 +128,11 @@ public static partial class EscenasPrueba
     rp.PrefabSombraJugadorDinamica = Motor.ComoPrefab(Escenas.Hijo("SombraDinamica"));
     rp.PrefabSombraBalon = Motor.ComoPrefab(Escenas.Hijo("SombraBalon"));
     rp.Camara = Escenas.Crear<Camera>("CamaraPartido").transform;
+    // Las nueve anclas del campo
     GameObject campo = Escenas.Hijo("Campo");
-    rp.CentroCampoJuego = Escenas.Hijo("Centro", campo).transform;
-    rp.BandaDerecha = Escenas.Hijo("BandaDerecha", campo).transform;
-    rp.BandaIzquierda = Escenas.Hijo("BandaIzquierda", campo).transform;
-    rp.AreaLocal = Escenas.Hijo("AreaLocal", campo).transform;
-    rp.AreaLocalDerecha = Escenas.Hijo("AreaLocalDerecha", campo).transform;
-    rp.AreaLocalIzquierda = Escenas.Hijo("AreaLocalIzquierda", campo).transform;
-    rp.AreaVisit = Escenas.Hijo("AreaVisit", campo).transform;
-    rp.AreaVisitDerecha = Escenas.Hijo("AreaVisitDerecha", campo).transform;
-    rp.AreaVisitIzquierda = Escenas.Hijo("AreaVisitIzquierda", campo).transform;
+    foreach (string ancla in new[] { "CentroCampoJuego", "BandaDerecha", "BandaIzquierda", "AreaLocal", "AreaLocalDerecha",
+      "AreaLocalIzquierda", "AreaVisit", "AreaVisitDerecha", "AreaVisitIzquierda" })
+      typeof(RetosPlayer).GetField(ancla).SetValue(rp, Escenas.Hijo(ancla, campo).transform);
   }
 
   /// <summary>Resultados del partido, detalles de cada jugador y las pantallas extra</summary>

@@ -138,10 +138,8 @@ public class PruebasRetos : PruebaJuego
     Assert.Equal(dinero, Yo.dinero);
     Assert.True(Yo.partidos.ContainsKey(id));
 
-    // El de verdad se cobra una vez
-    ErrorRedBase bueno = EnviarResultado(id, Cifrar(id + "_0:0"), firma, datos);
-    Assert.Equal(0, bueno.codigo);
-    Assert.Equal(dinero + (int)Servidor.Mundo["costes"]["retos"]["empate"]["creditos"], Yo.dinero);
+    // El de verdad se cobra, y una sola vez
+    Assert.Equal(0, EnviarResultado(id, Cifrar(id + "_0:0"), firma, datos).codigo);
     Assert.NotEqual(0, EnviarResultado(id, Cifrar(id + "_0:0"), firma, datos).codigo);
     Assert.Equal(dinero + (int)Servidor.Mundo["costes"]["retos"]["empate"]["creditos"], Yo.dinero);
   }
@@ -161,7 +159,7 @@ public class PruebasRetos : PruebaJuego
 
     GUIFinalReto fr = Estado<GUIFinalReto>();
     Retos.DataSetPartido h = Retos.HistorialPartido;
-    Assert.True(ganadas == h.golesfavor, h.ganadas + " " + h.perdidas + " " + h.golesfavor + " " + h.golescontra + "\n" + string.Join("\n", Motor.Registro.Where(l => l.Contains("ComprobarProbabilidadGol") || l.Contains("ComprobarGanador"))));
+    Assert.Equal(ganadas, h.golesfavor);
     Assert.Equal(5 - ganadas, h.golescontra);
     string resultado = h.golesfavor > h.golescontra ? "victoria" : "derrota";
     JObject premio = (JObject)Servidor.Mundo["costes"]["retos"][resultado];
@@ -339,20 +337,19 @@ public class PruebasRetos : PruebaJuego
 
   #region Ayudas
 
-  void IrARetos()
-  {
-    EntrarComoJugador();
-    StateManager.Instance.LoadLevel("Retos");
-    Correr(() => EstadoActual() == "GUIRetos");
-  }
-
-  /// <summary>Desde Home hasta el rival n de la lista, con sus detalles a la vista</summary>
-  GUISeleccionarRival ElegirRival(int n, bool entrar = true)
+  /// <summary>A Retos como la barra de menu (tras entrar, si no se ha entrado ya)</summary>
+  void IrARetos(bool entrar = true)
   {
     if (entrar)
       EntrarComoJugador();
     StateManager.Instance.LoadLevel("Retos");
     Correr(() => EstadoActual() == "GUIRetos");
+  }
+
+  /// <summary>Hasta el rival n de la lista, con sus detalles a la vista</summary>
+  GUISeleccionarRival ElegirRival(int n, bool entrar = true)
+  {
+    IrARetos(entrar);
     Pulsar(Estado<GUIRetos>(), "GoRetos");
     Correr(() => EstadoActual() == "GUISeleccionarRival");
     GUISeleccionarRival sr = Estado<GUISeleccionarRival>();
