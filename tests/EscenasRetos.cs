@@ -295,7 +295,7 @@ public static class PiezasRetos
   public static GameObject Escenario(string nombre)
   {
     GameObject e = Escenas.Hijo(nombre);
-    foreach (string sitio in new[] { "jugador@correr", "oponente@correr", "balon", "camara@40", "camara", "low-a@correr", "low2-b@tiro", "lowportero@home" })
+    foreach (string sitio in new[] { "jugador@pose", "oponente@pose", "balon", "camara@40", "camara", "low-a@correr", "low2-b@tiro", "lowportero@home" })
       Escenas.Hijo(sitio, e);
     return Motor.ComoPrefab(e);
   }

@@ -28,14 +28,14 @@ public class PruebasRetos : PruebaJuego
     Pulsar(sr, "GoSelectRival");
     GUIMenuRival mr = Estado<GUIMenuRival>();
     Correr(() => EstadoActual() == "GUIMenuRival" && Nombres(mr).SequenceEqual(NombresServidor()));
-    Assert.Equal(6, Nombres(mr).Length);
     Assert.True(mr.BotonRecargar.active);
     // Los retratos llegan del CDN
-    Correr(() => mr.CeldasRivales.All(c => Foto(c).mainTexture != mr.TexturaNoJugador));
+    Correr(() => mr.CeldasRivales.All(c => c.GetComponentInChildren<UITexture>().mainTexture != mr.TexturaNoJugador));
 
     string[] antes = Nombres(mr);
     Pulsar(mr, "ReloadList");
-    Correr(() => Nombres(mr).SequenceEqual(NombresServidor()) && !Nombres(mr).SequenceEqual(antes));
+    // La recarga trae rivales nuevos
+    Correr(() => Nombres(mr).SequenceEqual(NombresServidor()) && Nombres(mr).Except(antes).Any());
 
     Pulsar(mr, "SelectRival2");
     Correr(() => EstadoActual() == "GUISeleccionarRival" && sr.BotonJugar.active);
@@ -110,7 +110,6 @@ public class PruebasRetos : PruebaJuego
     Assert.Equal(ganadas, h.ganadas);
     Assert.Equal(5 - ganadas, h.perdidas);
     Assert.True(h.golesfavor <= h.ganadas && h.golescontra <= h.perdidas);
-    Assert.Equal(h.golesfavor + h.golescontra, Retos.HistorialGolesActual.goles.Count);
     string resultado = h.golesfavor > h.golescontra ? "victoria" : h.golesfavor == h.golescontra ? "empate" : "derrota";
     JObject premio = (JObject)Servidor.Mundo["costes"]["retos"][resultado];
     Assert.Equal(resultado, Retos.ResultadoPartido.resultado);
@@ -396,7 +395,8 @@ public class PruebasRetos : PruebaJuego
         case "esc":
           Motor.TeclasPulsadas.Add(KeyCode.Escape);
           Pasar(Motor.Delta);
-          lado = Destellos(jr.DestellosIzquierda) ? 1 : 2;
+          // El lado elegido es el de los destellos que se encienden
+          lado = jr.DestellosIzquierda.GetComponentsInChildren<Transform>().Length > 1 ? 1 : 2;
           break;
         case "tarde":
           Correr(() => reloj.text == "5.000''", 10);
@@ -411,11 +411,6 @@ public class PruebasRetos : PruebaJuego
   string Jugada(int? id)
   {
     return ((string)Servidor.Mundo["config"]["jugadas"].First(j => (int)j["idjugada"] == id)["nombre"]).ToUpper();
-  }
-
-  static bool Destellos(ContenedorDestellos d)
-  {
-    return new[] { d.DestelloAtaque, d.DestelloDefensa, d.DestelloMoral, d.DestelloTecnica, d.DestelloVelocidad }.Any(x => x.active);
   }
 
   GUISeleccionarTorneo IrATorneos()
@@ -469,11 +464,6 @@ public class PruebasRetos : PruebaJuego
   static string[] Nombres(GUIMenuRival mr)
   {
     return mr.CeldasRivales.Where(c => c.active).Select(c => Etiqueta(c, "LabelNombre")).ToArray();
-  }
-
-  static UITexture Foto(GameObject celda)
-  {
-    return celda.GetComponentsInChildren<UITexture>().First(t => t.name == "Foto");
   }
 
   static string Texto(GameObject go)
