@@ -78,6 +78,25 @@ public abstract class PruebaJuego : IDisposable
     Correr(() => Application.loadedLevelName == "Home");
   }
 
+  /// <summary>
+  /// Hasta la pantalla principal de Home, pasando la bonificacion diaria (si la hay) y las noticias que
+  /// se abren solas, con los recursos del jugador ya en la barra
+  /// </summary>
+  protected GUIPrincipal EntrarEnCasa()
+  {
+    EntrarComoJugador();
+    Correr(() => EstadoActual() == "GUINews" || EstadoActual() == "GUIDailyBonus" && Estado<GUIDailyBonus>().Panel.activeSelf);
+    if (EstadoActual() == "GUIDailyBonus")
+    {
+      Pulsar(Estado<GUIDailyBonus>(), "OnCerrar");
+    }
+    Correr(() => EstadoActual() == "GUINews");
+    Pulsar(Estado<GUINews>(), "OnCerrar");
+    Correr(() => EstadoActual() == "GUIPrincipal" && DatosJugador.Jugador.recursos.nivel > 0
+      && !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones);
+    return Estado<GUIPrincipal>();
+  }
+
   /// <summary>Dispara el manejador de un boton como hace NGUI: su nombre enviado como mensaje</summary>
   protected static void Pulsar(Component estado, string manejador, object valor = null)
   {

@@ -22,21 +22,6 @@ public class PruebasCasa : PruebaJuego
     return bonus;
   }
 
-  /// <summary>Entra en Home y pasa la bonificacion diaria (si la hay) y las noticias que se abren solas</summary>
-  GUIPrincipal EntrarEnCasa()
-  {
-    EntrarComoJugador();
-    Correr(() => EstadoActual() == "GUINews" || EstadoActual() == "GUIDailyBonus" && Estado<GUIDailyBonus>().Panel.activeSelf);
-    if (EstadoActual() == "GUIDailyBonus")
-    {
-      Pulsar(Estado<GUIDailyBonus>(), "OnCerrar");
-    }
-    Correr(() => EstadoActual() == "GUINews");
-    Pulsar(Estado<GUINews>(), "OnCerrar");
-    Correr(() => EstadoActual() == "GUIPrincipal");
-    return Estado<GUIPrincipal>();
-  }
-
   /// <summary>Pulsa un boton de la casa y espera a su pantalla</summary>
   T Abrir<T>(GUIPrincipal casa, string manejador) where T : GUIEstadoBase
   {

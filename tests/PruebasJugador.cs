@@ -10,17 +10,6 @@ public class PruebasJugador : PruebaJuego
 {
   Personaje Yo { get { return Servidor.Personajes.First(); } }
 
-  /// <summary>Hasta la pantalla principal de Home, cerrando la bonificacion diaria y las noticias</summary>
-  void EntrarEnCasa()
-  {
-    EntrarComoJugador();
-    Correr(() => EstadoActual() == "GUIDailyBonus");
-    Pulsar(Estado<GUIDailyBonus>(), "OnCerrar");
-    Correr(() => EstadoActual() == "GUINews");
-    Pulsar(Estado<GUINews>(), "OnCerrar");
-    Correr(() => EstadoActual() == "GUIPrincipal" && !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones);
-  }
-
   static bool Libre() { return !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones; }
 
   /// <summary>El panel de mensajes de ese tipo que se esta mostrando (null si ninguno)</summary>

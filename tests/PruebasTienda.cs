@@ -251,7 +251,7 @@ public class PruebasTienda : PruebaJuego
   [Fact]
   public void LosPaquetesSeCompranEnLaTiendaYSoloSeAbonanCuandoEstaLosCobra()
   {
-    EntrarComoJugadorConDatos();
+    EntrarEnCasa();
     int escudos = Jugador.escudos, dinero = Jugador.dinero;
 
     // El boton de escudos de la barra abre el catalogo de escudos, con sus precios
@@ -308,7 +308,7 @@ public class PruebasTienda : PruebaJuego
   [Fact]
   public void UnPaqueteQueElServidorYaNoVendeDaSuAvisoTraducidoYVuelveAlCatalogo()
   {
-    EntrarComoJugadorConDatos();
+    EntrarEnCasa();
     Pulsar(BotonRecursos(EOpcionesBarraRecursos.Escudos), "OnClick");
     GUICompraEscudos panel = Mensaje<GUICompraEscudos>();
     Correr(() => Paquetes(panel).Count == 3);
@@ -430,24 +430,10 @@ public class PruebasTienda : PruebaJuego
     Jugador.fama = (int)Servidor.Mundo["niveles"][nivel - 1];
   }
 
-  /// <summary>Hasta Home, pasando la bonificacion diaria (si la hay) y las noticias que se abren solas</summary>
-  void EntrarComoJugadorConDatos()
-  {
-    EntrarComoJugador();
-    Correr(() => EstadoActual() == "GUINews" || EstadoActual() == "GUIDailyBonus" && Estado<GUIDailyBonus>().Panel.activeSelf);
-    if (EstadoActual() == "GUIDailyBonus")
-    {
-      Pulsar(Estado<GUIDailyBonus>(), "OnCerrar");
-    }
-    Correr(() => EstadoActual() == "GUINews");
-    Pulsar(Estado<GUINews>(), "OnCerrar");
-    Correr(() => EstadoActual() == "GUIPrincipal" && DatosJugador.Jugador.recursos.nivel > 0);
-  }
-
   /// <summary>De Home a la tienda con el boton de la barra de menu</summary>
   void EntrarEnTienda()
   {
-    EntrarComoJugadorConDatos();
+    EntrarEnCasa();
     Pulsar(BotonMenu(EOpcionesBarraMenu.Tienda), "OnClick");
     Correr(() => EstadoActual() == "GUITienda");
   }
@@ -464,7 +450,7 @@ public class PruebasTienda : PruebaJuego
 
   void EntrarEnPropiedades()
   {
-    EntrarComoJugadorConDatos();
+    EntrarEnCasa();
     Pulsar(BotonMenu(EOpcionesBarraMenu.Propiedades), "OnClick");
     // Hasta que llega el listado (la pantalla compara con el las compras que se hagan despues)
     Correr(() => EstadoActual() == "GUIPropiedades" && !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones);
