@@ -103,6 +103,12 @@ public abstract class PruebaJuego : IDisposable
     estado.SendMessage(manejador, valor, SendMessageOptions.RequireReceiver);
   }
 
+  /// <summary>El panel de mensajes de ese tipo que se esta mostrando (null si ninguno)</summary>
+  protected static T Mensaje<T>() where T : GUIPanelesFront
+  {
+    return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeInHierarchy);
+  }
+
   protected static T Estado<T>(string nombre = null) where T : GUIEstadoBase
   {
     return Escenas.Estado<T>(nombre);

@@ -312,7 +312,7 @@ public class PruebasEntrada : PruebaJuego
   /// <summary>El mensaje basico que el jugador tiene delante ("TITULO: texto"), o null</summary>
   static string Mensaje()
   {
-    GUIMensajeBasico panel = Object.FindObjectsOfType<GUIMensajeBasico>().FirstOrDefault(m => m.pMain.gameObject.activeInHierarchy);
+    GUIMensajeBasico panel = Mensaje<GUIMensajeBasico>();
     return panel == null ? null : panel.widgetsMensajes.lbTitulo.text + ": " + panel.widgetsMensajes.lbMensaje.text;
   }
 

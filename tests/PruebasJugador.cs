@@ -12,12 +12,6 @@ public class PruebasJugador : PruebaJuego
 
   static bool Libre() { return !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones; }
 
-  /// <summary>El panel de mensajes de ese tipo que se esta mostrando (null si ninguno)</summary>
-  static T Mensaje<T>() where T : GUIPanelesFront
-  {
-    return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeInHierarchy);
-  }
-
   GUIJugador Ficha { get { return Estado<GUIJugador>(); } }
 
   /// <summary>Abre la ficha del jugador desde Home, en la pestaña dada</summary>

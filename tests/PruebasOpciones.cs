@@ -144,15 +144,15 @@ public class PruebasOpciones : PruebaJuego
     Assert.False(selector.pMain.gameObject.activeSelf);
     Assert.Equal("Language changed to English", EsperarMensaje().widgetsMensajes.lbMensaje.text);
     Assert.Equal("en", enServidor.idioma);
-    Pulsar(MensajeVisible(), "OnAceptar");
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
 
     // Los botones de cada idioma
     Pulsar(cuenta, "OnCambiarIdiomaEspa");
     Assert.Equal("Idioma cambiado a Español", EsperarMensaje().widgetsMensajes.lbMensaje.text);
     Assert.Equal("es", enServidor.idioma);
-    Pulsar(MensajeVisible(), "OnAceptar");
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Pulsar(cuenta, "OnCambiarIdiomaIngles");
-    Correr(() => enServidor.idioma == "en" && MensajeVisible() != null);
+    Correr(() => enServidor.idioma == "en" && Mensaje<GUIMensajeBasico>() != null);
   }
 
   [Fact]
@@ -186,15 +186,15 @@ public class PruebasOpciones : PruebaJuego
     Pulsar(soporte, "OnAceptar");
     Assert.Equal("Escribe tu correo y tu consulta", EsperarMensaje().widgetsMensajes.lbMensaje.text);
     Assert.Empty(Servidor.Soporte);
-    Pulsar(MensajeVisible(), "OnAceptar");
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Pasar(0.5f);
     Assert.Equal("GUISoporte", EstadoActual());
 
     soporte.plCategoria.selection = soporte.plCategoria.items[2];
     soporte.inDescripcion.text = "No me llegaron los escudos";
     Pulsar(soporte, "OnAceptar");
-    Correr(() => EstadoActual() == "GUIOpciones" && MensajeVisible() != null);
-    Assert.StartsWith("Hemos recibido tu consulta nº 1", MensajeVisible().widgetsMensajes.lbMensaje.text);
+    Correr(() => EstadoActual() == "GUIOpciones" && Mensaje<GUIMensajeBasico>() != null);
+    Assert.StartsWith("Hemos recibido tu consulta nº 1", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     var consulta = Assert.Single(Servidor.Soporte);
     Assert.Equal(new[] { "jugador@example.org", "PAGOS", "Compra", "No me llegaron los escudos" },
       new[] { "contacto", "incidencia", "asunto", "mensaje" }.Select(c => (string)consulta[c]));
@@ -235,16 +235,10 @@ public class PruebasOpciones : PruebaJuego
   }
 
   /// <summary>El panel de mensajes basicos y de confirmacion, si esta a la vista</summary>
-  static GUIMensajeBasico MensajeVisible()
-  {
-    GUIMensajeBasico panel = Object.FindObjectOfType<PanelesFullscreen>().GetComponentInChildren<GUIMensajeBasico>(true);
-    return panel.pMain.gameObject.activeSelf ? panel : null;
-  }
-
   GUIMensajeBasico EsperarMensaje()
   {
-    Correr(() => MensajeVisible() != null);
-    return MensajeVisible();
+    Correr(() => Mensaje<GUIMensajeBasico>() != null);
+    return Mensaje<GUIMensajeBasico>();
   }
 
   static Transform[] Filas(UITable tabla)

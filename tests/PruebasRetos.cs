@@ -59,17 +59,17 @@ public class PruebasRetos : PruebaJuego
     GUISeleccionarRival sr = ElegirRival(1);
 
     Pulsar(sr, "GoPlayChallenge");
-    Correr(() => Mensaje() != null);
-    Assert.Equal("RECARGAR ENTRADAS", Mensaje().widgetsMensajes.lbTitulo.text);
-    Assert.Equal("¿RECARGAR LAS ENTRADAS POR 5 ESCUDOS?", Mensaje().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje(), "OnCancelar");
+    Correr(() => Mensaje<GUIMensajeBasico>() != null);
+    Assert.Equal("RECARGAR ENTRADAS", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbTitulo.text);
+    Assert.Equal("¿RECARGAR LAS ENTRADAS POR 5 ESCUDOS?", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnCancelar");
     Pasar(1f);
     Assert.Equal("GUISeleccionarRival", EstadoActual());
     Assert.Equal(escudos, Yo.escudos);
 
     Pulsar(sr, "GoPlayChallenge");
-    Correr(() => Mensaje() != null);
-    Pulsar(Mensaje(), "OnAceptar");
+    Correr(() => Mensaje<GUIMensajeBasico>() != null);
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => DatosJugador.Jugador.recursos.ticketsactual == 5);
     Assert.Equal(escudos - 5, Yo.escudos);
     Assert.Equal(5, Yo.ticketsactual);
@@ -249,9 +249,9 @@ public class PruebasRetos : PruebaJuego
     Pulsar(st.pcListado, "OnNextPage");
     Assert.False(st.goBotonJugar.active);
     Pulsar(st, "OnJugar");
-    Correr(() => Mensaje() != null);
-    Assert.Equal("No cumples los requisitos de este torneo", Mensaje().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje(), "OnAceptar");
+    Correr(() => Mensaje<GUIMensajeBasico>() != null);
+    Assert.Equal("No cumples los requisitos de este torneo", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Assert.Equal("GUISeleccionarTorneo", EstadoActual());
 
     // La liga acabada se recoge una vez
@@ -260,9 +260,9 @@ public class PruebasRetos : PruebaJuego
     Assert.Equal("RECOGER", st.lbBotonJugar.text);
     Assert.False(st.goCosteTiquets.active);
     Pulsar(st, "OnJugar");
-    Correr(() => Mensaje() != null);
-    Assert.Equal("Has quedado en el puesto 1 de Liga Relámpago: premio recogido", Mensaje().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje(), "OnAceptar");
+    Correr(() => Mensaje<GUIMensajeBasico>() != null);
+    Assert.Equal("Has quedado en el puesto 1 de Liga Relámpago: premio recogido", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Assert.True(Yo.torneos[2].recogido);
     Assert.Equal(escudos + 15, Yo.escudos);
     Assert.Equal(dinero + 2000, Yo.dinero);
@@ -478,10 +478,5 @@ public class PruebasRetos : PruebaJuego
   }
 
   /// <summary>El mensaje basico que se ve ahora, o null</summary>
-  static GUIMensajeBasico Mensaje()
-  {
-    return UnityEngine.Object.FindObjectsOfType<GUIMensajeBasico>().FirstOrDefault(m => m.pMain.gameObject.active);
-  }
-
   #endregion
 }
