@@ -89,9 +89,6 @@ namespace UnityEngine
 			Trozo(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}
-		/// <summary>Sin GPU no hay píxeles que leer: la textura sigue en blanco.</summary>
-		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void Apply() { }
 
 		static void EscribirBE(byte[] b, int i, int v) { b[i] = (byte)(v >> 24); b[i + 1] = (byte)(v >> 16); b[i + 2] = (byte)(v >> 8); b[i + 3] = (byte)v; }
 		static void Trozo(Stream s, string tipo, byte[] datos)
@@ -124,14 +121,12 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { contenido = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(contenido); } }
-		public byte[] bytes { get { return (byte[])contenido.Clone(); } }
 	}
 
 	public class RenderTexture : Texture
 	{
 		public int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public static RenderTexture active { get; set; }
 	}
 
 	public class Shader : Object
@@ -142,10 +137,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
-		{
-			shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name;
-		}
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = Color.white;
@@ -155,7 +146,6 @@ namespace UnityEngine
 	{
 		Material[] mats = new Material[0];
 		public bool enabled = true;
-		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { Material(value); } }
 		/// <summary>Nunca null: sin material se crea uno en blanco, como hace Unity al pedirlo.</summary>
 		public Material material
 		{
@@ -168,10 +158,7 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class Mesh : Object
 	{
@@ -206,14 +193,9 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public RenderTexture targetTexture;
 		/// <summary>El nombre de Unity 3 para fieldOfView.</summary>
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
@@ -232,8 +214,6 @@ namespace UnityEngine
 			float alto = orthographic ? orthographicSize : Math.Max(Math.Abs(z), 1E-06f) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 			return new Vector2(alto * aspect, alto);
 		}
-		/// <summary>Sin GPU, una cámara no pinta nada.</summary>
-		public void Render() { }
 	}
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -285,8 +265,6 @@ namespace UnityEngine
 		string sinClip;
 
 		public AnimationClip clip;
-		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 
 		public bool isPlaying { get { return estados.Any(s => s.Sonando) || Motor.fotograma < finSinClip; } }
 		public bool IsPlaying(string name)
@@ -302,8 +280,6 @@ namespace UnityEngine
 			estados.Add(new AnimationState { name = newName, clip = clip });
 		}
 
-		public bool Play() { return Play(clip?.name ?? "", PlayMode.StopSameLayer); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation, PlayMode.StopAll); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -321,8 +297,6 @@ namespace UnityEngine
 			s.fin = Time.time + (s.speed != 0 ? dura / Math.Abs(s.speed) : dura);
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation, PlayMode.StopSameLayer); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
 		public void Stop()
 		{
@@ -338,23 +312,9 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return estados.ToArray().GetEnumerator(); }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get; set; }
-	}
+	public class AudioClip : Object { }
 
-	/// <summary>Sin altavoces: sonar es solo llevar la cuenta de cuánto dura el clip.</summary>
-	public class AudioSource : Behaviour
-	{
-		float fin = -1f;
-		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop;
-		public bool isPlaying { get { return fin >= 0 && (loop || Time.time < fin); } }
-		public void Play() { fin = clip != null ? Time.time + clip.length : -1f; }
-		public void Stop() { fin = -1f; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-	}
+	public class AudioSource : Behaviour { }
 
 	public class AssetBundle : Object
 	{
@@ -386,7 +346,6 @@ namespace UnityEngine
 				cargados[(path, systemTypeInstance)] = o = Marcador.Crear(systemTypeInstance, Path.GetFileName(path));
 			return o;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 	}
 

@@ -13,11 +13,8 @@ namespace UnityEngine
 	{
 		static string Texto(object m) { return m == null ? "Null" : m.ToString(); }
 		public static void Log(object message) { Motor.Escribir(Texto(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Motor.Escribir("WARNING: " + Texto(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Motor.Escribir("ERROR: " + Texto(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Motor.Escribir("ERROR: " + exception); }
 		/// <summary>Sin vista de escena no hay dónde dibujar la línea.</summary>
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -29,17 +26,12 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { valores[key] = value; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return valores.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-		public static void SetFloat(string key, float value) { valores[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return valores.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 		public static void SetString(string key, string value) { valores[key] = value ?? ""; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return valores.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return valores.ContainsKey(key); }
 		public static void DeleteKey(string key) { valores.Remove(key); }
 		public static void DeleteAll() { valores.Clear(); }
-		/// <summary>Viven en memoria: no hay disco que escribir.</summary>
-		public static void Save() { }
 	}
 
 	public enum KeyCode
@@ -56,11 +48,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -68,12 +58,8 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) { return Motor.TeclasPulsadas.Contains(key); }
-		public static bool GetKey(KeyCode key) { return Motor.TeclasPulsadas.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return Motor.TeclasPulsadas.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButton(int button) { return Motor.TeclasPulsadas.Contains(KeyCode.Mouse0 + button); }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 	}
 

@@ -32,10 +32,7 @@ namespace UnityEngine
 
 	public class GUIContent
 	{
-		public string text = "";
-		public Texture image;
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
 		public static GUIContent none { get { return new GUIContent(); } }
 	}
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -87,12 +86,6 @@ namespace UnityEngine
 				tiempo += Delta;
 				enFotograma = false;
 			}
-		}
-
-		public static void Avanzar(float segundos)
-		{
-			double fin = tiempo + segundos - Delta * 0.001;
-			while (tiempo < fin) Fotograma();
 		}
 
 		/// <summary>Fotogramas hasta que cond se cumpla (true) o pasen maxSegundos simulados (false).</summary>
@@ -289,7 +282,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return Motor.Delta; } }
 		/// <summary>También simulado, para que las pruebas sean deterministas.</summary>
 		public static float realtimeSinceStartup { get { return (float)Motor.tiempo; } }
-		public static int frameCount { get { return Motor.fotograma; } }
 	}
 
 	public class YieldInstruction { }
@@ -364,10 +356,6 @@ namespace UnityEngine
 				if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX)) return RuntimePlatform.OSXPlayer;
 				return RuntimePlatform.LinuxPlayer;
 			}
-		}
-		public static string persistentDataPath
-		{
-			get { string d = Path.Combine(Path.GetTempPath(), "UnityEngine-persistentDataPath"); Directory.CreateDirectory(d); return d; }
 		}
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -34,7 +32,6 @@ namespace UnityEngine
 		string nombre = "";
 
 		public virtual string name { get { return nombre; } set { nombre = value; } }
-		public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 
 		internal static bool Vivo(Object o) { return (object)o != null && !o.destruido; }
 		public static bool operator ==(Object a, Object b)
@@ -63,7 +60,6 @@ namespace UnityEngine
 			else if (o is Component c) c.DestruirComponente();
 			else o.destruido = true;
 		}
-		public static void DestroyImmediate(Object o, bool allowDestroyingAssets) { DestroyImmediate(o); }
 
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -82,13 +78,6 @@ namespace UnityEngine
 			}
 			Object o = (Object)original.MemberwiseClone();
 			o.name = original.name + "(Clone)";
-			return o;
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Instantiate(original);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
 			return o;
 		}
 
@@ -116,11 +105,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go?.transform; } }
 		public override string name { get { return go?.name; } set { if (go != null) go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
@@ -128,17 +115,11 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string m) { go.SendMessage(m); }
-		public void SendMessage(string m, object v) { go.SendMessage(m, v); }
-		public void SendMessage(string m, SendMessageOptions o) { go.SendMessage(m, o); }
 		public void SendMessage(string m, object v, SendMessageOptions o) { go.SendMessage(m, v, o); }
-		public void BroadcastMessage(string m) { go.BroadcastMessage(m); }
-		public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
 		public void BroadcastMessage(string m, SendMessageOptions o) { go.BroadcastMessage(m, o); }
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) { go.BroadcastMessage(m, v, o); }
 
 		public Renderer renderer { get { return go.renderer; } }
 		public Camera camera { get { return go.camera; } }
-		public Animation animation { get { return go.animation; } }
 
 		/// <summary>Quita el componente en el acto, con OnDisable y OnDestroy si llegó a despertar.</summary>
 		internal void DestruirComponente()
@@ -200,10 +181,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type c in components) AddComponent(c);
-		}
 		internal GameObject(string name, bool recurso)
 		{
 			this.name = name;
@@ -371,7 +348,6 @@ namespace UnityEngine
 		// ---- Mensajes ----
 		public void SendMessage(string m) { SendMessage(m, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string m, object v) { SendMessage(m, v, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string m, SendMessageOptions o) { SendMessage(m, null, o); }
 		/// <summary>Llama al método de ese nombre en cada script del objeto (si está activo).</summary>
 		public void SendMessage(string m, object v, SendMessageOptions o)
 		{
@@ -380,7 +356,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + m + " has no receiver!");
 		}
 		public void BroadcastMessage(string m) { BroadcastMessage(m, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string m, object v) { BroadcastMessage(m, v, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string m, SendMessageOptions o) { BroadcastMessage(m, null, o); }
 		/// <summary>Como SendMessage, en el objeto y en todos sus descendientes activos.</summary>
 		public void BroadcastMessage(string m, object v, SendMessageOptions o)
@@ -397,25 +372,9 @@ namespace UnityEngine
 		{
 			return Motor.objetos.FirstOrDefault(g => g.etiqueta == tag && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Motor.objetos.Where(g => g.etiqueta == tag && g.activeInHierarchy).ToArray();
-		}
-		/// <summary>Un objeto activo por nombre, o por ruta "padre/hijo" ("/raiz/hijo" desde la raíz).</summary>
-		public static GameObject Find(string name)
-		{
-			bool desdeRaiz = name.StartsWith("/");
-			string[] partes = name.Trim('/').Split('/');
-			foreach (GameObject g in Motor.objetos.ToArray())
-			{
-				if (!g.activeInHierarchy) continue;
-				Transform x = g.t;
-				int i = partes.Length - 1;
-				while (i >= 0 && x != null && x.go.name == partes[i]) { x = x.padre; i--; }
-				if (i < 0 && (!desdeRaiz || x == null)) return g;
-			}
-			return null;
 		}
 	}
 
@@ -433,7 +392,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return posLocal; } set { posLocal = value; } }
 		public Quaternion localRotation { get { return rotLocal; } set { rotLocal = value; } }
 		public Vector3 localScale { get { return escLocal; } set { escLocal = value; } }
-		public Vector3 localEulerAngles { get { return rotLocal.eulerAngles; } set { rotLocal = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return padre == null ? posLocal : padre.TransformPoint(posLocal); }
@@ -444,9 +402,7 @@ namespace UnityEngine
 			get { return padre == null ? rotLocal : padre.rotation * rotLocal; }
 			set { rotLocal = padre == null ? value : Quaternion.Inverse(padre.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return padre == null ? escLocal : Vector3.Scale(padre.lossyScale, escLocal); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Matrix4x4 localToWorldMatrix
 		{
 			get
@@ -467,7 +423,6 @@ namespace UnityEngine
 			Vector3 q = Quaternion.Inverse(rotLocal) * (p - posLocal);
 			return new Vector3(Dividir(q.x, escLocal.x), Dividir(q.y, escLocal.y), Dividir(q.z, escLocal.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		static float Dividir(float a, float b) { return b == 0 ? 0 : a / b; }
 
 		/// <summary>API de Unity 3: gira sobre un eje local, en radianes.</summary>

@@ -25,10 +25,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> campos = new List<KeyValuePair<string, string>>();
 		readonly List<ParteBinaria> partes = new List<ParteBinaria>();
 
-		/// <summary>Los campos de texto, en el orden en que se añadieron.</summary>
-		public IReadOnlyList<KeyValuePair<string, string>> Campos { get { return campos; } }
-		public IReadOnlyList<ParteBinaria> PartesBinarias { get { return partes; } }
-
 		public void AddField(string fieldName, string value) { campos.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
