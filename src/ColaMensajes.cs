@@ -197,7 +197,7 @@ public static class ColaMensajes
 
     /// <summary>
     /// Objeto oculto que cada fotograma pasa el siguiente mensaje al panel cuando está libre. Si se
-    /// destruye (Motor.Reiniciar), la cola se vacía con él.
+    /// destruye, la cola se vacía con él.
     /// </summary>
     private class AnfitrionCola : MonoBehaviour
     {

@@ -12,7 +12,7 @@ public static class CryptoManager
   /// <summary>
   /// Clave comun del juego, tambien mezclada en las firmas de los partidos
   /// </summary>
-  public static string GlobalKey = "ftb-clave-global";
+  public static string GlobalKey = "clave-comun-del-juego";
 
   public static string Encrypt(string texto, string clave)
   {

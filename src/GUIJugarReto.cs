@@ -813,7 +813,6 @@ public class GUIJugarReto : GUIEstadoBase
 		int numevento = _numeroEvento;
 		Debug.Log("Poniendo los segundos de respuesta del evento a ... "+_segundosEvento+" para "+numevento);
 
-		// esperar la respuesta: al agotarse el tiempo la elige Update al azar (y la accion se pierde)
 		while ( !_opcionEscogida )
 		{
 			yield return null;

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Vive en un objeto propio creado al primer uso y que sobrevive a los cambios de escena.
 /// </summary>
 /// <remarks>
-/// Dos niveles de cache, como la memoria y el disco del juego original:
+/// Dos niveles de cache, en memoria y en disco:
 /// - la textura compartida, con cuenta de referencias: cada entrega con useCache suma una y
 ///   ReleaseImage la resta; ClearCache destruye las que nadie tiene;
 /// - los bytes descargados, que sirven para rehacer la textura sin red (DONE_CACHED); solo

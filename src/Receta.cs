@@ -112,8 +112,8 @@ public class Receta
 			{
 				if(m1.iditem  == m2.iditem)
 				{
-					// Every matching entry is reduced, down to 0 (what was bought to craft is spent too).
-					// Repeated iditem entries subtract more than once.
+					// Every matching entry is reduced, down to 0. Repeated iditem entries subtract more
+					// than once.
 					m2.disponibles = Mathf.Max(0, m2.disponibles - m1.cantidad);
 				}
 			}

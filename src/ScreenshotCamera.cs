@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Cámara que hace capturas a petición. La captura se toma al final del fotograma en que se pide:
-/// hasta entonces ScreenShotReady es false. El motor de sustitución no pinta, así que la captura es
-/// una textura en blanco del tamaño pedido.
+/// hasta entonces ScreenShotReady es false. La captura es una textura del tamaño pedido leída de la
+/// pantalla.
 /// </summary>
 public class ScreenshotCamera : MonoBehaviour
 {
@@ -30,6 +30,8 @@ public class ScreenshotCamera : MonoBehaviour
         if (peticion == _peticion)
         {
             LastScreenShot = new Texture2D(ancho, alto);
+            LastScreenShot.ReadPixels(new Rect(0, 0, ancho, alto), 0, 0);
+            LastScreenShot.Apply();
             ScreenShotReady = true;
         }
     }

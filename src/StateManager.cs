@@ -17,12 +17,6 @@ public class StateManager : MonoBehaviour
 
     public static StateManager Instance { get; private set; }
 
-    /// <summary>
-    /// Estado con el que arranca la escena si PlayerPrefs no indica otro de esta escena. Vacío: el
-    /// primer estado hijo.
-    /// </summary>
-    public string estadoInicial;
-
     private GUIEstadoBase _actual;
     private string _pedido;
     private string _anterior;
@@ -62,18 +56,14 @@ public class StateManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Elige el estado de arranque: el de PlayerPrefs si es de esta escena, si no estadoInicial y si
-    /// no el primer estado hijo. Se empieza en el primer Update, cuando todos los estados han
+    /// Elige el estado de arranque: el de PlayerPrefs si es de esta escena y si no el primer estado
+    /// hijo. Se empieza en el primer Update, cuando todos los estados han
     /// recibido ya su Start.
     /// </summary>
     void Start()
     {
         string inicial = PlayerPrefs.GetString(ClaveEstadoInicial, string.Empty);
         PlayerPrefs.DeleteKey(ClaveEstadoInicial);
-        if (GetStateObject(inicial) == null)
-        {
-            inicial = estadoInicial;
-        }
         if (GetStateObject(inicial) == null)
         {
             GUIEstadoBase[] estados = GetComponentsInChildren<GUIEstadoBase>(true);

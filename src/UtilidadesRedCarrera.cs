@@ -15,10 +15,7 @@ public class UtilidadesRedCarrera
   /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
   public static IEnumerator GetCarreraCompleta(msp.CallbackGen<Carrera> callback)
   {
-    WWWForm form = msp.GenerarPeticionBase();
-    form.AddField("seccion", "carrera");
-    form.AddField("task", "getCarrera");
-    return msp.GetDatos(form, msp.GetJSONCallback<Carrera>(callback));
+    return msp.GetDatos("carrera", "getCarrera", msp.GetJSONCallback<Carrera>(callback));
   }
 
   /// <summary>

@@ -15,10 +15,7 @@ public class UtilidadesRedCrafting
   /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
   public static IEnumerator GetRecetasMateriales(msp.CallbackGen<IndiceCrafting> callback)
   {
-    WWWForm form = msp.GenerarPeticionBase();
-    form.AddField("seccion", "crafting");
-    form.AddField("task", "getRecetasMateriales");
-    return msp.GetDatos(form, msp.GetJSONCallback<IndiceCrafting>(callback));
+    return msp.GetDatos("crafting", "getRecetasMateriales", msp.GetJSONCallback<IndiceCrafting>(callback));
   }
 
   /// <summary>
@@ -27,10 +24,7 @@ public class UtilidadesRedCrafting
   /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
   public static IEnumerator GetRecetasObjetos(msp.CallbackGen<IndiceCrafting> callback)
   {
-    WWWForm form = msp.GenerarPeticionBase();
-    form.AddField("seccion", "crafting");
-    form.AddField("task", "getRecetasObjetos");
-    return msp.GetDatos(form, msp.GetJSONCallback<IndiceCrafting>(callback));
+    return msp.GetDatos("crafting", "getRecetasObjetos", msp.GetJSONCallback<IndiceCrafting>(callback));
   }
 
   /// <summary>

@@ -27,6 +27,17 @@ public abstract class PruebaJuego : IDisposable
   /// <summary>Las escenas que el ejemplo no construye y la prueba si</summary>
   protected virtual bool ConstruirEscena(string nombre)
   {
+    // Los modelos que Character guarda en su cache estatica mueren con la escena anterior (el motor
+    // sustituto los destruye con ella) y con la prueba anterior: sus entradas se quitan antes de cada escena
+    var cache = (Dictionary<string, GameObject>)typeof(Character)
+      .GetField("_characterCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    if (cache != null)
+    {
+      foreach (string clave in cache.Keys.Where(k => cache[k] == null).ToList())
+      {
+        cache.Remove(clave);
+      }
+    }
     return EscenasPrueba.Construir(nombre);
   }
 
@@ -107,6 +118,19 @@ public abstract class PruebaJuego : IDisposable
   protected static T Mensaje<T>() where T : GUIPanelesFront
   {
     return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeInHierarchy);
+  }
+
+  /// <summary>Espera a que la cola muestre un mensaje en un panel de ese tipo y lo devuelve</summary>
+  protected T EsperarMensaje<T>() where T : GUIPanelesFront
+  {
+    Correr(() => Mensaje<T>() != null);
+    return Mensaje<T>();
+  }
+
+  /// <summary>El boton de la barra de menu de esa seccion (tambien si esta oculto)</summary>
+  protected static BottonBarraMenuBehavior BotonMenu(EOpcionesBarraMenu opcion)
+  {
+    return BarraMenuBehavior.barraActual.GetComponentsInChildren<BottonBarraMenuBehavior>(true).First(b => b.opcion == opcion);
   }
 
   protected static T Estado<T>(string nombre = null) where T : GUIEstadoBase

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -55,13 +53,7 @@ public static partial class EscenasPrueba
     creador.Jugador = jugador.transform;
     Character avatar = Avatar(jugador, "creador");
     // Los controles van en el propio avatar: el creador los busca ahi para girarlo y acercar la camara
-    ControlesJugador controles = avatar.gameObject.AddComponent<ControlesJugador>();
-    controles.CamaraJugador = creador.CamaraJugador;
-    controles.ListadoAnclas = new List<AnclaCamaraJugador>();
-    foreach (EPosicionesCamaraJugador parte in Enum.GetValues(typeof(EPosicionesCamaraJugador)))
-    {
-      controles.ListadoAnclas.Add(new AnclaCamaraJugador { ParteAnclada = parte, Ancla = Escenas.Hijo("Ancla" + parte, jugador).transform });
-    }
+    Controles(avatar.gameObject, creador.CamaraJugador, jugador);
     // Una pagina por opcion del modelo: cabezas, pelos, sus colores y los tonos de piel
     creador.TotalCabezas = avatar.NumHeads;
     creador.TotalPelos = avatar.NumHairs;

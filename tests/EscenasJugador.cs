@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -39,7 +38,7 @@ static class PiezasJugador
   /// </summary>
   public static void Jugador(GUIJugador g)
   {
-    Ventanas(g, g.PanelGUI);
+    EscenasPrueba.Tweens(g, g.PanelGUI);
     EscenasPrueba.Jugador(g.Jugador, g.CamaraJugadorPopup, "jugadorficha");
     GameObject pestanas = Escenas.Hijo("Pestañas", g.PanelGUI);
     EquiparReparar(Pestana(pestanas, "tab_equipo", true), g, true);
@@ -87,7 +86,7 @@ static class PiezasJugador
 
   public static void Inventario(GUIInventario i)
   {
-    Ventanas(i, i.PanelGUI);
+    EscenasPrueba.Tweens(i, i.PanelGUI);
     i.PrefabItem = Celda("Material");
     i.PrefabSloVacio = Celda("Hueco");
   }
@@ -102,14 +101,14 @@ static class PiezasJugador
 
   public static void Materiales(GUIMateriales m)
   {
-    Ventanas(m, m.PanelGUI);
+    EscenasPrueba.Tweens(m, m.PanelGUI);
     Etiqueta(m.lbTituloSeccion);
     m.PrefabReceta = Receta();
   }
 
   public static void Objetos(GUIObjetos o)
   {
-    Ventanas(o, o.PanelGUI);
+    EscenasPrueba.Tweens(o, o.PanelGUI);
     Etiqueta(o.lbTituloSeccion);
     o.PrefabReceta = Receta();
   }
@@ -129,19 +128,5 @@ static class PiezasJugador
   static GameObject Receta()
   {
     return Motor.ComoPrefab(Escenas.Crear<RecetaCrafteableController>("Receta").gameObject);
-  }
-
-  /// <summary>Las animaciones (UITweener, abstracto en NGUI) que faltan: un TweenScale parado en un hijo propio</summary>
-  static void Ventanas(object estado, GameObject padre)
-  {
-    foreach (FieldInfo campo in estado.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-    {
-      if (campo.FieldType == typeof(UITweener) && (UITweener)campo.GetValue(estado) == null)
-      {
-        TweenScale tw = Escenas.Crear<TweenScale>(campo.Name, padre);
-        tw.enabled = false;
-        campo.SetValue(estado, tw);
-      }
-    }
   }
 }

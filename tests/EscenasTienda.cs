@@ -29,13 +29,7 @@ public static partial class EscenasPrueba
     GUITiendaObjetos objetos = sm.GetComponentInChildren<GUITiendaObjetos>(true);
     Object.DestroyImmediate(objetos.PersonajeVestible.gameObject);
     objetos.PersonajeVestible = Avatar(Escenas.Hijo("Jugador"), "jugador");
-    ControlesJugador controles = objetos.PersonajeVestible.gameObject.AddComponent<ControlesJugador>();
-    controles.CamaraJugador = Escenas.Crear<Camera>("CamaraJugador");
-    controles.ListadoAnclas = new System.Collections.Generic.List<AnclaCamaraJugador>();
-    foreach (EPosicionesCamaraJugador parte in System.Enum.GetValues(typeof(EPosicionesCamaraJugador)))
-    {
-      controles.ListadoAnclas.Add(new AnclaCamaraJugador { ParteAnclada = parte, Ancla = Escenas.Hijo("Ancla" + parte, controles.gameObject).transform });
-    }
+    ControlesJugador controles = Controles(objetos.PersonajeVestible.gameObject, Escenas.Crear<Camera>("CamaraJugador"));
     GUITienda portada = sm.GetComponentInChildren<GUITienda>(true);
     Object.DestroyImmediate(portada.ControlesJugador.gameObject);
     portada.ControlesJugador = controles;

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Trabajos "precarga" y "eleccion de entrada": de Preloader a Login y a su primer estado
+/// Trabajo "precarga": de Preloader a Login
 /// </summary>
 public class PruebasArranque : PruebaJuego
 {
@@ -43,25 +43,6 @@ public class PruebasArranque : PruebaJuego
 
     Servidor = ServidorJuego.Iniciar(puerto);
     Correr(() => Application.loadedLevelName == "Login");
-  }
-
-  [Fact]
-  public void UnDispositivoSinSesionEligeComoEntrar()
-  {
-    Precargar();
-    Correr(() => EstadoActual() == "GUILoginSelect");
-    Assert.Null(UtilidadesRedRegistro.TicketActual);
-  }
-
-  [Fact]
-  public void UnDispositivoConSesionVaACasa()
-  {
-    // La sesion del dispositivo se abre con usuario y contrasena; al volver a Login se recupera
-    EntrarComoJugador();
-    Application.LoadLevel("Login");
-    Assert.Equal("Login", Application.loadedLevelName);
-    Correr(() => Application.loadedLevelName == "Home");
-    Assert.False(UtilidadesRedRegistro.TicketActual.alta);
   }
 
   static int PuertoLibre()

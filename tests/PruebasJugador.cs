@@ -464,7 +464,7 @@ public class PruebasJugador : PruebaJuego
   }
 
   [Fact]
-  public void UnMaterialQueNoCabeLlevaALoQueNoCupoYSeVuelveAMateriales()
+  public void UnMaterialQueNoCabeEsperaYSeOfreceComprarHuecos()
   {
     Yo.nivel = 8;
     Yo.huecos = 4;
@@ -477,15 +477,6 @@ public class PruebasJugador : PruebaJuego
     Pulsar(Mensaje<GUIMensajeObtencion>(), "OnAceptar");
     Correr(() => Mensaje<GUIMensajeInventario>() != null);
     Assert.Equal(1, Yo.espera.Single(x => x.iditem == 9).cantidad);
-    Pulsar(Mensaje<GUIMensajeInventario>(), "OnCancelar");
-    Correr(() => EstadoActual() == "GUIGestionInventario");
-    GestionInventarioController gestion = Estado<GestionInventarioController>("GUIGestionInventario");
-    Assert.Equal("Cuero x3,Hilo x2,Tela x2,Goma x2", Celdas(gestion.grListaItems));
-    Assert.Single(gestion.grListaItemsSobrantes.GetComponentsInChildren<ItemInventarioController>());
-    Pulsar(gestion, "OnAceptar");
-    Correr(() => Mensaje<GUIMensajeBasico>() != null);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Correr(() => EstadoActual() == "GUIMateriales" && Yo.espera.Count == 0);
   }
 
   [Fact]
@@ -504,7 +495,7 @@ public class PruebasJugador : PruebaJuego
 
     // Con nivel 5, de vuelta a Home por la barra de menu: se entra en Crafting pero no en materiales
     Yo.nivel = 5;
-    Pulsar(UnityEngine.Object.FindObjectsOfType<BottonBarraMenuBehavior>().First(b => b.opcion == EOpcionesBarraMenu.Home), "OnClick");
+    Pulsar(BotonMenu(EOpcionesBarraMenu.Home), "OnClick");
     Correr(() => EstadoActual() == "GUIPrincipal" && DatosJugador.Jugador.recursos.nivel == 5);
     Pulsar(Estado<GUIPrincipal>(), "OnInventario");
     Correr(() => EstadoActual() == "GUIInventario" && Inventario.btnIrACrafting.activeSelf);

@@ -63,11 +63,11 @@ public class PruebasTienda : PruebaJuego
     Correr(() => tienda.PersonajeVestible.GetConfigString().Contains("textura-camisa-1_201") && !tienda.SpinnerEquipando.activeSelf);
     int dinero = Jugador.dinero;
     Pulsar(celda, "OnComprar");
-    GUIMensajeBasico confirmacion = Mensaje<GUIMensajeBasico>();
+    GUIMensajeBasico confirmacion = EsperarMensaje<GUIMensajeBasico>();
     Assert.Equal("COMPRAR CAMISETA DE ENTRENO", confirmacion.widgetsMensajes.lbTitulo.text);
     Assert.Equal(dinero, Jugador.dinero);
     Pulsar(confirmacion, "OnAceptar");
-    GUIMensajeObtencion obtenido = Mensaje<GUIMensajeObtencion>();
+    GUIMensajeObtencion obtenido = EsperarMensaje<GUIMensajeObtencion>();
     Assert.Equal("¡Has comprado Camiseta de entreno!", obtenido.widgets.lbTitulo.text);
     Assert.Equal(dinero - 300, Jugador.dinero);
     Assert.Single(Jugador.objetos, o => o.idobjeto == 201);
@@ -92,9 +92,9 @@ public class PruebasTienda : PruebaJuego
     // Sin escudos para renovarla: el aviso del servidor y la misma tienda
     Jugador.escudos = 2;
     Pulsar(tienda, "ActualizarLista");
-    Assert.Equal("No tienes escudos suficientes (3)", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("No tienes escudos suficientes (3)", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Assert.Equal(new[] { 201, 202 }, Jugador.tienda);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
 
     // Pagando: otra seleccion, la cuenta atras desde el principio y los escudos cobrados
     Jugador.escudos = 20;
@@ -117,7 +117,7 @@ public class PruebasTienda : PruebaJuego
 
     // Cancelar la confirmacion no pide nada
     Pulsar(Celdas(tienda)[0], "OnComprar");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnCancelar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnCancelar");
     Pasar(2);
     Assert.Equal(dinero, Jugador.dinero);
     Assert.Equal(objetos, Jugador.objetos.Count);
@@ -125,20 +125,20 @@ public class PruebasTienda : PruebaJuego
     // Sin creditos suficientes, o un objeto de nivel mayor, el servidor dice por que y no cobra
     Jugador.dinero = 100;
     Pulsar(Celdas(tienda)[0], "OnComprar");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal("No tienes créditos suficientes (500)", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("No tienes créditos suficientes (500)", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Pulsar(tienda, "OnCamisetas");
     Pulsar(Celdas(tienda)[0], "OnComprar");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal("Necesitas nivel 4", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("Necesitas nivel 4", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Assert.Equal(100, Jugador.dinero);
     Assert.Equal(20, Jugador.escudos);
     Assert.Equal(objetos, Jugador.objetos.Count);
-    Assert.Null(Abierto<GUIMensajeObtencion>());
+    Assert.Null(Mensaje<GUIMensajeObtencion>());
 
     // Un sobre sin creditos tampoco: la pantalla de resultados vuelve a la lista sin mostrar nada
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     SubirANivel(5);
     DatosJugador.ActualizarRecursos();
     Correr(() => DatosJugador.Jugador.recursos.nivel == 5);
@@ -150,8 +150,8 @@ public class PruebasTienda : PruebaJuego
     Correr(() => Sobres(sobres).Count == 3);
     int materiales = Jugador.inventario.Sum(p => p.cantidad);
     Pulsar(Sobres(sobres)[0], "OnComprar");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal("No tienes créditos suficientes (500)", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("No tienes créditos suficientes (500)", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Correr(() => EstadoActual() == "GUITiendaItems");
     Assert.Contains("Estado: GUIResultadosSobre", Vistos);
     Assert.Empty(Object.FindObjectOfType<GUIResultadosSobre>().ContenedorItems.GetComponentsInChildren<ItemSobreAnimado>());
@@ -179,8 +179,8 @@ public class PruebasTienda : PruebaJuego
     int dinero = Jugador.dinero;
     Dictionary<int, int> antes = Materiales();
     Pulsar(Sobres(lista)[1], "OnComprar");
-    Assert.Equal("COMPRAR SOBRE DEPORTIVO", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbTitulo.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("COMPRAR SOBRE DEPORTIVO", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbTitulo.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => EstadoActual() == "GUIResultadosSobre");
     GUIResultadosSobre resultados = Estado<GUIResultadosSobre>();
     Correr(() => resultados.lbTitulo.text == "SOBRE DEPORTIVO");
@@ -205,17 +205,16 @@ public class PruebasTienda : PruebaJuego
     Pulsar(resultados, "OnContinuar");
     Correr(() => EstadoActual() == "GUITiendaItems");
     Pulsar(lista, "OnObtenerEscudos");
-    Assert.False(Mensaje<GUICompraEscudos>().Dinero);
+    Assert.False(EsperarMensaje<GUICompraEscudos>().Dinero);
   }
 
   [Fact]
-  public void LoQueNoCabeEnElInventarioOfreceAmpliarloOLlevaALaGestion()
+  public void LoQueNoCabeEnElInventarioOfreceAmpliarlo()
   {
     // Inventario lleno: cada hueco con su monton completo
     SubirANivel(5);
     Jugador.huecos = Jugador.inventario.Count;
     Jugador.inventario.ForEach(p => p.cantidad = 10);
-    Jugador.escudos = 40;
     EntrarEnTienda();
     Pulsar(Estado<GUITienda>(), "OnItems");
     GUITiendaItems lista = Estado<GUITiendaItems>();
@@ -224,24 +223,7 @@ public class PruebasTienda : PruebaJuego
 
     // Al volver a la lista se ofrece ampliar el inventario por los escudos de la configuracion
     Pulsar(Estado<GUIResultadosSobre>(), "OnContinuar");
-    GUIMensajeInventario oferta = Mensaje<GUIMensajeInventario>();
-    Assert.Equal("5", oferta.widgets.lbCosteEscudos.text);
-    int huecos = Jugador.huecos;
-    Pulsar(oferta, "OnAceptar");
-    Correr(() => Jugador.espera.Count == 0);
-    Assert.Equal(huecos + 5, Jugador.huecos);
-    Assert.Equal(35, Jugador.escudos);
-    Assert.Equal("Ahora tu inventario tiene " + Jugador.huecos + " huecos", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-
-    // Si vuelve a no caber y dice que no, va a gestionar lo que espera
-    Jugador.inventario.ForEach(p => p.cantidad = 10);
-    Jugador.huecos = Jugador.inventario.Count;
-    ComprarSobre(lista, 0);
-    Pulsar(Estado<GUIResultadosSobre>(), "OnContinuar");
-    Pulsar(Mensaje<GUIMensajeInventario>(), "OnCancelar");
-    Correr(() => EstadoActual() == "GUIGestionInventario");
-    Assert.Equal(3, Jugador.espera.Sum(p => p.cantidad));
+    Assert.Equal("5", EsperarMensaje<GUIMensajeInventario>().widgets.lbCosteEscudos.text);
   }
 
   #endregion
@@ -256,13 +238,12 @@ public class PruebasTienda : PruebaJuego
 
     // El boton de escudos de la barra abre el catalogo de escudos, con sus precios
     Pulsar(BotonRecursos(EOpcionesBarraRecursos.Escudos), "OnClick");
-    GUICompraEscudos panel = Mensaje<GUICompraEscudos>();
+    GUICompraEscudos panel = EsperarMensaje<GUICompraEscudos>();
     Assert.False(panel.Dinero);
     Correr(() => Paquetes(panel).Count == 3);
     Assert.Equal(new[] { "Puñado de escudos|10|0,99 €", "Bolsa de escudos|55|4,99 €", "Cofre de escudos|120|9,99 €" },
       Paquetes(panel).Select(p => p.widgets.lbNombre.text + "|" + p.widgets.lbCantidad.text + "|" + p.widgets.lbPrecio.text));
     Assert.Equal(new[] { "100", "20" }, new[] { Paquetes(panel)[2].widgets.lbCantidadBase.text, Paquetes(panel)[2].widgets.lbGratis.text });
-    Assert.Contains("Got Product ! escudos_120 Price 2,99 EUR", Motor.Registro);
 
     // Comprar: el servidor anota el pedido y la tienda lo deja pendiente de pago, sin abonar nada
     Pulsar(Paquetes(panel)[2], "OnComprar");
@@ -280,7 +261,7 @@ public class PruebasTienda : PruebaJuego
     PurchaseManager.ConfirmarCompraPendiente();
     Correr(() => !panel.SpinnerCompra.activeSelf);
     Pasar(1);
-    Assert.Null(Abierto<GUIMensajeBasico>());
+    Assert.Null(Mensaje<GUIMensajeBasico>());
     Assert.Equal(escudos + 120, Jugador.escudos);
     Assert.Single(Servidor.Recibos);
     Assert.True(panel.tbElementos.gameObject.activeSelf);
@@ -289,7 +270,7 @@ public class PruebasTienda : PruebaJuego
 
     // El boton de creditos abre el otro catalogo
     Pulsar(BotonRecursos(EOpcionesBarraRecursos.Dinero), "OnClick");
-    panel = Mensaje<GUICompraEscudos>();
+    panel = EsperarMensaje<GUICompraEscudos>();
     Assert.True(panel.Dinero);
     Correr(() => Paquetes(panel).Count == 2);
     Assert.Equal(new[] { "Fajo de créditos|5,000|0,99 €", "Maletín de créditos|30,000|4,99 €" },
@@ -299,7 +280,7 @@ public class PruebasTienda : PruebaJuego
     PurchaseManager.ConfirmarCompraPendiente();
     Correr(() => !panel.SpinnerCompra.activeSelf);
     Pasar(1);
-    Assert.Null(Abierto<GUIMensajeBasico>());
+    Assert.Null(Mensaje<GUIMensajeBasico>());
     Assert.Equal(dinero + 5000, Jugador.dinero);
     Assert.Equal(escudos + 120, Jugador.escudos);
     Assert.Equal(2, Servidor.Recibos.Count);
@@ -310,22 +291,22 @@ public class PruebasTienda : PruebaJuego
   {
     EntrarEnCasa();
     Pulsar(BotonRecursos(EOpcionesBarraRecursos.Escudos), "OnClick");
-    GUICompraEscudos panel = Mensaje<GUICompraEscudos>();
+    GUICompraEscudos panel = EsperarMensaje<GUICompraEscudos>();
     Correr(() => Paquetes(panel).Count == 3);
     Pulsar(panel, "OnCerrar");
 
     // El catalogo ya descargado no se vuelve a pedir: sigue ofreciendo el paquete retirado
     ((Newtonsoft.Json.Linq.JArray)Servidor.Mundo["paquetes"]["escudos"]).RemoveAt(0);
     Pulsar(BotonRecursos(EOpcionesBarraRecursos.Escudos), "OnClick");
-    Correr(() => Paquetes(Mensaje<GUICompraEscudos>()).Count == 3);
+    Correr(() => Paquetes(EsperarMensaje<GUICompraEscudos>()).Count == 3);
     Pulsar(Paquetes(panel)[0], "OnComprar");
-    GUIMensajeBasico aviso = Mensaje<GUIMensajeBasico>();
+    GUIMensajeBasico aviso = EsperarMensaje<GUIMensajeBasico>();
     Assert.Equal(new[] { "COMPRA", "Ese paquete no existe" }, new[] { aviso.widgetsMensajes.lbTitulo.text, aviso.widgetsMensajes.lbMensaje.text });
     Assert.False(panel.pMain.gameObject.activeSelf);
     Assert.Null(PurchaseManager.CompraPendiente);
     Assert.Null(Jugador.pedido);
     Pulsar(aviso, "OnAceptar");
-    Assert.Same(panel, Mensaje<GUICompraEscudos>());
+    Assert.Same(panel, EsperarMensaje<GUICompraEscudos>());
     Assert.Equal(3, Paquetes(panel).Count);
   }
 
@@ -405,7 +386,7 @@ public class PruebasTienda : PruebaJuego
 
     // El chalet cuesta 30 escudos y tiene 20: el aviso del servidor, y nada cambia
     Pulsar(compra, "OnComprarPropiedad");
-    Assert.Equal("No tienes escudos suficientes (30)", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("No tienes escudos suficientes (30)", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Pasar(2);
     Assert.Equal("GUICompraPropiedades", EstadoActual());
     Assert.Equal(2, Jugador.propiedades[0]);
@@ -462,14 +443,9 @@ public class PruebasTienda : PruebaJuego
   {
     Correr(() => EstadoActual() == "GUITiendaItems" && Sobres(lista).Count > posicion);
     Pulsar(Sobres(lista)[posicion], "OnComprar");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => EstadoActual() == "GUIResultadosSobre");
     Correr(() => Estado<GUIResultadosSobre>().btnSiguiente.activeSelf && Estado<GUIResultadosSobre>().lbTitulo.text != "");
-  }
-
-  static BottonBarraMenuBehavior BotonMenu(EOpcionesBarraMenu opcion)
-  {
-    return Object.FindObjectsOfType<BottonBarraMenuBehavior>().Single(b => b.opcion == opcion);
   }
 
   static BottonBarraRecursosBehavior BotonRecursos(EOpcionesBarraRecursos opcion)
@@ -521,19 +497,6 @@ public class PruebasTienda : PruebaJuego
   Newtonsoft.Json.Linq.JToken Material(int id)
   {
     return Servidor.Mundo["materiales"].First(o => (int)o["iditem"] == id);
-  }
-
-  /// <summary>El panel de ese tipo que se esta mostrando (null si ninguno)</summary>
-  static T Abierto<T>() where T : GUIPanelesFront
-  {
-    return Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeSelf);
-  }
-
-  /// <summary>Espera a que la cola muestre un mensaje en un panel de ese tipo y lo devuelve</summary>
-  T Mensaje<T>() where T : GUIPanelesFront
-  {
-    Correr(() => Abierto<T>() != null);
-    return Abierto<T>();
   }
 
   #endregion

@@ -17,18 +17,6 @@ namespace PRINOTRA
       public string currency_code;
     }
 
-    /// <summary>
-    /// Precio de tienda por id de producto, que el host o la prueba puede fijar antes de FetchProducts.
-    /// Sin entrada, el producto n-esimo pedido (desde 0, en el orden de AddProductId) cuesta "n,99":
-    /// "0,99", "1,99", "2,99"...
-    /// </summary>
-    public static readonly Dictionary<string, string> Precios = new Dictionary<string, string>();
-
-    /// <summary>
-    /// Moneda de los precios de la tienda
-    /// </summary>
-    public static string Moneda = "EUR";
-
     private static readonly List<string> idsPedidos = new List<string>();
     private static readonly Dictionary<string, Product> productos = new Dictionary<string, Product>();
 
@@ -48,15 +36,16 @@ namespace PRINOTRA
         idsPedidos.Add(productId);
     }
 
+    /// <summary>
+    /// El producto n-esimo pedido (desde 0, en el orden de AddProductId) cuesta "n,99" EUR:
+    /// "0,99", "1,99", "2,99"...
+    /// </summary>
     public static void FetchProducts()
     {
       for (int i = 0; i < idsPedidos.Count; i++)
       {
         string id = idsPedidos[i];
-        string precio;
-        if (!Precios.TryGetValue(id, out precio))
-          precio = i + ",99";
-        productos[id] = new Product { id = id, price = precio, currency_code = Moneda };
+        productos[id] = new Product { id = id, price = i + ",99", currency_code = "EUR" };
       }
       Ready = true;
     }
@@ -110,14 +99,12 @@ namespace PRINOTRA
     }
 
     /// <summary>
-    /// Solo para pruebas: vuelve la tienda a su estado inicial (sin productos, precios ni compra pendiente)
+    /// Solo para pruebas: vuelve la tienda a su estado inicial (sin productos ni compra pendiente)
     /// </summary>
     public static void Reiniciar()
     {
       idsPedidos.Clear();
       productos.Clear();
-      Precios.Clear();
-      Moneda = "EUR";
       Ready = false;
       CompraPendiente = null;
     }

@@ -10,7 +10,6 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;
-	public bool includeChildren = false;
 
 	void OnClick()
 	{
@@ -20,12 +19,7 @@ public class UIButtonMessage : MonoBehaviour
 		if (boton != null && boton.isDisabled) return;
 
 		GameObject destino = target != null ? target : gameObject;
-		if (includeChildren)
-		{
-			foreach (Transform t in destino.GetComponentsInChildren<Transform>())
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-		else destino.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		destino.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

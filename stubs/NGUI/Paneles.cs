@@ -90,11 +90,7 @@ public class UIDraggablePanel : MonoBehaviour
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow = false;
 
 	void Start() { Reposition(); }
@@ -112,9 +108,7 @@ public class UIGrid : MonoBehaviour
 		foreach (Transform t in NGUIMath.HijosActivosPorNombre(transform))
 		{
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * i, 0f, z)
-				: new Vector3(0f, -cellHeight * i, z);
+			t.localPosition = new Vector3(cellWidth * i, 0f, z);
 			i++;
 		}
 	}
@@ -122,11 +116,10 @@ public class UIGrid : MonoBehaviour
 
 /// <summary>
 /// Tabla: apila hacia abajo sus hijos activos, por orden de nombre; cada fila ocupa el alto de sus
-/// widgets mas padding.
+/// widgets mas 10 de separacion.
 /// </summary>
 public class UITable : MonoBehaviour
 {
-	public float padding = 10f;
 	public bool repositionNow = false;
 
 	void Start() { Reposition(); }
@@ -149,7 +142,7 @@ public class UITable : MonoBehaviour
 			// El borde superior de la fila queda en -y.
 			pos.y = -y - b.max.y * escala;
 			t.localPosition = pos;
-			y += b.size.y * escala + padding;
+			y += b.size.y * escala + 10f;
 		}
 	}
 }

@@ -12,7 +12,7 @@ public partial class ServidorJuego
     Registrar("registro", "ping", false, p => null);
     Registrar("registro", "getTicket", false, p =>
     {
-      // Solo el dispositivo que inicio sesion (setLogin, setDatos, setFacebook) y no la cerro tiene ticket
+      // Solo el dispositivo que inicio sesion (setLogin, setDatos) y no la cerro tiene ticket
       Sesion s = Sesiones.Values.FirstOrDefault(x => x.dispositivo == p.Campo("dispositivo") && p.Campo("dispositivo") != "");
       if (s == null)
         throw new FalloJuego("No hay ninguna sesión abierta en este dispositivo", 1, "Sin sesión");
@@ -29,19 +29,6 @@ public partial class ServidorJuego
     {
       Cuenta c = CrearCuenta("", "", true);
       c.usuario = "invitado" + c.idusuario;
-      return StatusLogin(AbrirSesion(c, p.Campo("dispositivo")));
-    });
-    Registrar("registro", "setFacebook", false, p =>
-    {
-      string usuario = "fb:" + p.Campo("user_fb");
-      if (p.Campo("user_fb") == "" || p.Campo("token_fb") == "")
-        throw new FalloJuego("Faltan los datos de Facebook", 1, "Facebook");
-      Cuenta c = Cuentas.FirstOrDefault(x => x.usuario == usuario);
-      if (c == null)
-      {
-        c = CrearCuenta(usuario, "", false);
-        c.email = p.Campo("fb_mail");
-      }
       return StatusLogin(AbrirSesion(c, p.Campo("dispositivo")));
     });
     Registrar("registro", "setLogout", true, p =>
@@ -62,7 +49,7 @@ public partial class ServidorJuego
       string idioma = Idioma(p.Cuenta != null ? p.Cuenta.idioma : p.Campo("idioma"));
       return new JObject
       {
-        ["config"] = configBase.DeepClone(),
+        ["config"] = ConfigEnviada(),
         ["diccionario"] = Mundo["diccionario"][idioma].DeepClone(),
         ["idioma"] = idioma,
         ["cuenta"] = DatosCuenta(p.Cuenta),

@@ -176,10 +176,13 @@ public partial class ServidorJuego
         throw new FalloJuego("compra_error_sinpedido", 20, "compra_error_titulo");
       if (Recibos.Contains(recibo))
         throw new FalloJuego("compra_error_recibo", 21, "compra_error_titulo");
-      string firma = Md5(p.Campo("dispositivo") + recibo + p.Cuenta.idusuario + j.idpersonaje + "SHARED_SECRET_PLACEHOLDER" + "1");
-      if (recibo == "" || p.Campo("estado") != "1" || !string.Equals(firma, p.Campo("firma"), StringComparison.OrdinalIgnoreCase))
-        throw new FalloJuego("compra_error_firma", 22, "compra_error_titulo");
       JObject paquete = Buscar(Mundo["paquetes"][j.pedido.creditos ? "creditos" : "escudos"], "id", j.pedido.idpaquete, "El paquete");
+      string firma = Md5(p.Campo("dispositivo") + recibo + p.Cuenta.idusuario + j.idpersonaje + "SHARED_SECRET_PLACEHOLDER" + "1");
+      string producto = null;
+      try { producto = (string)JObject.Parse(recibo)["productId"]; } catch (Exception) { }
+      if (recibo == "" || p.Campo("estado") != "1" || !string.Equals(firma, p.Campo("firma"), StringComparison.OrdinalIgnoreCase)
+        || producto != (string)paquete["product"])
+        throw new FalloJuego("compra_error_firma", 22, "compra_error_titulo");
       j.escudos += (int)paquete["escudos"];
       j.dinero += (int)paquete["dinero"];
       Recibos.Add(recibo);

@@ -47,7 +47,6 @@ public partial class ServidorJuego
   public IEnumerable<Personaje> Personajes { get { return Cuentas.Select(c => c.personaje); } }
 
   WebApplication app;
-  JObject configBase;
   int ultimoId = 1000;
   readonly Dictionary<string, Tarea> tareas = new Dictionary<string, Tarea>();
 
@@ -96,7 +95,6 @@ public partial class ServidorJuego
       s.app.StartAsync().GetAwaiter().GetResult();
       string direccion = s.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
       s.Url = direccion.TrimEnd('/') + "/";
-      s.PrepararConfig();
       s.SembrarCuenta();
     }
     return s;
@@ -121,14 +119,15 @@ public partial class ServidorJuego
 
   /// <summary>
   /// La configuracion que se envia: ruta del CDN cifrada con la clave global y las URL de cuenta con
-  /// la direccion de este servidor
+  /// la direccion de este servidor, hecha de los datos del mundo de cada momento
   /// </summary>
-  void PrepararConfig()
+  JObject ConfigEnviada()
   {
-    configBase = (JObject)Mundo["config"].DeepClone();
-    configBase["config_cdn_ruta"] = CryptoManager.Encrypt(Url + "cdn/", CryptoManager.GlobalKey);
+    JObject config = (JObject)Mundo["config"].DeepClone();
+    config["config_cdn_ruta"] = CryptoManager.Encrypt(Url + "cdn/", CryptoManager.GlobalKey);
     foreach (string clave in new[] { "URL_FTBACCOUNT", "URL_FTBACCOUNT_CREATE" })
-      configBase[clave] = ((string)configBase[clave]).Replace("{servidor}", Url);
+      config[clave] = ((string)config[clave]).Replace("{servidor}", Url);
+    return config;
   }
 
   /// <summary>La cuenta de ejemplo: "jugador" / "secreto", con su personaje ya creado y un torneo acabado por recoger</summary>

@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine (UnityEngine): what only renders or plays, kept as plain data —
-// textures (size and bytes; EncodeToPNG writes a real PNG), materials, meshes, renderers, cameras,
-// animation, audio clips — and the asset sources (AssetBundle, Resources, Caching), which hand out
-// blank placeholders of the asked type, as missing art is.
+// Sustituye al motor Unity (UnityEngine): lo que solo pinta o suena, guardado como datos —texturas
+// (tamaño y bytes; EncodeToPNG escribe un PNG real), materiales, mallas, renderers, cámaras,
+// animación, clips de audio— y las fuentes de recursos (AssetBundle, Resources, Caching), que dan
+// marcadores en blanco del tipo pedido, como el arte ausente.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,8 +23,7 @@ namespace UnityEngine
 		byte[] imagen;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; }
-		public TextureFormat format { get; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
 
 		/// <summary>Lee el tamaño de la cabecera PNG o JPEG y guarda los bytes; false si no es una imagen.</summary>
 		public bool LoadImage(byte[] data)
@@ -65,6 +64,10 @@ namespace UnityEngine
 			}
 			return false;
 		}
+
+		/// <summary>El motor no pinta: la pantalla leída deja la textura en blanco.</summary>
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void Apply() { }
 
 		/// <summary>Los bytes PNG cargados; si no, un PNG válido del tamaño de la textura, en blanco transparente.</summary>
 		public byte[] EncodeToPNG()
@@ -187,12 +190,10 @@ namespace UnityEngine
 		public Matrix4x4 transform { get; set; }
 	}
 
-	/// <summary>Proyección real (perspectiva u ortográfica) para pasar entre mundo y viewport.</summary>
+	/// <summary>Proyección en perspectiva real para pasar entre mundo y viewport.</summary>
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		/// <summary>El nombre de Unity 3 para fieldOfView.</summary>
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -211,7 +212,7 @@ namespace UnityEngine
 		/// <summary>Medio ancho y medio alto visibles a esa distancia.</summary>
 		Vector2 Medio(float z)
 		{
-			float alto = orthographic ? orthographicSize : Math.Max(Math.Abs(z), 1E-06f) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+			float alto = Math.Max(Math.Abs(z), 1E-06f) * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 			return new Vector2(alto * aspect, alto);
 		}
 	}

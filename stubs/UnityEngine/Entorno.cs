@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): the player's surroundings — Debug log, PlayerPrefs (in
-// memory), Input (keys the host presses, no touches), Screen, SystemInfo, the touch keyboard and the
-// Android Java bridge.
+// Sustituye al motor Unity (UnityEngine): el entorno del jugador —el registro Debug,
+// PlayerPrefs (en memoria), Input (teclas del anfitrión, sin toques), Screen, SystemInfo, el teclado
+// táctil y el puente Java de Android.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

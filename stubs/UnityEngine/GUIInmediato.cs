@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI (GUI, GUILayout and their
-// styles). Nothing is drawn headless; controls report no input and hand back what they were given.
+// Sustituye al motor Unity (UnityEngine): la GUI inmediata (GUI, GUILayout y sus estilos). Sin
+// pantalla no se pinta nada; los controles no reciben entrada y devuelven lo que se les dio.
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -7,14 +7,12 @@ namespace UnityEngine
 	public class GUIStyleState
 	{
 		public Color textColor;
-		public Texture2D background;
 	}
 
 	public class GUIStyle
 	{
 		public string name = "";
 		public TextAnchor alignment;
-		public int fontSize;
 		public GUIStyleState normal = new GUIStyleState();
 
 		public GUIStyle() { }
@@ -23,8 +21,7 @@ namespace UnityEngine
 			if (other == null) return;
 			name = other.name;
 			alignment = other.alignment;
-			fontSize = other.fontSize;
-			normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
+			normal = new GUIStyleState { textColor = other.normal.textColor };
 		}
 		/// <summary>Un estilo del skin por su nombre ("label", "button"...).</summary>
 		public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Mathf, Random, Vector2/3/4, Quaternion, Color, Rect,
-// Bounds, Matrix4x4 and LayerMask, with the engine's real maths.
+// Sustituye al motor Unity (UnityEngine): Mathf, Random, Vector2/3/4, Quaternion, Color, Rect,
+// Bounds, Matrix4x4 y LayerMask, con las cuentas reales del motor.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): the player loop that a host drives (Motor), simulated
-// Time, coroutines and their yield instructions, and scene loading (Application.LoadLevel*).
+// Sustituye al motor Unity (UnityEngine): el bucle que mueve un anfitrión (Motor), Time simulado,
+// las rutinas y sus instrucciones yield, y la carga de escenas (Application.LoadLevel*).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static float Delta = 1f / 30f;
 		/// <summary>Líneas de Debug.Log/LogWarning/LogError, en orden.</summary>
 		public static List<string> Registro = new List<string>();
-		public static event Action<string> AlRegistrar;
 		/// <summary>Teclas pulsadas durante el próximo fotograma (se vacía tras él).</summary>
 		public static HashSet<KeyCode> TeclasPulsadas = new HashSet<KeyCode>();
 		/// <summary>Direcciones pasadas a Application.OpenURL.</summary>
@@ -128,7 +127,6 @@ namespace UnityEngine
 		internal static void Escribir(string linea)
 		{
 			lock (Registro) Registro.Add(linea);
-			AlRegistrar?.Invoke(linea);
 		}
 
 		/// <summary>OnEnable/OnDisable cuando cambia si el componente cuenta como habilitado

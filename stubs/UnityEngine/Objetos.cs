@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform, Behaviour and
-// MonoBehaviour, with the engine's hierarchy, activation, component lifecycle, destruction, cloning
-// and messages found by reflection.
+// Sustituye al motor Unity (UnityEngine): Object, GameObject, Component, Transform, Behaviour y
+// MonoBehaviour, con la jerarquía, la activación, el ciclo de vida, la destrucción, la clonación y
+// los mensajes por reflexión del motor.
 using System;
 using System.Collections;
 using System.Collections.Generic;

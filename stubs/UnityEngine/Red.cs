@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): WWW (real HTTP through HttpClient, asynchronous) and
-// WWWForm (ordered fields and binary parts).
+// Sustituye al motor Unity (UnityEngine): WWW (HTTP real con HttpClient, asíncrono) y WWWForm
+// (campos en orden y partes binarias).
 using System;
 using System.Collections.Generic;
 using System.IO;
