@@ -147,6 +147,7 @@ public class GUICarrera : GUIEstadoBase
 		
 		// Reseteamos el estado de los retos
 		Retos.LimpiarDatos();
+		Torneos.LimpiarDatos();
 		
 		// Posicionamos la cámara
 		MapaMundi.transform.position = Vector3.zero;

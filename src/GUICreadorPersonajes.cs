@@ -360,7 +360,10 @@ public class GUICreadorPersonajes : GUIEstadoBase
 		_colorPeloSeleccionado = UnityEngine.Random.Range (0, TotalColoresPelo);
 		
 		if (_setsIniciales != null)
+		{
 			_conjuntoRopaSeleccionado = UnityEngine.Random.Range (0, _setsIniciales.listado.Length);
+			ActualizarRopaJugador ();
+		}
 			
 		ActualizarAspectoJugador ();
 	}

@@ -18,6 +18,11 @@ public class GUIFans : GUIEstadoBase
 
 	public UILabel lbTotalFans;
 
+	/// <summary>
+	/// Nombre del estado que debe mostrarse al cerrar los fans
+	/// </summary>
+	public string EstadoRetorno = "GUIOpciones";
+
 	private bool esperaPeticion;
 	private TabsFans SeccionActual;
 	private int fansPrev;
@@ -38,7 +43,7 @@ public class GUIFans : GUIEstadoBase
 
 	public void OnCerrar ()
 	{
-		StateManager.Instance.currentState = "GUIOpciones";
+		StateManager.Instance.currentState = EstadoRetorno;
 
 		AnimacionVentana.Toggle ();
 		AnimacionVentana.eventReceiver = null;

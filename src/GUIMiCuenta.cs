@@ -75,8 +75,8 @@ public class GUIMiCuenta : GUIEstadoBase
         this.lbMail.text = Config.ConfigActual.cuenta.emailregistrado;
         this.lbIdioma.text = I18N.ObtenerI18N().idiomaActual.ToString();
 
-        // Anonymous accounts are labelled "delete account" (leaving loses them) and registered
-        // accounts "close session"; OnLogout asks for confirmation only in the anonymous case.
+        // Anonymous accounts are labelled "delete account" and registered accounts "close
+        // session"; OnLogout asks for confirmation only in the anonymous case.
         this.lbCerrarSesion.text = I18N.GetString( Config.ConfigActual.cuenta.cuentaanonima? "settings_borrarcuenta": "settings_cerrarsesion" ).ToUpper();
     }
 
@@ -206,6 +206,7 @@ public class GUIMiCuenta : GUIEstadoBase
     {
         // The server message is shown whether the change succeeded or failed.
         ColaMensajes.EncolarMensajeBasico( error.mensaje );
+        ConfigurarComponentes();
     }
 
     /// <summary>

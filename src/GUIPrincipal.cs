@@ -71,6 +71,7 @@ public class GUIPrincipal : GUIEstadoBase
               this.enCarga = true;
               pnFullScreen.MostrarLoading(true);
               base.StartCoroutine(this.ProcesarMisiones());
+              DatosJugador.RecibirMisionesAcabadas();
               base.StartCoroutine(UtilidadesRedMail.GetListaMails(new ComunRed.CallbackGen<ListaMensajesMail>(this.ProcesarMensajes)));
        }
 

@@ -6,7 +6,7 @@ using System;
 
 /// <summary>
 /// Tournament list, one page per tournament. The page index passed to OnSeleccionarTorneo is also
-/// the index into _listaTorneos, so the grid order must match the array order.
+/// the index into _listaTorneos, so the list is sorted by name as the pages are.
 /// </summary>
 public class GUISeleccionarTorneo : GUIEstadoBase
 {
@@ -67,6 +67,7 @@ public class GUISeleccionarTorneo : GUIEstadoBase
     void GetListaTorneos(ErrorRedBase error, Torneos.Torneo[] status)
     {
         _listaTorneos = status;
+        Array.Sort(_listaTorneos, (a, b) => a.nombre.CompareTo(b.nombre));
 
         ConfigurarElementos();
         pnFullScreen.MostrarLoading(false);
@@ -201,11 +202,13 @@ public class GUISeleccionarTorneo : GUIEstadoBase
 
         if (error.isOK)
         {
-            // A claimed tournament is removed from the local list so it cannot be claimed twice.
+            // A claimed tournament is removed from the local list and its pages so it cannot be
+            // claimed twice.
             List<Torneos.Torneo> lTorneos = new List<Torneos.Torneo>(_listaTorneos);
             lTorneos.Remove(_torneoSeleccionado);
             _listaTorneos = lTorneos.ToArray();
             _torneoSeleccionado = null;
+            ConfigurarElementos();
 
             // Items that don't fit are stored so the inventory screen can offer buying slots or
             // managing space.

@@ -93,12 +93,12 @@ public class ResumenHabilidades : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Applies bonuses on the object passed in, not a copy, so the caller's skills object is
-	/// changed.
+	/// Applies bonuses on a copy, so the caller's skills object is not changed.
 	/// </summary>
 	public void Actualizar(Jugador_Habilidades habilidadesIncrementadas, Equipo equipacion)
 	{
 		Debug.Log("Calculando habilidades incrementadas ...");
+		habilidadesIncrementadas = new Jugador_Habilidades(habilidadesIncrementadas);
 		if (equipacion != null)
 		{
 			equipacion.AplicarIncrementos(ref habilidadesIncrementadas);

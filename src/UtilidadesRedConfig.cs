@@ -24,10 +24,7 @@ public class UtilidadesRedConfig
   /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
   public static IEnumerator GetConfig(msp.CallbackGen<Config.ConfigStatus> callback)
   {
-    WWWForm form = msp.GenerarPeticionBase();
-    form.AddField("seccion", "config");
-    form.AddField("task", "getConfig");
-    return msp.GetDatos(form, msp.GetJSONCallback<Config.ConfigStatus>(callback));
+    return msp.GetDatos("config", "getConfig", msp.GetJSONCallback<Config.ConfigStatus>(callback));
   }
 
   /// <summary>
@@ -36,23 +33,33 @@ public class UtilidadesRedConfig
   /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
   public static IEnumerator GetListadoPaises(msp.CallbackGen<Pais[]> callback)
   {
-    WWWForm form = msp.GenerarPeticionBase();
-    form.AddField("seccion", "config");
-    form.AddField("task", "getPaises");
-    return msp.GetDatos(form, msp.GetJSONCallback<Pais[]>(callback));
+    return msp.GetDatos("config", "getPaises", msp.GetJSONCallback<Pais[]>(callback));
   }
 
   /// <summary>
-  /// Caso de uso que cambia el idioma del usuario en el servidor
+  /// Caso de uso que cambia el idioma del usuario en el servidor y, si lo acepta, vuelve a pedir la
+  /// configuracion para aplicar su diccionario y refrescar las etiquetas antes de llamar al callback
   /// </summary>
   /// <param name="idioma">Locale del nuevo idioma, p.ej. "es"</param>
-  /// <param name="callback">Funcion a la que se llamará cuando los datos esten disponibles</param>
+  /// <param name="callback">Funcion a la que se llamará cuando el idioma este cambiado</param>
   public static IEnumerator CambiarIdioma(string idioma, msp.CallbackGen<string> callback)
   {
     WWWForm form = msp.GenerarPeticionBase();
     form.AddField("seccion", "config");
     form.AddField("task", "setIdioma");
     form.AddField("idioma", idioma);
-    return msp.GetDatos(form, msp.GetJSONCallback<string>(callback));
+    ErrorRedBase error = null;
+    string respuesta = null;
+    yield return msp.GetDatos(form, msp.GetJSONCallback<string>((e, datos) => { error = e; respuesta = datos; }));
+
+    Config.ConfigStatus status = null;
+    if (error.isOK)
+      yield return GetConfig((e, datos) => status = e.isOK ? datos : null);
+    if (status != null && status.diccionario != null)
+    {
+      I18N.ObtenerI18N().Init(status.diccionario, status.config.idiomas, status.idioma);
+      UII18N.LocalizeAll();
+    }
+    callback(error, respuesta);
   }
 }

@@ -44,20 +44,6 @@ public static partial class EscenasPrueba
   /// </summary>
   public static Character Avatar(GameObject padre, string prefijo)
   {
-    // Un proceso de Unity empieza sin la cache estatica de modelos: la de una prueba anterior ya
-    // esta destruida
-    var cache = (Dictionary<string, GameObject>)typeof(Character)
-      .GetField("_characterCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-    if (cache != null)
-    {
-      foreach (string clave in new List<string>(cache.Keys))
-      {
-        if (cache[clave] == null)
-        {
-          cache.Remove(clave);
-        }
-      }
-    }
     GameObject modelo = Escenas.Hijo("jusuariocorrecto");
     Animation animacion = modelo.AddComponent<Animation>();
     foreach (string clip in new[] { "home", "pose" })
@@ -111,25 +97,40 @@ public static partial class EscenasPrueba
   {
     jugador.layer = CapaMundo;
     camara.gameObject.layer = CapaMundo;
-    ControlesJugador controles = jugador.AddComponent<ControlesJugador>();
-    controles.CamaraJugador = camara;
-    controles.ListadoAnclas = new List<AnclaCamaraJugador>();
-    foreach (EPosicionesCamaraJugador parte in Enum.GetValues(typeof(EPosicionesCamaraJugador)))
-    {
-      controles.ListadoAnclas.Add(new AnclaCamaraJugador { ParteAnclada = parte, Ancla = Escenas.Hijo("Ancla" + parte, jugador).transform });
-    }
+    ControlesJugador controles = Controles(jugador, camara);
     Avatar(jugador, prefijo);
     return controles;
   }
 
-  /// <summary>Rellena los campos UITweener vacios (NGUI los tiene abstractos) con un TweenScale hijo</summary>
-  static void Tweens(object obj, GameObject go)
+  /// <summary>
+  /// ControlesJugador en el objeto, con su camara y un ancla de camara por parte (hijas de anclas, o
+  /// del propio objeto)
+  /// </summary>
+  public static ControlesJugador Controles(GameObject go, Camera camara, GameObject anclas = null)
+  {
+    ControlesJugador controles = go.AddComponent<ControlesJugador>();
+    controles.CamaraJugador = camara;
+    controles.ListadoAnclas = new List<AnclaCamaraJugador>();
+    foreach (EPosicionesCamaraJugador parte in Enum.GetValues(typeof(EPosicionesCamaraJugador)))
+    {
+      controles.ListadoAnclas.Add(new AnclaCamaraJugador { ParteAnclada = parte, Ancla = Escenas.Hijo("Ancla" + parte, anclas ?? go).transform });
+    }
+    return controles;
+  }
+
+  /// <summary>
+  /// Rellena los campos UITweener vacios (NGUI los tiene abstractos) con un TweenScale parado en un
+  /// hijo propio
+  /// </summary>
+  public static void Tweens(object obj, GameObject go)
   {
     foreach (FieldInfo campo in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
     {
       if (campo.FieldType == typeof(UITweener) && (UITweener)campo.GetValue(obj) == null)
       {
-        campo.SetValue(obj, Escenas.Crear<TweenScale>(campo.Name, go));
+        TweenScale tw = Escenas.Crear<TweenScale>(campo.Name, go);
+        tw.enabled = false;
+        campo.SetValue(obj, tw);
       }
     }
   }
@@ -264,6 +265,7 @@ public static partial class EscenasPrueba
   static void Fans(GUIFans f)
   {
     Tweens(f, f.gameObject);
+    f.EstadoRetorno = f.transform.parent.GetComponentsInChildren<GUIEstadoBase>(true)[0].name;
     f.MisFans.Controlador = f.MasFans.Controlador = f;
     f.Premios.Controlador = f;
     f.MisFans.PrefabFans = PrefabCasa<FanController>("Fan");

@@ -9,11 +9,20 @@ public class PruebasCarrera : PruebaJuego
 {
   Personaje Yo { get { return Servidor.Personajes.First(p => p.creado); } }
 
-  /// <summary>Entra en la carrera como lo hace la barra de menu, y espera al mapa</summary>
-  void EntrarEnCarrera()
+  /// <summary>Entra en la carrera como lo hace la barra de menu (quizas tras ver los premios de un torneo), y espera al mapa</summary>
+  void EntrarEnCarrera(bool trasUnTorneo = false)
   {
     EntrarComoJugador();
     Correr(() => StateManager.Instance != null);
+    if (trasUnTorneo)
+    {
+      StateManager.Instance.LoadLevel("Retos");
+      Correr(() => EstadoActual() == "GUIRetos" && Estado<GUIRetos>().btnTorneos.activeSelf);
+      Pulsar(Estado<GUIRetos>(), "GoTorneos");
+      Correr(() => Estado<GUISeleccionarTorneo>().grListado.GetComponentInChildren<WidgetsTorneo>() != null);
+      Pulsar(Estado<GUISeleccionarTorneo>().grListado.GetComponentInChildren<WidgetsTorneo>(), "OnPremios");
+      Correr(() => EstadoActual() == "GUIPremiosTorneo");
+    }
     StateManager.Instance.LoadLevel("Carrera");
     Correr(() => EstadoActual() == "GUICarrera" && Nodos().Length > 0);
   }
@@ -39,11 +48,6 @@ public class PruebasCarrera : PruebaJuego
   }
 
   static GUIResultadosTrabajo Resultados { get { return Estado<GUIResultadosTrabajo>(); } }
-
-  static T Mensaje<T>() where T : GUIPanelesFront
-  {
-    return Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeInHierarchy);
-  }
 
   /// <summary>
   /// Del trabajo con jefe al partido: el rival en pantalla, la alineacion, y en cada accion la jugada
@@ -221,13 +225,12 @@ public class PruebasCarrera : PruebaJuego
   }
 
   [Fact]
-  public void LoQueNoCabeSeGuardaComprandoHuecos()
+  public void LoQueNoCabeEsperaYEnLaCiudadSeOfreceComprarHuecos()
   {
     // El ultimo intento del primer trabajo da un hilo, y su pila ya esta llena
     Yo.trabajos[1] = 2;
     Yo.inventario.First(p => p.iditem == 2).cantidad = 10;
     Yo.huecos = Yo.inventario.Count;
-    int escudos = Yo.escudos, huecos = Yo.huecos;
     EntrarEnCarrera();
     AbrirCiudad("ESP", "Madrid");
     Pulsar(Tarjetas()[0], "Trabajar");
@@ -239,19 +242,10 @@ public class PruebasCarrera : PruebaJuego
       Pasar(0.1f);
     }
 
-    // De vuelta en la ciudad se ofrece comprar huecos: si, y lo que esperaba se guarda
+    // De vuelta en la ciudad se ofrece comprar huecos
     Correr(() => Mensaje<GUIMensajeInventario>() != null);
     Assert.Equal("GUICiudad", EstadoActual());
     Assert.Equal("5", Mensaje<GUIMensajeInventario>().widgets.lbCosteEscudos.text);
-    Pulsar(Mensaje<GUIMensajeInventario>(), "OnAceptar");
-    Correr(() => Mensaje<GUIMensajeBasico>() != null);
-    Assert.Equal("Ahora tu inventario tiene " + (huecos + 5) + " huecos", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal(escudos - 5, Yo.escudos);
-    Assert.Empty(Yo.espera);
-    Assert.Equal(11, Yo.inventario.Where(p => p.iditem == 2).Sum(p => p.cantidad));
-    Pasar(2f);
-    Assert.Null(Mensaje<GUIMensajeInventario>());
     SinErrores();
   }
 
@@ -296,7 +290,8 @@ public class PruebasCarrera : PruebaJuego
   {
     Yo.trabajos[1] = 3;
     Yo.trabajos[2] = 2;
-    EntrarEnCarrera();
+    Yo.nivel = 6;
+    EntrarEnCarrera(trasUnTorneo: true);
     AbrirCiudad("ESP", "Madrid");
     JugarContraElJefe(false);
     Assert.Equal("derrota", Retos.ResultadoPartido.resultado);

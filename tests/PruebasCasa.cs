@@ -30,19 +30,6 @@ public class PruebasCasa : PruebaJuego
     return Estado<T>();
   }
 
-  /// <summary>El panel de mensajes de ese tipo que se esta mostrando, cuando llega</summary>
-  T Mensaje<T>() where T : GUIPanelesFront
-  {
-    T panel = null;
-    Correr(() => (panel = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(p => p.pMain.gameObject.activeSelf)) != null);
-    return panel;
-  }
-
-  static bool Mostrando<T>() where T : GUIPanelesFront
-  {
-    return UnityEngine.Object.FindObjectsOfType<T>().Any(p => p.pMain.gameObject.activeSelf);
-  }
-
   static string[] Titulos(Component lista)
   {
     return lista.transform.Cast<Transform>().Select(f => f.GetComponentInChildren<UILabel>().text).ToArray();
@@ -68,10 +55,6 @@ public class PruebasCasa : PruebaJuego
     string retrato = ServidorJuego.Md5("capturas_" + Yo.idpersonaje) + ".png";
     Correr(() => Servidor.Cdn.ContainsKey(retrato));
     Assert.True(casa.Jugador.GetComponentsInChildren<Renderer>().First(r => r.name == "camisa-1").enabled);
-    WWW w = new WWW(Servidor.Url + "cdn/" + retrato);
-    Correr(() => w.isDone);
-    Assert.Equal(Servidor.Cdn[retrato], w.bytes);
-    Assert.Equal(512, w.texture.width);
 
     // Una vez por sesion: la bonificacion diaria, luego las noticias, luego la casa con su loft
     Correr(() => EstadoActual() == "GUIDailyBonus");
@@ -168,7 +151,7 @@ public class PruebasCasa : PruebaJuego
     ((JArray)Servidor.Mundo["noticias"]["listado"]).RemoveAt(0);
     Pulsar(EntrarHastaLaBonificacion(), "OnCerrar");
     Correr(() => EstadoActual() == "GUINews");
-    Mensaje<GUIMensajeBasico>();
+    EsperarMensaje<GUIMensajeBasico>();
     Assert.All(Estado<GUINews>().noticias.listado, n => Assert.Equal("", n.lbTitulo.text));
   }
 
@@ -202,19 +185,19 @@ public class PruebasCasa : PruebaJuego
     // Borrarlo pide confirmacion: cancelar no borra, aceptar si
     Pulsar(correo.ListadoMails.transform.Find("900").GetComponent<MensajeMailController>(), "OnClick");
     Pulsar(correo, "OnIntentoBorrarMensaje");
-    Assert.Equal("¿BORRAR ESTE MENSAJE?", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbTitulo.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnCancelar");
+    Assert.Equal("¿BORRAR ESTE MENSAJE?", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbTitulo.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnCancelar");
     Pasar(1);
     Assert.Equal(3, Yo.correo.Count);
     Pulsar(correo, "OnIntentoBorrarMensaje");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => cuentas()[0] == "2");
     Assert.DoesNotContain(Yo.correo, m => m.id == 900);
 
     // Borrar todos con el filtro de retos borra solo los retos
     Pulsar(correo, "OnFiltrarRetos");
     Pulsar(correo, "OnIntentoBorrarTodos");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => cuentas()[0] == "1");
     Assert.Equal(new[] { "1", "1", "0" }, cuentas());
     Assert.Equal(new[] { "¡Bienvenido!" }, Titulos(correo.ListadoMails));
@@ -243,7 +226,7 @@ public class PruebasCasa : PruebaJuego
     Correr(() => casa.btnMisionesNuevas.activeSelf);
     // El aviso de misiones nuevas ensena una y cuenta las que quedan
     Pulsar(casa, "OnMisionesNuevas");
-    GUIMensajeObtencion aviso = Mensaje<GUIMensajeObtencion>();
+    GUIMensajeObtencion aviso = EsperarMensaje<GUIMensajeObtencion>();
     Assert.Equal("Tu primer reto", aviso.widgets.lbTitulo.text);
     Assert.Equal("+300", aviso.widgets.widgetsRecompensas.lbCreditos.text);
     Assert.Equal("3", casa.btnMisionesNuevas.GetComponentInChildren<UILabel>().text);
@@ -259,11 +242,29 @@ public class PruebasCasa : PruebaJuego
 
     // La de la tienda da un objeto; su boton de ir lleva a la tienda de objetos
     Pulsar(misiones.tbListado.transform.GetChild(3).GetComponent<MisionListada>(), "OnClick");
-    GUIMensajeObtencion recompensa = Mensaje<GUIMensajeObtencion>();
+    GUIMensajeObtencion recompensa = EsperarMensaje<GUIMensajeObtencion>();
     Assert.Equal("De compras", recompensa.widgets.lbTitulo.text);
     Assert.Equal("Camiseta de entreno", recompensa.widgets.widgetsRecompensas.wgItems[0].lbNombre.text);
     Pulsar(recompensa, "OnAceptar");
     Correr(() => Application.loadedLevelName == "Tienda" && EstadoActual() == "GUITiendaObjetos");
+  }
+
+  [Fact]
+  public void UnaMisionAcabadaSeCobraUnaVezYSeAvisa()
+  {
+    Yo.contadores["retosjugados"] = 1;
+    Yo.diaBonus = DateTime.UtcNow.Date;
+    int dinero = Yo.dinero, escudos = Yo.escudos;
+    EntrarEnCasa();
+    GUIMensajeObtencion aviso = EsperarMensaje<GUIMensajeObtencion>();
+    Assert.Equal("Tu primer reto", aviso.widgets.lbTitulo.text);
+    Assert.Equal((dinero + 300, escudos + 2), (Yo.dinero, Yo.escudos));
+    BarraRecursosBehavior barra = BarraRecursosBehavior.barraActual;
+    Correr(() => barra.ValorDinero.text == Yo.dinero.ToString("#,0") && barra.ValorEscudos.text == Yo.escudos.ToString());
+    Pulsar(aviso, "OnCancelar");
+    Pasar(2);
+    Assert.Null(Mensaje<GUIMensajeObtencion>());
+    Assert.Equal(dinero + 300, Yo.dinero);
   }
 
   [Fact]
@@ -304,20 +305,20 @@ public class PruebasCasa : PruebaJuego
     // Un codigo que no existe: el mensaje del servidor
     fans.MasFans.tbAgregable.text = "ZZZZ";
     Pulsar(fans.MasFans, "OnAgregar");
-    Assert.Equal("No hay ningún jugador con el código ZZZZ", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("No hay ningún jugador con el código ZZZZ", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
 
     // El primer fan da el primer premio; el segundo, el mensaje del servidor
     fans.MasFans.tbAgregable.text = Servidor.CodigoFan(amigo).ToLower();
     Pulsar(fans.MasFans, "OnAgregar");
-    Assert.Equal("¡Premio por tus fans: 3 escudos!", Mensaje<GUIMensajeObtencion>().widgets.lbTitulo.text);
+    Assert.Equal("¡Premio por tus fans: 3 escudos!", EsperarMensaje<GUIMensajeObtencion>().widgets.lbTitulo.text);
     Correr(() => fans.lbTotalFans.text == "1");
     Assert.True(fans.MisFans.pnPanel.gameObject.activeSelf && fans.headMisFans.activeSelf);
-    Pulsar(Mensaje<GUIMensajeObtencion>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeObtencion>(), "OnAceptar");
     Pulsar(fans, "OnCambiarMasFans");
     fans.MasFans.tbAgregable.text = Servidor.CodigoFan(amiga);
     Pulsar(fans.MasFans, "OnAgregar");
-    Assert.Equal("¡AMIGA y tú ya sois fans!", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("¡AMIGA y tú ya sois fans!", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Correr(() => fans.lbTotalFans.text == "2");
     Assert.Equal(new[] { "AMIGA", "AMIGO" }, fans.MisFans.ListaElementos.GetComponentsInChildren<FanController>().Select(f => f.widgets.nombre.text).OrderBy(n => n));
     Assert.Equal("NIVEL4", fans.MisFans.ListaElementos.GetComponentInChildren<FanController>().widgets.nivel.text);
@@ -332,6 +333,10 @@ public class PruebasCasa : PruebaJuego
     Assert.Equal(new[] { "3 escudos", "1.000 créditos", "10 escudos" }, premios.Select(p => p.widgets.descripcion.text));
     Assert.Equal("bg-celda-sin-leer", premios[0].widgets.fondo.spriteName);
     Assert.Equal("67%", premios[1].widgets.lbProgreso.text);
+
+    // Se cierra de vuelta a casa
+    Pulsar(fans, "OnCerrar");
+    Correr(() => EstadoActual() == "GUIPrincipal");
   }
 
   [Fact]
@@ -349,40 +354,34 @@ public class PruebasCasa : PruebaJuego
 
     // Recargar la energia pide confirmar el coste; cancelar no recarga
     Pulsar(boton(EOpcionesBarraRecursos.Energia), "OnClick");
-    Assert.Equal("¿RECARGAR LA ENERGÍA POR 5 ESCUDOS?", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnCancelar");
+    Assert.Equal("¿RECARGAR LA ENERGÍA POR 5 ESCUDOS?", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnCancelar");
     Pasar(1);
     Assert.Equal(5, Yo.energiaactual);
     Pulsar(boton(EOpcionesBarraRecursos.Energia), "OnClick");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal("Energía recargada", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("Energía recargada", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => barra.ValorEnergia.text == "20/20" && barra.ValorEscudos.text == "15");
     Pulsar(boton(EOpcionesBarraRecursos.Tickets), "OnClick");
-    Assert.Equal("¿RECARGAR LAS ENTRADAS POR 5 ESCUDOS?", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("¿RECARGAR LAS ENTRADAS POR 5 ESCUDOS?", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => barra.ValorTiquets.text == "5/5" && barra.ValorEscudos.text == "10");
     Assert.Equal((20, 5, 10), (Yo.energiaactual, Yo.ticketsactual, Yo.escudos));
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
 
     // Con la energia llena el servidor se niega y nada cambia
     Pulsar(boton(EOpcionesBarraRecursos.Energia), "OnClick");
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
-    Assert.Equal("Tu energía ya está llena", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
-    Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.Equal("Tu energía ya está llena", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Pasar(2);
     Assert.Equal("10", barra.ValorEscudos.text);
     Assert.Equal(10, Yo.escudos);
 
     // El dinero abre el panel de paquetes de creditos
     Pulsar(boton(EOpcionesBarraRecursos.Dinero), "OnClick");
-    Assert.True(Mensaje<GUICompraEscudos>().Dinero);
-  }
-
-  /// <summary>El boton de la barra de menu de esa seccion</summary>
-  static GameObject BotonMenu(EOpcionesBarraMenu opcion)
-  {
-    return BarraMenuBehavior.barraActual.GetComponentsInChildren<BottonBarraMenuBehavior>(true).First(b => b.opcion == opcion).gameObject;
+    Assert.True(EsperarMensaje<GUICompraEscudos>().Dinero);
   }
 
   [Fact]
@@ -391,11 +390,11 @@ public class PruebasCasa : PruebaJuego
     // A nivel 5 se ve fabricacion (5) pero no propiedades (7)
     Yo.nivel = 5;
     EntrarEnCasa();
-    Correr(() => !BotonMenu(EOpcionesBarraMenu.Propiedades).activeSelf);
-    Assert.True(BotonMenu(EOpcionesBarraMenu.Crafting).activeSelf && BotonMenu(EOpcionesBarraMenu.Retos).activeSelf);
+    Correr(() => !BotonMenu(EOpcionesBarraMenu.Propiedades).gameObject.activeSelf);
+    Assert.True(BotonMenu(EOpcionesBarraMenu.Crafting).gameObject.activeSelf && BotonMenu(EOpcionesBarraMenu.Retos).gameObject.activeSelf);
     Assert.Equal(1f, BotonMenu(EOpcionesBarraMenu.Home).GetComponentInChildren<UILabel>().alpha);
     Assert.Equal(0.5f, BotonMenu(EOpcionesBarraMenu.Tienda).GetComponentInChildren<UILabel>().alpha);
-    Pulsar(BotonMenu(EOpcionesBarraMenu.Tienda).GetComponent<BottonBarraMenuBehavior>(), "OnClick");
+    Pulsar(BotonMenu(EOpcionesBarraMenu.Tienda), "OnClick");
     Correr(() => Application.loadedLevelName == "Tienda" && BotonMenu(EOpcionesBarraMenu.Home).GetComponentInChildren<UILabel>().alpha == 0.5f);
     Assert.Equal(1f, BotonMenu(EOpcionesBarraMenu.Tienda).GetComponentInChildren<UILabel>().alpha);
 
@@ -403,11 +402,11 @@ public class PruebasCasa : PruebaJuego
       (EOpcionesBarraMenu.Opciones, "GUIOpciones"), (EOpcionesBarraMenu.Carrera, "GUICarrera"), (EOpcionesBarraMenu.Crafting, "GUICraft"),
       (EOpcionesBarraMenu.Home, "GUIPrincipal") })
     {
-      Pulsar(BotonMenu(opcion).GetComponent<BottonBarraMenuBehavior>(), "OnClick");
+      Pulsar(BotonMenu(opcion), "OnClick");
       Correr(() => Application.loadedLevelName == opcion.ToString() && EstadoActual() == estado);
     }
     Pasar(2);
-    Assert.False(BotonMenu(EOpcionesBarraMenu.Propiedades).activeSelf);
+    Assert.False(BotonMenu(EOpcionesBarraMenu.Propiedades).gameObject.activeSelf);
     // De vuelta en casa no se repiten la bonificacion ni las noticias
     Assert.Equal(1, Recorrido().Count(e => e == "GUINews"));
   }

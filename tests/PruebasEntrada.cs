@@ -75,7 +75,7 @@ public class PruebasEntrada : PruebaJuego
     GUILoginFTB login = AlLogin();
     Pulsar(login, "OnCrearCuenta");
     Correr(() => EstadoActual() == "GUILoginSelect");
-    Assert.Equal(Servidor.Url + "cuenta/crear?identidficador=ftb-bealegend", Assert.Single(Motor.UrlsAbiertas));
+    Assert.Equal(Servidor.Url + "cuenta/crear?identidficador=juego-futbol", Assert.Single(Motor.UrlsAbiertas));
 
     Pulsar(Estado<GUILoginSelect>(), "OnFTBLogin");
     Correr(() => EstadoActual() == "GUILoginFTB");
@@ -204,6 +204,13 @@ public class PruebasEntrada : PruebaJuego
       Assert.InRange(creador.RopaSeleccionada, 0, 2);
       Assert.True(Pieza(avatar, "cabeza-" + (creador.CabezaSeleccionada + 1)).enabled);
     }
+    // El avatar se viste con el conjunto elegido al azar
+    do
+    {
+      Correr(() => !creador.SpinnerCargando.activeSelf);
+      Pulsar(creador, "OnRandom");
+    } while (creador.RopaSeleccionada == 0);
+    Correr(() => !creador.SpinnerCargando.activeSelf && avatar.GetConfigString().Contains("camisa-1_" + (101 + 10 * creador.RopaSeleccionada) + ".png"));
     int ropa = creador.RopaSeleccionada, cabeza = creador.CabezaSeleccionada;
 
     Pulsar(creador, "OnAtras");

@@ -37,14 +37,14 @@ public class PruebasOpciones : PruebaJuego
 
     // La privacidad es una pagina: se pregunta antes de abrirla, y cancelar no abre nada
     Pulsar(opciones, "OnPolitica");
-    GUIMensajeBasico confirmacion = EsperarMensaje();
+    GUIMensajeBasico confirmacion = EsperarMensaje<GUIMensajeBasico>();
     Assert.Equal("PRIVACIDAD", confirmacion.widgetsMensajes.lbTitulo.text);
     Assert.True(confirmacion.widgetsMensajes.btnCancelar.gameObject.activeSelf);
     Pulsar(confirmacion, "OnCancelar");
     Assert.Empty(Motor.UrlsAbiertas);
     Assert.True(opciones.Principal.activeInHierarchy);
     Pulsar(opciones, "OnPolitica");
-    Pulsar(EsperarMensaje(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Assert.Equal(new[] { (string)Servidor.Mundo["textos"]["privacidad"]["url"] }, Motor.UrlsAbiertas);
 
     Pulsar(opciones, "OnCerrar");
@@ -112,7 +112,7 @@ public class PruebasOpciones : PruebaJuego
     Assert.Equal("BORRAR CUENTA", cuenta.lbCerrarSesion.text);
 
     Pulsar(cuenta, "OnLogout");
-    GUIMensajeBasico confirmacion = EsperarMensaje();
+    GUIMensajeBasico confirmacion = EsperarMensaje<GUIMensajeBasico>();
     Assert.Equal((string)Servidor.Mundo["config"]["mensajes"]["settings_borrarcuenta"]["mensaje"], confirmacion.widgetsMensajes.lbMensaje.text);
     Pulsar(confirmacion, "OnCancelar");
     Pasar(1f);
@@ -120,7 +120,7 @@ public class PruebasOpciones : PruebaJuego
     Assert.Single(Servidor.Sesiones);
 
     Pulsar(cuenta, "OnLogout");
-    Pulsar(EsperarMensaje(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
     Correr(() => EstadoActual() == "GUILoginSelect");
     Assert.Empty(Servidor.Sesiones);
   }
@@ -131,6 +131,9 @@ public class PruebasOpciones : PruebaJuego
     EntrarEnOpciones();
     GUIMiCuenta cuenta = AbrirMiCuenta();
     Cuenta enServidor = Servidor.Cuentas.First(c => c.usuario == "jugador");
+    UILabel texto = Escenas.Crear<UILabel>("Texto", cuenta.PanelGUI);
+    texto.gameObject.AddComponent<UII18N>().key = "nivel";
+    Correr(() => texto.text == "Nivel");
 
     // El selector lista los idiomas y marca el actual
     Pulsar(cuenta, "OnAbrirSelectorIdiomas");
@@ -142,13 +145,15 @@ public class PruebasOpciones : PruebaJuego
     Assert.NotEqual(selector.colorActivo, opciones[1].color);
     opciones[1].transform.parent.gameObject.SendMessage("OnClick");
     Assert.False(selector.pMain.gameObject.activeSelf);
-    Assert.Equal("Language changed to English", EsperarMensaje().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("Language changed to English", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Assert.Equal("en", enServidor.idioma);
+    // El juego pasa al ingles sin reabrirse
+    Assert.Equal(("Level", "English"), (texto.text, cuenta.lbIdioma.text));
     Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
 
     // Los botones de cada idioma
     Pulsar(cuenta, "OnCambiarIdiomaEspa");
-    Assert.Equal("Idioma cambiado a Español", EsperarMensaje().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("Idioma cambiado a Español", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Assert.Equal("es", enServidor.idioma);
     Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Pulsar(cuenta, "OnCambiarIdiomaIngles");
@@ -184,7 +189,7 @@ public class PruebasOpciones : PruebaJuego
     soporte.inEmail.text = "jugador@example.org";
     soporte.inAsunto.text = "Compra";
     Pulsar(soporte, "OnAceptar");
-    Assert.Equal("Escribe tu correo y tu consulta", EsperarMensaje().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("Escribe tu correo y tu consulta", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Assert.Empty(Servidor.Soporte);
     Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Pasar(0.5f);
@@ -232,13 +237,6 @@ public class PruebasOpciones : PruebaJuego
     Pulsar(Estado<GUIOpciones>(), "OnMiCuenta");
     Correr(() => EstadoActual() == "GUIMiCuenta");
     return Estado<GUIMiCuenta>();
-  }
-
-  /// <summary>El panel de mensajes basicos y de confirmacion, si esta a la vista</summary>
-  GUIMensajeBasico EsperarMensaje()
-  {
-    Correr(() => Mensaje<GUIMensajeBasico>() != null);
-    return Mensaje<GUIMensajeBasico>();
   }
 
   static Transform[] Filas(UITable tabla)

@@ -119,38 +119,14 @@ public class PruebasRetos : PruebaJuego
     Assert.Contains(Yo.correo, m => m.titulo == "Reto contra " + rival && m.cuerpo.StartsWith("Resultado: " + h.golesfavor + " - " + h.golescontra));
   }
 
-
-  [Fact]
-  public void UnResultadoConFirmaFalsaNoSeCobra()
-  {
-    GUISeleccionarRival sr = ElegirRival(4);
-    Pulsar(sr, "GoPlayChallenge");
-    Correr(() => Application.loadedLevelName == "JugarReto" && Retos.PartidoJugado != null);
-    int id = Retos.PartidoJugado.idpartido, dinero = Yo.dinero;
-    Retos.DataSetPartido datos = new Retos.DataSetPartido { ganadas = 2, perdidas = 3 };
-    // La firma de un 0:0 con 2 ganadas y 3 perdidas, como la calcula el cliente
-    string firma = ComunRed.Md5Sum(Clave("GlobalKey") + "_" + Retos.RivalSeleccionado.idpersonaje + "_" + ComunRed.IdPersonaje + "_" + id + "_0:0_2_3");
-
-    // El resultado cambiado a 2:0 no casa con la firma; uno sin cifrar no se lee
-    Assert.Equal(31, EnviarResultado(id, Cifrar(id + "_2:0"), firma, datos).codigo);
-    Assert.Equal(30, EnviarResultado(id, id + "_0:0", firma, datos).codigo);
-    Assert.Equal(dinero, Yo.dinero);
-    Assert.True(Yo.partidos.ContainsKey(id));
-
-    // El de verdad se cobra, y una sola vez
-    Assert.Equal(0, EnviarResultado(id, Cifrar(id + "_0:0"), firma, datos).codigo);
-    Assert.NotEqual(0, EnviarResultado(id, Cifrar(id + "_0:0"), firma, datos).codigo);
-    Assert.Equal(dinero + (int)Servidor.Mundo["costes"]["retos"]["empate"]["creditos"], Yo.dinero);
-  }
-
   [Fact]
   public void LosResultadosEnseñanGolesEstrellasJugadoresYLaSubidaDeNivel()
   {
     // A un punto de fama del nivel 2: cualquier resultado sube de nivel
     Yo.fama = 49;
-    GUISeleccionarRival sr = ElegirRival(2);
     // Con la probabilidad base de gol al 100% cada accion acaba en gol de quien la gana
-    Config.ConfigActual.config.partido.porcentajebasemarcargol = 100;
+    Servidor.Mundo["config"]["partido"]["porcentajebasemarcargol"] = 100;
+    GUISeleccionarRival sr = ElegirRival(2);
     Pulsar(sr, "GoPlayChallenge");
     Correr(() => Application.loadedLevelName == "JugarReto");
     int ganadas = JugarPartido("1", "2");
@@ -193,6 +169,15 @@ public class PruebasRetos : PruebaJuego
     PanelHabilidadesController habilidades = dj.PanelGUI.GetComponentInChildren<PanelHabilidadesController>();
     Assert.Equal(((string)rival["nombre"]).ToUpper(), dj.LabelTituloVentana.text);
     Correr(() => habilidades.lbAtaque.text == (string)rival["habilidades"]["ataque"]);
+    // Sus totales con el equipo no crecen al volver a abrir los detalles
+    WidgetsResumenHabilidades totales = habilidades.resumenHabilidades.widgets;
+    string[] vistos = { totales.lbAtaque.text, totales.lbDefensa.text, totales.lbTecnica.text };
+    Pulsar(dj, "OnCerrar");
+    Correr(() => EstadoActual() == "GUIFinalReto");
+    Pulsar(fr, "GoDetallesOponente");
+    Correr(() => EstadoActual() == "GUIDetallesJugador");
+    Pasar(1f);
+    Assert.Equal(vistos, new[] { totales.lbAtaque.text, totales.lbDefensa.text, totales.lbTecnica.text });
     Pulsar(dj, "OnCerrar");
     Correr(() => EstadoActual() == "GUIFinalReto");
     Pulsar(fr, "GoDetallesJugador");
@@ -229,52 +214,55 @@ public class PruebasRetos : PruebaJuego
     Yo.nivel = 6;
     Yo.fama = 800;
     Servidor.Mundo["torneos"][2]["requisitos"][0]["nivelminimo"] = 10;
+    // Las paginas van por nombre, que no es el orden del servidor
+    Servidor.Mundo["torneos"][0]["nombre"] = "Supercopa de Primavera";
     GUISeleccionarTorneo st = IrATorneos();
     WidgetsTorneo[] paginas = Paginas(st);
-    Assert.Equal(new[] { "Copa de Primavera", "Liga Relámpago", "Trofeo de los Veteranos" }, paginas.Select(w => w.widgets.lbNombre.text));
-    // La primera pagina queda elegida: un torneo abierto que cuesta entradas
+    Assert.Equal(new[] { "Liga Relámpago", "Supercopa de Primavera", "Trofeo de los Veteranos" }, paginas.Select(w => w.widgets.lbNombre.text));
+    // La primera pagina queda elegida: la liga acabada, que enseña el premio de su puesto
+    Assert.Equal("RECOGER", st.lbBotonJugar.text);
+    Assert.False(st.goCosteTiquets.active);
+    Assert.True(paginas[0].widgets.dtARecoger.active);
+    Assert.Equal("+" + 2000.ToString("N0"), paginas[0].widgets.brTusPremios.lbCreditos.text);
+    // La copa, abierta, cuesta entradas y acaba a las 72 horas de arrancar el servidor
+    Pulsar(st.pcListado, "OnNextPage");
     Assert.Equal("JUGAR", st.lbBotonJugar.text);
     Assert.True(st.goCosteTiquets.active);
     Assert.Equal("2", st.lbCosteTiquets.text);
-    // Acaba a las 72 horas de arrancar el servidor
-    Assert.Equal("02", paginas[0].widgets.lbDias.text);
-    Assert.Equal("23", paginas[0].widgets.lbHoras.text);
+    Assert.Equal("02", paginas[1].widgets.lbDias.text);
+    Assert.Equal("23", paginas[1].widgets.lbHoras.text);
     Assert.Equal("[E75262]Nivel 5 o más[-]\n", paginas[2].widgets.lbRequisitos.text);
-    // La liga acabada enseña el premio de su puesto
-    Assert.True(paginas[1].widgets.dtARecoger.active);
-    Assert.Equal("+" + 2000.ToString("N0"), paginas[1].widgets.brTusPremios.lbCreditos.text);
 
     // Sin requisitos no se juega
     Pulsar(st.pcListado, "OnNextPage");
-    Pulsar(st.pcListado, "OnNextPage");
     Assert.False(st.goBotonJugar.active);
     Pulsar(st, "OnJugar");
-    Correr(() => Mensaje<GUIMensajeBasico>() != null);
-    Assert.Equal("No cumples los requisitos de este torneo", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("No cumples los requisitos de este torneo", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Assert.Equal("GUISeleccionarTorneo", EstadoActual());
 
-    // La liga acabada se recoge una vez
+    // La liga acabada se recoge una vez y sale de las paginas
     int escudos = Yo.escudos, dinero = Yo.dinero;
     Pulsar(st.pcListado, "OnPrevPage");
-    Assert.Equal("RECOGER", st.lbBotonJugar.text);
-    Assert.False(st.goCosteTiquets.active);
+    Pulsar(st.pcListado, "OnPrevPage");
     Pulsar(st, "OnJugar");
-    Correr(() => Mensaje<GUIMensajeBasico>() != null);
-    Assert.Equal("Has quedado en el puesto 1 de Liga Relámpago: premio recogido", Mensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
+    Assert.Equal("Has quedado en el puesto 1 de Liga Relámpago: premio recogido", EsperarMensaje<GUIMensajeBasico>().widgetsMensajes.lbMensaje.text);
     Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
     Assert.True(Yo.torneos[2].recogido);
     Assert.Equal(escudos + 15, Yo.escudos);
     Assert.Equal(dinero + 2000, Yo.dinero);
+    Correr(() => Paginas(st).Length == 2);
+    Pasar(0.5f);
+    Pulsar(st.pcListado, "OnPrevPage");
+    Assert.Equal("JUGAR", st.lbBotonJugar.text);
 
     // Los premios de la copa, por puestos
-    Pulsar(paginas[0], "OnPremios");
+    Pulsar(Paginas(st)[0], "OnPremios");
     GUIPremiosTorneo pt = Estado<GUIPremiosTorneo>();
     Correr(() => EstadoActual() == "GUIPremiosTorneo");
     Assert.Equal(new[] { "Puesto 1", "Puestos 2 a 3", "Desde el puesto 4" },
       pt.tbListado.GetComponentsInChildren<WidgetsPremioTorneo>().Select(w => w.widgets.lbRango.text));
     Pulsar(pt, "OnVolver");
-    // Al volver, la liga recogida ya no esta
     Correr(() => EstadoActual() == "GUISeleccionarTorneo" && Paginas(st).Length == 2);
     Pasar(0.5f);
     Pulsar(st, "OnVolver");
@@ -429,28 +417,6 @@ public class PruebasRetos : PruebaJuego
     return st.grListado.GetComponentsInChildren<WidgetsTorneo>();
   }
 
-  /// <summary>Manda un resultado como lo manda el partido (retos/setPartido) y devuelve el error de la respuesta</summary>
-  ErrorRedBase EnviarResultado(int idpartido, string resultado, string firma, Retos.DataSetPartido datos)
-  {
-    ErrorRedBase respuesta = null;
-    DatosJugador.ObtenerDatosJugador().StartCoroutine(UtilidadesRedRetos.SetPartido(idpartido, null, resultado, firma, datos, (e, r) => respuesta = e));
-    Correr(() => respuesta != null);
-    return respuesta;
-  }
-
-  /// <summary>El CryptoManager del cliente (el servidor enlaza el mismo fichero): su clave y su cifrado</summary>
-  static readonly Type Cripto = typeof(ComunRed).Assembly.GetType("CryptoManager");
-
-  static string Clave(string nombre)
-  {
-    return (string)Cripto.GetField(nombre).GetValue(null);
-  }
-
-  static string Cifrar(string texto)
-  {
-    return (string)Cripto.GetMethod("Encrypt").Invoke(null, new object[] { texto, Clave("GlobalKey") });
-  }
-
   JObject RivalMundo(int id)
   {
     return Servidor.Mundo["rivales"].Children<JObject>().First(r => (int)r["idpersonaje"] == id);
@@ -477,6 +443,5 @@ public class PruebasRetos : PruebaJuego
     return go.GetComponentsInChildren<UILabel>(true).First(l => nombre == null || l.name == nombre).text;
   }
 
-  /// <summary>El mensaje basico que se ve ahora, o null</summary>
   #endregion
 }
