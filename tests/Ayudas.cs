@@ -89,6 +89,32 @@ public abstract class PruebaJuego : IDisposable
     Correr(() => Application.loadedLevelName == "Home");
   }
 
+  /// <summary>A Retos como la barra de menu (tras entrar, si no se ha entrado ya)</summary>
+  protected void IrARetos(bool entrar = true)
+  {
+    if (entrar)
+      EntrarComoJugador();
+    StateManager.Instance.LoadLevel("Retos");
+    Correr(() => EstadoActual() == "GUIRetos");
+  }
+
+  /// <summary>A la lista de torneos de Retos, con sus tres paginas y la primera elegida</summary>
+  protected GUISeleccionarTorneo IrATorneos()
+  {
+    IrARetos();
+    GUIRetos retos = Estado<GUIRetos>();
+    Correr(() => retos.btnTorneos.active);
+    Pulsar(retos, "GoTorneos");
+    GUISeleccionarTorneo st = Estado<GUISeleccionarTorneo>();
+    Correr(() => EstadoActual() == "GUISeleccionarTorneo" && Paginas(st).Length == 3 && st.lbBotonJugar.text != "");
+    return st;
+  }
+
+  protected static WidgetsTorneo[] Paginas(GUISeleccionarTorneo st)
+  {
+    return st.grListado.GetComponentsInChildren<WidgetsTorneo>();
+  }
+
   /// <summary>
   /// Hasta la pantalla principal de Home, pasando la bonificacion diaria (si la hay) y las noticias que
   /// se abren solas, con los recursos del jugador ya en la barra

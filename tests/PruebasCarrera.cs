@@ -12,17 +12,16 @@ public class PruebasCarrera : PruebaJuego
   /// <summary>Entra en la carrera como lo hace la barra de menu (quizas tras ver los premios de un torneo), y espera al mapa</summary>
   void EntrarEnCarrera(bool trasUnTorneo = false)
   {
-    EntrarComoJugador();
-    Correr(() => StateManager.Instance != null);
     if (trasUnTorneo)
     {
-      StateManager.Instance.LoadLevel("Retos");
-      Correr(() => EstadoActual() == "GUIRetos" && Estado<GUIRetos>().btnTorneos.activeSelf);
-      Pulsar(Estado<GUIRetos>(), "GoTorneos");
-      Correr(() => Estado<GUISeleccionarTorneo>().grListado.GetComponentInChildren<WidgetsTorneo>() != null);
-      Pulsar(Estado<GUISeleccionarTorneo>().grListado.GetComponentInChildren<WidgetsTorneo>(), "OnPremios");
+      Pulsar(Paginas(IrATorneos())[0], "OnPremios");
       Correr(() => EstadoActual() == "GUIPremiosTorneo");
     }
+    else
+    {
+      EntrarComoJugador();
+    }
+    Correr(() => StateManager.Instance != null);
     StateManager.Instance.LoadLevel("Carrera");
     Correr(() => EstadoActual() == "GUICarrera" && Nodos().Length > 0);
   }

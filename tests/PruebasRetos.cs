@@ -324,15 +324,6 @@ public class PruebasRetos : PruebaJuego
 
   #region Ayudas
 
-  /// <summary>A Retos como la barra de menu (tras entrar, si no se ha entrado ya)</summary>
-  void IrARetos(bool entrar = true)
-  {
-    if (entrar)
-      EntrarComoJugador();
-    StateManager.Instance.LoadLevel("Retos");
-    Correr(() => EstadoActual() == "GUIRetos");
-  }
-
   /// <summary>Hasta el rival n de la lista, con sus detalles a la vista</summary>
   GUISeleccionarRival ElegirRival(int n, bool entrar = true)
   {
@@ -399,22 +390,6 @@ public class PruebasRetos : PruebaJuego
   string Jugada(int? id)
   {
     return ((string)Servidor.Mundo["config"]["jugadas"].First(j => (int)j["idjugada"] == id)["nombre"]).ToUpper();
-  }
-
-  GUISeleccionarTorneo IrATorneos()
-  {
-    IrARetos();
-    GUIRetos retos = Estado<GUIRetos>();
-    Correr(() => retos.btnTorneos.active);
-    Pulsar(retos, "GoTorneos");
-    GUISeleccionarTorneo st = Estado<GUISeleccionarTorneo>();
-    Correr(() => EstadoActual() == "GUISeleccionarTorneo" && Paginas(st).Length == 3 && st.lbBotonJugar.text != "");
-    return st;
-  }
-
-  static WidgetsTorneo[] Paginas(GUISeleccionarTorneo st)
-  {
-    return st.grListado.GetComponentsInChildren<WidgetsTorneo>();
   }
 
   JObject RivalMundo(int id)
