@@ -195,8 +195,8 @@ public class Character : MonoBehaviour
 
     /// <summary>
     /// Registers a texture name under its part type and maps it to the model renderer named by its
-    /// part. Names whose part has no renderer are logged and left unregistered, so they can never
-    /// be shown.
+    /// part. Names whose part has no renderer are logged and left unregistered, and so is their
+    /// part type, so they can never be shown or picked.
     /// </summary>
     private void AddPartEntry(string name)
     {
@@ -207,15 +207,15 @@ public class Character : MonoBehaviour
             string part = p_tuple.part;
             string part_type = p_tuple.part_type;
             CharacterPartType part_type_list;
-            if (!_partDatabase.TryGetValue(part_type, out part_type_list))
-            {
-                part_type_list = new CharacterPartType();
-                part_type_list.partList = new Dictionary<string, Renderer>();
-                _partDatabase.Add(part_type, part_type_list);
-            }
             Renderer part_renderer = null;
             if (_characterParts.TryGetValue(part, out part_renderer))
             {
+                if (!_partDatabase.TryGetValue(part_type, out part_type_list))
+                {
+                    part_type_list = new CharacterPartType();
+                    part_type_list.partList = new Dictionary<string, Renderer>();
+                    _partDatabase.Add(part_type, part_type_list);
+                }
                 // Dictionary.Add throws if the same texture name is registered twice.
                 part_type_list.partList.Add(name, part_renderer);
             }
@@ -308,18 +308,19 @@ public class Character : MonoBehaviour
             _characterCache = new Dictionary<string,GameObject>();
         }
         GameObject go = null;
+        if (this._usedAssetBundles)
+        {
+            // When the bundle is used, the prefab comes from the bundle and replaces the
+            // inspector prefab, also for a cached instance. Later code reads the character name
+            // from this prefab.
+            this.CharacterPrefab = (GameObject)_assetBundle.Load("jusuariocorrecto", typeof(GameObject));
+        }
         if (_characterCache.TryGetValue(this.ConfigPrefix, out go))
         {
             _characterCached = true;
         }
         else
         {
-            if (this._usedAssetBundles)
-            {
-                // When the bundle is used, the prefab comes from the bundle and replaces the
-                // inspector prefab. Later code reads the character name from this prefab.
-                this.CharacterPrefab = (GameObject)_assetBundle.Load("jusuariocorrecto", typeof(GameObject));
-            }
             go = (GameObject)Instantiate(this.CharacterPrefab);
             go.name = this.CharacterPrefab.name;
             DontDestroyOnLoad(go);
@@ -334,10 +335,11 @@ public class Character : MonoBehaviour
 
     public void LoadCharacter()
     {
-        // The destroyed object may be the shared cached instance. Its dictionary entry stays
-        // behind.
+        // The destroyed object may be the shared cached instance, so its dictionary entry goes
+        // with it and GetFromCache makes a new one.
         if (this._character != null)
         {
+            _characterCache.Remove(this.ConfigPrefix);
             Destroy(this._character);
         }
 
@@ -434,9 +436,8 @@ public class Character : MonoBehaviour
 
     public void ShowRemotePart(string part, string cdn, string image, int version)
     {
-        // Every request raises the counter and clears readiness. Only the last successful callback
-        // sets ready and runs the hide groups. A failed request still lowers the counter but never
-        // sets ready or applies the groups.
+        // Every request raises the counter and clears readiness. The last callback, successful or
+        // not, sets ready and runs the hide groups. A failed request only leaves its part as it was.
         _pendingRemoteTextures++;
         _characterReady = false;
         ImageManager.Instance.RequestImage(cdn, image, version, true, true, (status, texture) =>
@@ -445,22 +446,21 @@ public class Character : MonoBehaviour
                     if (status == ImageManager.RequestStatus.DONE || status == ImageManager.RequestStatus.DONE_CACHED)
                     {
                         DoShowPart(part, texture, true, version, image);
-                        // Counter at zero means no other download is outstanding. Hide groups are
-                        // applied only then, because a later texture can change which parts must
-                        // be hidden.
-                        if (_pendingRemoteTextures <= 0)
-                        {
-                            _characterReady = true;
-                            //
-                            // we may hide some points after the texture was set
-                            // (a skate board texture hides the feet for example)
-                            this.HideShowPartGroups();
-                        }
-
                     }
                     else
                     {
                         Debug.LogWarning("Character:SetRemoteTexture: Could not set texture " + status);
+                    }
+                    // Counter at zero means no other download is outstanding. Hide groups are
+                    // applied only then, because a later texture can change which parts must
+                    // be hidden.
+                    if (_pendingRemoteTextures <= 0)
+                    {
+                        _characterReady = true;
+                        //
+                        // we may hide some points after the texture was set
+                        // (a skate board texture hides the feet for example)
+                        this.HideShowPartGroups();
                     }
                 });
     }
@@ -1247,11 +1247,15 @@ public class Character : MonoBehaviour
             FTB.AssetBundleManager.Instance.LoadAssetBundle(BundleName, Config.CDN, 0, false, SetAssetBundle);
             float td = Time.time;
             // SetAssetBundle sets the loaded flag on success and on failure. After a failure
-            // _usedAssetBundles stays false and CharacterPrefab stays null, so Instantiate
-            // receives null.
+            // _usedAssetBundles stays false and CharacterPrefab stays null, so nothing is loaded.
             while (!this._assetBundleLoaded)
             {
                 yield return null;
+            }
+            if (!this._usedAssetBundles)
+            {
+                FTBDebug.LogError("Character:TryLoadCharacter: Asset Bundle failed, won't load !");
+                yield break;
             }
             Debug.Log("Downloaded asset bundle in " + (Time.time - td));
         }

@@ -137,11 +137,12 @@ public class DatosJugador : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Stores the reply without checking the error, so a failed fetch can leave habilidades as
-	/// whatever the reply carried.
+	/// A failed fetch keeps the skills known so far.
 	/// </summary>
 	void GetHabilidades(ErrorRedBase error, Jugador_Habilidades nuevasHabilidades){
-		_jugador.habilidades = nuevasHabilidades;
+		if(error.isOK){
+			_jugador.habilidades = nuevasHabilidades;
+		}
 		--PeticionesPendientes;
 	}
 	#endregion
@@ -157,7 +158,9 @@ public class DatosJugador : MonoBehaviour {
 	}
 
 	void GetRecursos(ErrorRedBase error, Jugador_Recursos nuevosRecursos){
-		_jugador.recursos = nuevosRecursos;
+		if(error.isOK){
+			_jugador.recursos = nuevosRecursos;
+		}
 	}
 	#endregion
 	
@@ -176,12 +179,18 @@ public class DatosJugador : MonoBehaviour {
 	}
 	
 	private void GetEquipo(ErrorRedBase error, Equipo nuevoEquipo){
-		_jugador.equipo = nuevoEquipo;
+		OnError(error);
+		if(error.isOK){
+			_jugador.equipo = nuevoEquipo;
+		}
 		--PeticionesPendientes;
 	}
 	
 	private void GetEquipamiento(ErrorRedBase error, Equipamiento nuevoEquipamiento){
-		_jugador.equipamiento = nuevoEquipamiento;
+		OnError(error);
+		if(error.isOK){
+			_jugador.equipamiento = nuevoEquipamiento;
+		}
 		--PeticionesPendientes;
 	}
 	

@@ -349,8 +349,8 @@ public class GUICreadorPersonajes : GUIEstadoBase
 
 	/// <summary>
 	/// Range with ints excludes the upper bound, so each index stays valid, for example 0..3 when
-	/// TotalCabezas is 4. The kit is only randomized once the sets have arrived, and it is not
-	/// redrawn here.
+	/// TotalCabezas is 4. The kit is only randomized once the sets have arrived, and then it is
+	/// redrawn.
 	/// </summary>
 	public void OnRandom()
 	{

@@ -179,14 +179,14 @@ public class GUIDatosPersonaje : GUIEstadoBase
 
 	/// <summary>
 	/// resultado true means the name already exists. Only false moves on. On a network error
-	/// _validandoNombre stays true, so DatosValidos stays false and Accept stays hidden.
+	/// the message is shown and Accept comes back, so the name can be sent again.
 	/// </summary>
 	private void ValidarNombre(ErrorRedBase error, bool resultado)
 	{
 		NGUITools.SetActive (Spinner, false);
+		this._validandoNombre = false;
 		if (error.isOK) 
 		{
-			this._validandoNombre = false;
 			if (resultado) 
 			{
 				ColaMensajes.EncolarMensajeBasico (I18N.GetString ("error"), I18N.GetString ("creador_usuario_duplicado"));
@@ -198,6 +198,7 @@ public class GUIDatosPersonaje : GUIEstadoBase
 		} else 
 		{
 			ColaMensajes.EncolarMensajeBasico (error.mensaje);
+			ActualizarBoton ();
 		}
 	}
 

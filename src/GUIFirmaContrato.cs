@@ -55,8 +55,8 @@ public class GUIFirmaContrato : GUIEstadoBase
 	}
 
 	/// <summary>
-	/// Clears the pending flag on every reply, even a null or failed one, so the coroutine always
-	/// goes on to Home.
+	/// Clears the pending flag on every reply. A failed one stops the coroutine before it stores
+	/// anything or goes to Home, and lets the player sign again.
 	/// </summary>
 	private void PersonajeCreado (ErrorRedBase error, string ignore)
 	{
@@ -65,6 +65,8 @@ public class GUIFirmaContrato : GUIEstadoBase
 				Debug.Log("Personaje creado con Ã©xito !");
 			} else {
 				ColaMensajes.EncolarMensajeBasicoServer(error);
+				StopCoroutine("AnimacionFirma");
+				_waitTimeout = 0;
 			}
 		}
 		
@@ -132,7 +134,7 @@ public class GUIFirmaContrato : GUIEstadoBase
 	public void OnAceptar()
 	{
 		// Only the first press starts the signature, because _waitTimeout stays non-zero
-		// afterwards.
+		// afterwards, unless the server refuses the character.
 		if(this._waitTimeout == 0) {
 			// Activar animaciÃ³n 
 			NGUITools.SetActive(this.FirmaJugador, true);

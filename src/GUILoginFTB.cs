@@ -23,7 +23,12 @@ public class GUILoginFTB : GUIEstadoBase
     public override void BeginState()
     {
         base.BeginState();
-        pnFullScreen.MostrarFondo(Config.DiccionarioImagenes["fondocrearavatar"]);
+        // The image may be missing from the config, as on the login choice screen
+        ImagenCacheable fondo;
+        if (Config.DiccionarioImagenes != null && Config.DiccionarioImagenes.TryGetValue("fondocrearavatar", out fondo))
+        {
+            pnFullScreen.MostrarFondo(fondo);
+        }
     }
 
     /// <summary>

@@ -126,8 +126,8 @@ public class GUIMiCuenta : GUIEstadoBase
 		// The server logout runs as a coroutine; local session data is cleared only in LogOut once
 		// the server answers.
 		StartCoroutine( UtilidadesRedRegistro.LogOut( this.LogOut ) );
-        // This flag is written right away, before the server logout has finished, and stays set
-        // even if that logout then fails.
+        // This flag is written right away, before the server logout has finished; LogOut drops it
+        // if that logout then fails.
         PlayerPrefs.SetInt("BeALegend_Logout",1);
     }
 
@@ -150,10 +150,12 @@ public class GUIMiCuenta : GUIEstadoBase
 	/// <param name="nouse">Variable no usada, mantenida por compatibilidad.</param>
 	public void LogOut( ErrorRedBase error, string nouse )
 	{
-		// On a failed server logout nothing is cleared and no message is shown, so the player
-		// stays on this screen still signed in.
+		// On a failed server logout nothing is cleared: the player sees the error and stays on this
+		// screen still signed in, so the logout flag goes too.
 		if( !error.isOK )
 		{
+			ColaMensajes.EncolarMensajeBasicoServer( error );
+			PlayerPrefs.DeleteKey( "BeALegend_Logout" );
 			return;
 		}
 

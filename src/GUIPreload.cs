@@ -93,7 +93,9 @@ public class GUIPreload : MonoBehaviour
         {
             if (error.codigo != 0)
             {
+                // Without a config the preload cannot go on: it starts again, as on a lost connection.
                 SetStatus(string.Format("GetConfig: Error {0} '{1}'", error.codigo, error.mensaje));
+                Application.LoadLevel(Application.loadedLevel);
             }
             else
             {
@@ -220,7 +222,7 @@ public class GUIPreload : MonoBehaviour
         SetStatus("Downloading configuration ...");
         Config.ConfigActual = null;
         StartCoroutine(UtilidadesRedConfig.GetConfig(GetConfig));
-        // No timeout: if GetConfig fails, this waits forever, because errors never set
+        // No timeout: if GetConfig fails, it reloads this scene, because errors never set
         // ConfigActual.
         while (Config.ConfigActual == null)
         {

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,19 @@ public class PruebasArranque : PruebaJuego
     Assert.Contains("Estado de la precarga: No internet connection", Vistos);
 
     Servidor = ServidorJuego.Iniciar(puerto);
+    Correr(() => Application.loadedLevelName == "Login");
+  }
+
+  [Fact]
+  public void UnaConfiguracionIlegibleSeVuelveAPedir()
+  {
+    JToken bundles = Servidor.Mundo["bundles"];
+    Servidor.Mundo["bundles"] = "ilegible";
+    Application.LoadLevel("Preloader");
+    Pasar(30f);
+    Assert.Equal("Preloader", Application.loadedLevelName);
+
+    Servidor.Mundo["bundles"] = bundles;
     Correr(() => Application.loadedLevelName == "Login");
   }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -31,7 +32,11 @@ public class PruebasEntrada : PruebaJuego
   [Fact]
   public void ConUsuarioYContrasenaEntraEnCasaYUnaClaveMalaSeAvisa()
   {
+    // La configuracion no trae el fondo de la entrada: la pantalla se prepara sin el
+    JArray imagenes = (JArray)Servidor.Mundo["config"]["imagenesdiccionario"];
+    imagenes.First(i => (string)i["nombre"] == "fondocrearavatar").Remove();
     GUILoginFTB login = AlLogin();
+    Assert.DoesNotContain(Motor.Registro, l => l.StartsWith("ERROR"));
     // Sin contraseña no se pide nada
     Pulsar(login, "OnUser", "jugador");
     Pulsar(login, "OnLogin");
@@ -228,26 +233,94 @@ public class PruebasEntrada : PruebaJuego
   }
 
   [Fact]
-  public void SiElServidorRechazaElContratoSeAvisaYSeVaACasaSinPersonaje()
+  public void SiElServidorRechazaElContratoSeAvisaYSeFirmaConOtroNombre()
   {
     GUIDatosPersonaje datos = Registrarse();
     Cuenta cuenta = Servidor.Sesiones[UtilidadesRedRegistro.TicketActual.ticket].cuenta;
     Rellenar(datos, "Pichichi");
-    Pulsar(Estado<GUICreadorPersonajes>(), "OnAceptar");
+    GUICreadorPersonajes creador = Estado<GUICreadorPersonajes>();
+    Pulsar(creador, "OnAceptar");
     Correr(() => EstadoActual() == "GUIFirmaContrato");
     // Otro jugador se queda el nombre entre la comprobacion y la firma
     Servidor.Personajes.First().nombre = "PICHICHI";
-    Pulsar(Estado<GUIFirmaContrato>(), "OnAceptar");
+    GUIFirmaContrato firma = Estado<GUIFirmaContrato>();
+    Pulsar(firma, "OnAceptar");
     Correr(() => Mensaje() != null);
     Assert.Equal("ERROR: Ese nombre ya está cogido", Mensaje());
-    Correr(() => Application.loadedLevelName == "Home");
+    Cerrar();
+    Pasar(3f);
+    Assert.Equal(("CreadorPersonaje", "GUIFirmaContrato"), (Application.loadedLevelName, EstadoActual()));
     Assert.False(cuenta.personaje.creado);
+    Assert.NotEqual("PICHICHI", Config.ConfigActual.cuenta.nombreusuario);
+
+    // De vuelta a los datos, con otro nombre se firma
+    Pulsar(firma, "OnAtras");
+    Correr(() => EstadoActual() == "GUICreadorPersonajes");
+    Pulsar(creador, "OnAtras");
+    Correr(() => EstadoActual() == "GUIDatosPersonaje");
+    Pulsar(datos, "OnValidarNombre", "Goleador");
+    Pulsar(datos, "OnAceptar");
+    Correr(() => EstadoActual() == "GUICreadorPersonajes");
+    Pulsar(creador, "OnAceptar");
+    Correr(() => EstadoActual() == "GUIFirmaContrato" && firma.BotonFirmar.activeSelf);
+    Pulsar(firma, "OnAceptar");
+    Correr(() => Application.loadedLevelName == "Home");
+    Assert.Equal("GOLEADOR", cuenta.personaje.nombre);
+    Assert.True(cuenta.personaje.creado);
+  }
+
+  [Fact]
+  public void SiSeCaeLaRedAlCrearElPersonajeSeAvisaYSeSigue()
+  {
+    // El juego se vuelve a abrir a medio crear el personaje: entra con su sesion directo al creador
+    Registrarse();
+    Application.LoadLevel("Login");
+    Correr(() => Application.loadedLevelName == "Login");
+    Correr(() => Application.loadedLevelName == "CreadorPersonaje");
+    GUIDatosPersonaje datos = Estado<GUIDatosPersonaje>();
+    Correr(() => datos.TablaSelectorPais.GetComponentsInChildren<UIPaisSeleccionable>(true).Length == 8);
+    Pulsar(datos, "OnValidarNombre", "Ariete");
+    Pulsar(datos, "OnValidarEdad", "20");
+    ElegirPais(datos, "Brasil");
+    ElegirPosicion(datos, "Delantero", "9");
+
+    // Sin red, la comprobacion del nombre falla: se avisa y el boton vuelve para intentarlo otra vez
+    System.Action volver = CaerServidor();
+    Pulsar(datos, "OnAceptar");
+    Correr(() => Mensaje() != null);
+    Cerrar();
+    Assert.True(datos.BotonAceptar.activeSelf);
+    volver();
+    Pulsar(datos, "OnAceptar");
+    Correr(() => EstadoActual() == "GUICreadorPersonajes");
+
+    // Sin red, las texturas de otro conjunto no llegan: el avatar queda listo y el creador no se queda cargando
+    GUICreadorPersonajes creador = Estado<GUICreadorPersonajes>();
+    Correr(() => Paginas(creador.PanelRopa) == 3 && !creador.SpinnerCargando.activeSelf);
+    volver = CaerServidor();
+    Pulsar(creador, "OnCambiarRopa", 2);
+    Assert.True(creador.SpinnerCargando.activeSelf);
+    Correr(() => !creador.SpinnerCargando.activeSelf);
+    volver();
   }
 
   public override void Dispose()
   {
     Motor.Teclado = null;
     base.Dispose();
+  }
+
+  /// <summary>Para el servidor (se cae la red); lo que devuelve lo arranca otra vez en su puerto, con sus cuentas y sesiones</summary>
+  System.Action CaerServidor()
+  {
+    ServidorJuego caido = Servidor;
+    caido.Detener();
+    return () =>
+    {
+      Servidor = ServidorJuego.Iniciar(new System.Uri(caido.Url).Port);
+      Servidor.Cuentas = caido.Cuentas;
+      Servidor.Sesiones = caido.Sesiones;
+    };
   }
 
   /// <summary>Desde el arranque hasta la eleccion de entrada</summary>
