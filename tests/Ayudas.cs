@@ -69,6 +69,19 @@ public abstract class PruebaJuego : IDisposable
     }, segundos);
   }
 
+  /// <summary>Para el servidor (se cae la red); lo que devuelve lo arranca otra vez en su puerto, con sus cuentas y sesiones</summary>
+  protected Action CaerServidor()
+  {
+    ServidorJuego caido = Servidor;
+    caido.Detener();
+    return () =>
+    {
+      Servidor = ServidorJuego.Iniciar(new Uri(caido.Url).Port);
+      Servidor.Cuentas = caido.Cuentas;
+      Servidor.Sesiones = caido.Sesiones;
+    };
+  }
+
   /// <summary>Desde el arranque (Preloader) hasta la escena Login</summary>
   protected void Precargar()
   {

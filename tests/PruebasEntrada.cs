@@ -310,19 +310,6 @@ public class PruebasEntrada : PruebaJuego
     base.Dispose();
   }
 
-  /// <summary>Para el servidor (se cae la red); lo que devuelve lo arranca otra vez en su puerto, con sus cuentas y sesiones</summary>
-  System.Action CaerServidor()
-  {
-    ServidorJuego caido = Servidor;
-    caido.Detener();
-    return () =>
-    {
-      Servidor = ServidorJuego.Iniciar(new System.Uri(caido.Url).Port);
-      Servidor.Cuentas = caido.Cuentas;
-      Servidor.Sesiones = caido.Sesiones;
-    };
-  }
-
   /// <summary>Desde el arranque hasta la eleccion de entrada</summary>
   void Elegir()
   {

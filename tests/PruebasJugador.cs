@@ -183,6 +183,40 @@ public class PruebasJugador : PruebaJuego
   }
 
   [Fact]
+  public void SinRedLaFichaAvisaYSeQuedaConLoQueSabia()
+  {
+    EntrarEnCasa();
+    // El juego se vuelve a abrir: con su sesion entra directo en casa
+    Application.LoadLevel("Login");
+    Correr(() => Application.loadedLevelName == "Login");
+    Correr(() => Application.loadedLevelName == "Home" && EstadoActual() == "GUIPrincipal" && Libre());
+    AbrirFicha("tab_habilidades");
+    Correr(() => Libre());
+    Pulsar(Ficha, "OnCerrar");
+    Correr(() => EstadoActual() == "GUIPrincipal");
+    Jugador jugador = DatosJugador.Jugador;
+    var sabido = (jugador.habilidades, jugador.recursos, jugador.equipo, jugador.equipamiento);
+
+    // Sin red, la ficha no recibe nada nuevo: se avisa y sigue con lo que sabia
+    Action volver = CaerServidor();
+    AbrirFicha("tab_habilidades");
+    Correr(() => Libre() && Mensaje<GUIMensajeBasico>() != null);
+    Assert.Equal(sabido, (jugador.habilidades, jugador.recursos, jugador.equipo, jugador.equipamiento));
+    volver();
+    while (Mensaje<GUIMensajeBasico>() != null)
+    {
+      Pulsar(Mensaje<GUIMensajeBasico>(), "OnAceptar");
+      Pasar(1f);
+    }
+    PanelHabilidadesController habilidades = Ficha.GetComponentInChildren<PanelHabilidadesController>();
+    Correr(() => habilidades.lbPuntos.text == "+5");
+    Pulsar(habilidades, "AumentarAtaque");
+    Pulsar(habilidades, "Aceptar");
+    Correr(() => Libre() && !habilidades.BotonesConfirmacion.activeSelf);
+    Assert.Equal(11, Yo.ataque);
+  }
+
+  [Fact]
   public void LaEnergiaNoPasaDeSuMaximoYSoloSeMandanLosAumentos()
   {
     Yo.energia = 59;
