@@ -222,8 +222,7 @@ public class GUIPreload : MonoBehaviour
         SetStatus("Downloading configuration ...");
         Config.ConfigActual = null;
         StartCoroutine(UtilidadesRedConfig.GetConfig(GetConfig));
-        // No timeout: if GetConfig fails, it reloads this scene, because errors never set
-        // ConfigActual.
+        // No timeout: errors never set ConfigActual, and GetConfig reloads this scene on one.
         while (Config.ConfigActual == null)
         {
             yield return new WaitForEndOfFrame();
