@@ -43,8 +43,9 @@ public class BarraMenuBehavior : MonoBehaviour {
 		// data.
 		yield return new WaitForEndOfFrame();
 		
-		// Level 0 is taken as player data not yet loaded; polls once per second until it changes.
-		while(DatosJugador.Jugador.recursos.nivel==0)
+		// Missing resources or level 0 are taken as player data not yet loaded; polls once per
+		// second until they arrive.
+		while(DatosJugador.Jugador.recursos == null || DatosJugador.Jugador.recursos.nivel==0)
 			yield return new WaitForSeconds(1);
 		
 		// Each button is resolved independently: a locked section is hidden, otherwise it is

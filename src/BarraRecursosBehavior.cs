@@ -110,9 +110,8 @@ public class BarraRecursosBehavior : MonoBehaviour {
 				// fama 1500, the slider shows 500/2000 = 0.25.
 				float curr = recursosJugador.fama - recursosJugador.famanivel;
 				float next = recursosJugador.famasnivel - recursosJugador.famanivel;
-				// If famasnivel equals famanivel the division is by zero and yields infinity or
-				// NaN.
-				ObjetoFama.sliderValue = curr / next;
+				// If famasnivel equals famanivel (e.g. at the top level) the bar shows full.
+				ObjetoFama.sliderValue = next != 0 ? curr / next : 1f;
 			}
 			
 			if(ValorFama != null)

@@ -103,7 +103,7 @@ public class GUIDailyBonus:GUIEstadoBase
     /// <summary>
     /// The last server prize always fills the last slot; the others fill the earlier slots in
     /// order. With 3 prizes slots 0 and 1 get prizes 0 and 1, slots 2 and 3 stay empty and slot 4
-    /// gets prize 2. An empty list makes cuenta - 1 equal -1, which is not a valid index.
+    /// gets prize 2. An empty list leaves every slot empty.
     /// </summary>
     private void RecargarDias(bool sinMostrar)
     {
@@ -118,7 +118,7 @@ public class GUIDailyBonus:GUIEstadoBase
                 premio = premios.premios[i];
             }
             
-            if (i == (totalPremios - 1))
+            if (i == (totalPremios - 1) && cuenta > 0)
             {
                 premio = premios.premios[cuenta - 1];
             } 

@@ -141,9 +141,9 @@ public class PremioController : MonoBehaviour
 			// for example 30 fans of 120 needed gives 0.25 and the label shows "25%".
 			float progreso = ((float)numFans / (float)premio.sociosnecesarios); 
 			widgets.pbProgreso.sliderValue = progreso;
-			// RoundToInt can show "100%" for a prize not yet reached, for example 199 of 200 gives
-			// 0.995, which rounds to 100.
-			widgets.lbProgreso.text = Mathf.RoundToInt(progreso * 100f) + "%";
+			// Capped at 99, so a prize not yet reached never shows "100%": 199 of 200 gives 0.995,
+			// which shows "99%".
+			widgets.lbProgreso.text = Mathf.Min(Mathf.RoundToInt(progreso * 100f), 99) + "%";
 
 		}
 	}

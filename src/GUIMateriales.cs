@@ -180,13 +180,16 @@ public class GUIMateriales : GUIEstadoBase{
 			   DatosJugador.Jugador.resultadoUltimaIncorporacion == ResultadosIncorporacionItemsEspera.NoCupoNinguno )
 			{
 				
-				// An overflow shows the buy-slots prompt and replaces the leftover list with a
-				// single entry for the last crafted result. recetaActual must therefore have been
-				// set by OnFabricar or OnComprarYFabricar before this runs.
+				// An overflow shows the buy-slots prompt and, after a craft in this window
+				// (OnFabricar or OnComprarYFabricar), replaces the leftover list with a single
+				// entry for the last crafted result; on entry the recorded list stays.
 				ColaMensajes.EncolarMensajeInventario(DatosJugador.Jugador.inventario.escudosAumento,new MensajeGUI.CallBackMensajeConfirmacion(OnRespuestaMensajeInventarioLleno));
-				DatosJugador.Jugador.ItemsNoCaben = new List<MaterialInventario>();
-				MaterialInventario tempmaterial = new MaterialInventario(){iditem= recetaActual.idResultado,imagen=recetaActual.imagen,nocaben=1};
-				DatosJugador.Jugador.ItemsNoCaben.Add(tempmaterial);
+				if(recetaActual != null)
+				{
+					DatosJugador.Jugador.ItemsNoCaben = new List<MaterialInventario>();
+					MaterialInventario tempmaterial = new MaterialInventario(){iditem= recetaActual.idResultado,imagen=recetaActual.imagen,nocaben=1};
+					DatosJugador.Jugador.ItemsNoCaben.Add(tempmaterial);
+				}
 			}
 			
 			ActualizarComponentes();

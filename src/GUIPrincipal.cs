@@ -350,13 +350,13 @@ public class GUIPrincipal : GUIEstadoBase
                      efecto.Reset();
                      yield return new WaitForSeconds(0.2f);
                      efecto.enabled = false;
-                     efecto.gameObject.transform.rotation = default(Quaternion);
+                     efecto.gameObject.transform.rotation = Quaternion.identity;
                      yield return new WaitForSeconds(0.5f);
                      i++;
               }
               efecto.style = UITweener.Style.Once;
               yield return new WaitForSeconds(0.05f);
-              efecto.gameObject.transform.rotation = default(Quaternion);
+              efecto.gameObject.transform.rotation = Quaternion.identity;
               yield return null;
        }
 

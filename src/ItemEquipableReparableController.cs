@@ -82,25 +82,23 @@ public class ItemEquipableReparableController : MonoBehaviour
         {
             NGUITools.SetActive(widgets.btnEquipar.gameObject, !isEquipado);
 
-            // The button is only ever disabled here, never re-enabled, so a reused cell keeps this
-            // state; OnEquipar checks the level again anyway.
-            if (objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel)
-            {
-                UIImageButton img = widgets.btnEquipar.GetComponent<UIImageButton>();
-                img.isDisabled = true;
-            }
+            // Disabled above the player's level and enabled again otherwise, so a reused cell
+            // follows its item; OnEquipar checks the level again anyway.
+            UIImageButton img = widgets.btnEquipar.GetComponent<UIImageButton>();
+            img.isDisabled = objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel;
             NGUITools.SetActive(widgets.BloqueoNivel, objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel);
             widgets.lbNivelMinimoRequerido.text = I18N.GetString("nivel").ToUpper() + " " + objetoMostrado.nivel.ToString();
 
 
+            // The corner icon is shown again here and hidden only for a perfect item, so a reused
+            // cell follows its item.
+            NGUITools.SetActive(widgets.spIconoRotura.gameObject, true);
             if (objetoMostrado.GetEstadoDuracion() == EEstadoDuracion.Deteriorado)
             {
                 widgets.spIconoRotura.spriteName = "icono-esquina-deteriodado";
             }
             else if (objetoMostrado.GetEstadoDuracion() == EEstadoDuracion.Perfecto)
             {
-                // The corner icon is only hidden here and never shown again, so a reused cell
-                // stays without the icon.
                 NGUITools.SetActive(widgets.spIconoRotura.gameObject, false);
             }
             else

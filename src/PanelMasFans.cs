@@ -34,6 +34,8 @@ public class PanelMasFans : MonoBehaviour {
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		currentActivity.Call("AbrirComposer", cuerpo);
+		currentActivity.Dispose();
+		unityPlayer.Dispose();
 	}
 
 	public void OnAgregar ()

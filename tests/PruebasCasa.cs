@@ -124,6 +124,18 @@ public class PruebasCasa : PruebaJuego
   }
 
   [Fact]
+  public void SinPremiosLaBonificacionDejaLosDiasVaciosYSeCierra()
+  {
+    ((JArray)Servidor.Mundo["dailybonus"]).Clear();
+    GUIDailyBonus bonus = EntrarHastaLaBonificacion();
+    Assert.All(bonus.widgetsPremios, w => Assert.False(w.anSello.gameObject.activeSelf || w.spResalteDia.activeSelf));
+    Pulsar(bonus, "OnRecoger");
+    Assert.True(bonus.btnSalir.activeSelf);
+    Pulsar(bonus, "OnCerrar");
+    Correr(() => EstadoActual() == "GUINews");
+  }
+
+  [Fact]
   public void LasNoticiasLlenanSusCasillasYLlevanASuSeccionOASuEnlace()
   {
     Pulsar(EntrarHastaLaBonificacion(), "OnCerrar");
@@ -224,6 +236,10 @@ public class PruebasCasa : PruebaJuego
   {
     GUIPrincipal casa = EntrarEnCasa();
     Correr(() => casa.btnMisionesNuevas.activeSelf);
+    // El icono se menea y vuelve a quedar derecho
+    Transform efecto = casa.btnMisionesNuevas.GetComponentInChildren<TweenRotation>().transform;
+    Pasar(3);
+    Assert.Equal(Quaternion.identity, efecto.rotation);
     // El aviso de misiones nuevas ensena una y cuenta las que quedan
     Pulsar(casa, "OnMisionesNuevas");
     GUIMensajeObtencion aviso = EsperarMensaje<GUIMensajeObtencion>();

@@ -84,10 +84,11 @@ public class PruebasJugador : PruebaJuego
     Pulsar(Mensaje<GUIMensajeObtencion>(), "OnAceptar");
   }
 
-  /// <summary>De Home, por el inventario, a la escena Crafting</summary>
-  void IrACrafting()
+  /// <summary>De Home, por el inventario, a la escena Crafting (tras entrar, si no se ha entrado ya)</summary>
+  void IrACrafting(bool entrar = true)
   {
-    EntrarEnCasa();
+    if (entrar)
+      EntrarEnCasa();
     Pulsar(Estado<GUIPrincipal>(), "OnInventario");
     Correr(() => EstadoActual() == "GUIInventario" && Inventario.btnIrACrafting.activeSelf);
     Pulsar(Inventario, "OnIrACrafting");
@@ -342,6 +343,26 @@ public class PruebasJugador : PruebaJuego
     Correr(() => EstadoActual() == "GUIJugador");
     Correr(() => Yo.espera.Count == 0);
     Assert.Equal(15, Yo.escudos);
+  }
+
+  [Fact]
+  public void LoQueNoCabeSinEscudosParaHuecosSigueEsperandoAlEntrarEnMateriales()
+  {
+    LlenarInventario();
+    Yo.nivel = 8;
+    Yo.escudos = 0;
+    EntrarEnCasa();
+    RomperCamisetaDeEntreno();
+    Pulsar(EsperarMensaje<GUIMensajeInventario>(), "OnAceptar");
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Pulsar(Ficha, "OnCerrar");
+    Correr(() => EstadoActual() == "GUIPrincipal");
+    IrACrafting(false);
+    Pulsar(Estado<GUICraft>(), "OnMateriales");
+    // La oferta de huecos vuelve al entrar y, rechazada, lleva a lo que sigue esperando
+    Pulsar(EsperarMensaje<GUIMensajeInventario>(), "OnCancelar");
+    Correr(() => EstadoActual() == "GUIGestionInventario");
+    Assert.Equal("Tela x2,Hilo x1", Celdas(Estado<GestionInventarioController>("GUIGestionInventario").grListaItemsSobrantes));
   }
 
   [Fact]

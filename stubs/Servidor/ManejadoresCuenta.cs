@@ -90,6 +90,8 @@ public partial class ServidorJuego
       if (j.diaBonus == hoy)
         return null;  // ya recogido hoy: el cliente cierra la pantalla
       JArray premios = (JArray)Mundo["dailybonus"];
+      if (premios.Count == 0)
+        return new JObject { ["premios"] = premios };  // un mundo sin premios da la lista vacia
       j.rachaBonus = j.diaBonus == hoy.AddDays(-1) ? j.rachaBonus % premios.Count + 1 : 1;
       j.diaBonus = hoy;
       JToken premio = premios[j.rachaBonus - 1];
