@@ -182,12 +182,12 @@ public class GUIPrincipal : GUIEstadoBase
        }
 
        /// <summary>
-       /// Waits for the player level to arrive (nivel stays 0 until then), polling once a second,
-       /// before deciding which home buttons are unlocked.
+       /// Waits for the player resources and level to arrive (nivel stays 0 until then), polling
+       /// once a second, before deciding which home buttons are unlocked.
        /// </summary>
        private IEnumerator OcultarBotonesBloqueados()
        {
-              while (DatosJugador.Jugador.recursos.nivel == 0)
+              while (DatosJugador.Jugador.recursos == null || DatosJugador.Jugador.recursos.nivel == 0)
               {
                      yield return new WaitForSeconds(1f);
               }
