@@ -169,6 +169,7 @@ public class GUICarrera : GUIEstadoBase
 		if(DatosJugador.Jugador.carrera == null)
 		{
 			// No hay. Nos la bajamos de nuevo.
+			cargaInicialRealizada = false;
 			DatosJugador.ActualizarCarreraCompleta();	
 		}
 		else
@@ -211,7 +212,8 @@ public class GUICarrera : GUIEstadoBase
 		// A medida que vamos iterando guardamos el último nodo de país y ciudad que hemos creado.
 		NodoMapa ultimoNodoPais = null;
 		// Nodes form one chain in data order: country, its cities, next country. The last city of
-		// a country links to the next country, and a country links to its first city.
+		// a country links to the next country, and a country also links to the next country's
+		// first city, the path NodoMapa shows while that country is zoomed in.
 		NodoMapa ultimaCiudad = null;
 		
 		// Iteramos por todos los países del mapamundi
@@ -226,11 +228,10 @@ public class GUICarrera : GUIEstadoBase
 			// Buscamos la malla correspondiente al país
 			// La encontramos instanciada en el resources corresponderrá a la que ha definido el server en el xml de la carrera.
 			Transform t = MapaMundi.transform.FindChild(pais.clave.ToString()) as Transform;
-			// Only logged: a country key with no matching child mesh still throws on t.gameObject
-			// below.
+			// Only logged: a country key with no matching child mesh gets its node without a mesh.
 			if (t == null) Debug.Log ("No encuentro el nodo de pais dentro de la malla del mapa");
 			
-			GameObject pn = t.gameObject;
+			GameObject pn = t != null ? t.gameObject : null;
 			
 			// Inicializamos el nodo con los datos estáticos
 			nmPais.SetPais(pais, nodoMapaPais, pn, this, MaterialActivo, MaterialCompleto, MaterialIncompleto, MaterialBloqueado);
@@ -321,8 +322,7 @@ public class GUICarrera : GUIEstadoBase
 	#region Funcionalidad
 	public void OnDrag(Vector2 delta)
 	{
-		// Stores only the latest drag delta, and nothing here clears it, so Update keeps applying
-		// it each frame until a two-finger touch or a recentre resets it.
+		// Stores only the latest drag delta; Update applies it once and clears it.
 		_scroll = delta;
 	}
 
@@ -403,6 +403,7 @@ public class GUICarrera : GUIEstadoBase
 			// of 7 becomes 5.
 			target3dPos.x = Mathf.Min(Mathf.Max(target3dPos.x, -lim.x), lim.x);
 			target3dPos.z = Mathf.Min(Mathf.Max(target3dPos.z, -lim.y), lim.y);
+			_scroll = new Vector2();
 		}
 		
 		// Movemos el objeto a la posición correspondiente

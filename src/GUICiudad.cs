@@ -50,10 +50,11 @@ public class GUICiudad : GUIEstadoBase
 		
 		// Comprobamos si hay que saltar a una ciudad concreta (una que tiene el id del trabajo)
 		bool debeCargarTrabajos = false;		
-		// A job id of zero or more means we are coming back from a challenge; its city takes
-		// precedence over the one set by GUICarrera.
+		// A job id of zero or more means we are coming back from a challenge; its city replaces
+		// any city set before, so the search starts with none.
 		if(Retos.IdTrabajo >= 0)
 		{
+			ciudadActual = null;
 			foreach(DatosPaisCarrera pais in DatosJugador.Jugador.carrera.paises)
 			{
 				foreach(DatosCiudadCarrera ciudad in pais.ciudades)

@@ -87,8 +87,8 @@ public class GUIFinalReto : GUIEstadoBase {
 	
 	private bool _firstTime = true;
 	/// <summary>
-	/// Set-up runs only on the first entry. Later entries only snap both cameras back to the
-	/// General anchor.
+	/// Set-up runs only on the first entry. Later entries only switch both cameras on again and
+	/// snap them back to the General anchor.
 	/// </summary>
 	public override void BeginState ()
 	{
@@ -145,14 +145,14 @@ public class GUIFinalReto : GUIEstadoBase {
 				};
 			}
 			
-			CamaraJugador1.enabled = true;
-			CamaraJugador2.enabled = true;
-			
 			pnFullScreen.MostrarFondo();
 		
 			ActualizarPantalla();
 		}
 		
+		// EndState switched both cameras off, so every entry switches them on again.
+		CamaraJugador1.enabled = true;
+		CamaraJugador2.enabled = true;
 		_rotarJugador1.CambiarZoom(EPosicionesCamaraJugador.General, true);
 		_rotarJugador2.CambiarZoom(EPosicionesCamaraJugador.General, true);
 	}
@@ -411,7 +411,8 @@ public class GUIFinalReto : GUIEstadoBase {
 	/// Refresca la página "EstadisticasTornero"
 	/// </summary>
 	public void ActualizarTorneos() {
-		if (Torneos.TorneoSeleccionado != null) {
+		// Without a match history there is no result to score, so the page is left unfilled.
+		if (Torneos.TorneoSeleccionado != null && Retos.HistorialPartido != null) {
 			var puntos = _resultadosPartido.puntostorneo;
 			
 			UIEstadisticasTorneo.Resultado val = UIEstadisticasTorneo.Resultado.EMPATE;

@@ -757,7 +757,7 @@ public class GUIJugarReto : GUIEstadoBase
 		ActivarPulsosReloj( true );
 		
 		// guardar localmente el ancla de la prejugada reproducida para usarla en la respuesta
-		_anclaPrejugada = (RetosPlayer.AnclasJugada) (linea.zona-1);
+		_anclaPrejugada = linea.zona != 0 ? (RetosPlayer.AnclasJugada) (linea.zona-1) : _retosPlayer.GetAnclaRandom();
 		
 		yield return new WaitForSeconds( MostrarExito(linea.textofijo.ToUpper(), Color.white, false) );
 		
@@ -1357,7 +1357,7 @@ public class GUIJugarReto : GUIEstadoBase
 		// ir al siguiente evento ...
 		_numeroEvento++;
 		
-		if ( _golPropio )
+		if ( _golPropio && _numeroEvento < _totalEventos )
 		{
 			_lineaPartidoActual = _partido.partido[_numeroEvento];
 			
@@ -1909,7 +1909,7 @@ public class GUIJugarReto : GUIEstadoBase
         
 		float incremento_diferencial = Config.ConfigActual.config.GetIncrementoDiferencial( diferencia );
 		
-		incremento_total = ProbabilidadGolBase + incremento_diferencial;
+		incremento_total = incremento_diferencial;
 		
 		float tirada = UnityEngine.Random.Range(0f, 100f );
 

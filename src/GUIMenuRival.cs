@@ -34,19 +34,19 @@ public class GUIMenuRival : GUIEstadoBase
 
 
 	/// <summary>
-	/// On success, stores rivals and franchises, stops the spinner, then fills the cells; on
-	/// failure only a message is queued and _pidiendoListaRivales stays true.
+	/// Either way the request is over and the spinner stops; on success, stores rivals and
+	/// franchises, then fills the cells; on failure only a message is queued.
 	/// </summary>
 	void RecibirListaRivales(ErrorRedBase error, Retos.ListaRivales listado)
 	{
+		_pidiendoListaRivales = false;
+		_spinnerRotation.Reset();
+		_spinnerRotation.enabled = false;
 		if (listado != null && error.isOK)
 		{
 			_listadoRivales = listado.rivales;
 			Retos.ListadoFranquicias = listado.franquicias;
 			Debug.Log("Recibidos " + _listadoRivales.Length + " rivales");
-			_pidiendoListaRivales = false;
-			_spinnerRotation.Reset();
-			_spinnerRotation.enabled = false;
 			ActualizarListaRivales();
 		}
 		else

@@ -45,7 +45,7 @@ public class GUIPremiosTorneo : GUIEstadoBase
 		{
 			GameObject nuevo = NGUITools.AddChild(tbListado.gameObject, PrefabPremioTorneo);
 			// Rows are named by index so the table keeps them in prize order.
-			nuevo.name = "" + num++;
+			nuevo.name = (num++).ToString("000");
 
 			WidgetsPremioTorneo w = nuevo.GetComponent<WidgetsPremioTorneo>();
 			w.Asignar(premio);

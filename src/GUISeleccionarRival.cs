@@ -384,7 +384,7 @@ public class GUISeleccionarRival : GUIEstadoBase
                 {
                     // The select sprite is fully shown with no rival and hidden once one is
                     // chosen.
-                    s.alpha = Retos.RivalSeleccionado == null ? 255 : 0;
+                    s.alpha = Retos.RivalSeleccionado == null ? 1 : 0;
                 }
             }
         }

@@ -62,14 +62,21 @@ public class GUISeleccionarTorneo : GUIEstadoBase
     }
 
     /// <summary>
-    /// The error is not checked, so the list can be null here.
+    /// A failed request brings no list: its message is shown instead of the pages.
     /// </summary>
     void GetListaTorneos(ErrorRedBase error, Torneos.Torneo[] status)
     {
         _listaTorneos = status;
-        Array.Sort(_listaTorneos, (a, b) => a.nombre.CompareTo(b.nombre));
+        if (_listaTorneos != null)
+        {
+            Array.Sort(_listaTorneos, (a, b) => a.nombre.CompareTo(b.nombre));
 
-        ConfigurarElementos();
+            ConfigurarElementos();
+        }
+        else
+        {
+            ColaMensajes.EncolarMensajeBasicoServer(error);
+        }
         pnFullScreen.MostrarLoading(false);
     }
 

@@ -99,6 +99,8 @@ public class NodoMapa : MonoBehaviour
 		AsignarControles();
 		UnitHUD posicion = this.gameObject.GetComponent<UnitHUD>();
 		posicion.target = nodo.transform;
+		// Without a mesh the country keeps no material and no tween.
+		if(paisMesh == null) return;
 
 		// Material priority is active, then locked, then completed, then incomplete; only the last
 		// two also get a tint from the shared palettes below.
@@ -366,7 +368,7 @@ public class NodoMapa : MonoBehaviour
 
 			// This local tween hides the field; it holds the same component SetPais added to the
 			// mesh.
-			TweenPosition posiciones = paisMesh.GetComponent<TweenPosition>();
+			TweenPosition posiciones = paisMesh != null ? paisMesh.GetComponent<TweenPosition>() : null;
 
 			if ( esMaximizacion != _maximizado && posiciones != null)
 			{

@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -90,8 +91,10 @@ public class PruebasCarrera : PruebaJuego
   {
     Yo.trabajos[1] = 3;
     Yo.trabajos[2] = 1;
+    // Un pais cuya malla no esta en el mapamundi tiene su nodo igual
+    ((JArray)Servidor.Mundo["carrera"]["paises"]).Add(JObject.Parse("{idpais: 3, indice: 3, clave: 'ita', nombre: 'Italia', coordenadas: {x: 12.5, y: 41.9}, ciudades: []}"));
     EntrarEnCarrera();
-    Assert.Equal(new[] { "ESP", "Madrid", "Barcelona", "GBR", "Londres", "Mánchester" }, Nodos().Select(n => n.name));
+    Assert.Equal(new[] { "ESP", "Madrid", "Barcelona", "GBR", "Londres", "Mánchester", "ITA" }, Nodos().Select(n => n.name));
     Assert.Equal("mini-bocadillo-actual", Nodo("Madrid").spIcono.spriteName);
     Assert.Equal("mini-bocadillo-bloqueado", Nodo("Barcelona").spIcono.spriteName);
     Assert.Equal("66%", Nodo("Madrid").lbProgreso.text);

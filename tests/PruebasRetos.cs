@@ -174,6 +174,8 @@ public class PruebasRetos : PruebaJuego
     string[] vistos = { totales.lbAtaque.text, totales.lbDefensa.text, totales.lbTecnica.text };
     Pulsar(dj, "OnCerrar");
     Correr(() => EstadoActual() == "GUIFinalReto");
+    // De vuelta, las camaras de los dos jugadores dibujan otra vez
+    Assert.True(fr.CamaraJugador1.enabled && fr.CamaraJugador2.enabled);
     Pulsar(fr, "GoDetallesOponente");
     Correr(() => EstadoActual() == "GUIDetallesJugador");
     Pasar(1f);
@@ -206,6 +208,22 @@ public class PruebasRetos : PruebaJuego
     Correr(() => EstadoActual() == "GUIRetos" && Yo.ataque == 12);
     Assert.Equal(6, Yo.hpuntos);
     Assert.Equal(10, Yo.defensa);
+  }
+
+  [Fact]
+  public void LaProbabilidadDeGolCuentaLaBaseUnaSolaVez()
+  {
+    // Base del 30% sin incrementos por diferencia, y cada tirada entre 40 y 50: ninguna accion es gol
+    Servidor.Mundo["config"]["partido"]["porcentajebasemarcargol"] = 30;
+    foreach (JToken fila in Servidor.Mundo["config"]["partido"]["diferencial"])
+      fila["incremento"] = 0;
+    semilla = Enumerable.Range(0, 1000).First(s => new System.Random(s).NextDouble() is > 0.4 and < 0.5);
+    GUISeleccionarRival sr = ElegirRival(1);
+    Pulsar(sr, "GoPlayChallenge");
+    Correr(() => Application.loadedLevelName == "JugarReto");
+    JugarPartido("1", "2");
+    Correr(() => EstadoActual() == "GUIFinalReto");
+    Assert.Equal(0, Retos.HistorialPartido.golesfavor + Retos.HistorialPartido.golescontra);
   }
 
   [Fact]
@@ -267,6 +285,12 @@ public class PruebasRetos : PruebaJuego
     Pasar(0.5f);
     Pulsar(st, "OnVolver");
     Correr(() => EstadoActual() == "GUIRetos");
+
+    // Sin conexion la lista de torneos no llega: nada se rompe y el juego vuelve a la precarga
+    ComunRed.UrlServidor = "http://127.0.0.1:1/";
+    Pulsar(Estado<GUIRetos>(), "GoTorneos");
+    Correr(() => Application.loadedLevelName == "Preloader");
+    Assert.DoesNotContain(Motor.Registro, l => l.StartsWith("ERROR"));
   }
 
   [Fact]
@@ -275,8 +299,17 @@ public class PruebasRetos : PruebaJuego
     Yo.nivel = 6;
     Yo.fama = 800;
     GUISeleccionarTorneo st = IrATorneos();
+    // Si el servidor ya no tiene el torneo, su lista de rivales falla: se avisa y la espera acaba
+    JToken copa = Servidor.Mundo["torneos"].First(t => (int)t["idtorneo"] == 1);
+    copa["idtorneo"] = 99;
     Pulsar(st, "OnJugar");
     GUIMenuRival mr = Estado<GUIMenuRival>();
+    Pulsar(EsperarMensaje<GUIMensajeBasico>(), "OnAceptar");
+    Assert.False(mr.Spinner.GetComponentInChildren<TweenRotationAlternative>().enabled);
+    copa["idtorneo"] = 1;
+    Pulsar(mr, "ReturnToPrevious");
+    Correr(() => EstadoActual() == "GUISeleccionarTorneo");
+    Pulsar(st, "OnJugar");
     // Los rivales del torneo, por su puesto, sin recarga
     Correr(() => EstadoActual() == "GUIMenuRival" && Nombres(mr).Length == 5);
     Assert.Equal("DANI PARDO", Nombres(mr)[0]);
@@ -320,9 +353,24 @@ public class PruebasRetos : PruebaJuego
     // De vuelta a la lista de torneos, en la copa: ya inscrito, se sigue sin pagar
     Correr(() => Application.loadedLevelName == "Retos" && EstadoActual() == "GUISeleccionarTorneo" && Estado<GUISeleccionarTorneo>().lbBotonJugar.text == "CONTINUAR");
     Assert.Equal(r.newposicion.ToString("N0"), Paginas(Estado<GUISeleccionarTorneo>())[0].widgets.lbPosicion.text);
+
+    // Un partido sin acciones no deja historial: la pantalla final se rellena igual
+    Servidor.Mundo["partido"]["acciones_por_partido"] = 0;
+    Pulsar(Estado<GUISeleccionarTorneo>(), "OnJugar");
+    Correr(() => EstadoActual() == "GUIMenuRival" && Nombres(Estado<GUIMenuRival>()).Length == 5);
+    Pulsar(Estado<GUIMenuRival>(), "SelectRival1");
+    Correr(() => EstadoActual() == "GUISeleccionarRival" && Estado<GUISeleccionarRival>().BotonJugar.active);
+    Pulsar(Estado<GUISeleccionarRival>(), "GoPlayChallenge");
+    Correr(() => Application.loadedLevelName == "JugarReto");
+    JugarPartido();
+    Correr(() => EstadoActual() == "GUIFinalReto");
+    Assert.Equal(Retos.RivalSeleccionado.nombre.ToUpper(), Texto(Estado<GUIFinalReto>().LabelNombreOponente));
   }
 
   #region Ayudas
+
+  /// <summary>Si la hay, la semilla de los numeros al azar justo antes de responder cada accion</summary>
+  int? semilla;
 
   /// <summary>Hasta el rival n de la lista, con sus detalles a la vista</summary>
   GUISeleccionarRival ElegirRival(int n, bool entrar = true)
@@ -369,6 +417,8 @@ public class PruebasRetos : PruebaJuego
         case "1":
         case "2":
           lado = int.Parse(respuesta);
+          if (semilla != null)
+            UnityEngine.Random.seed = semilla.Value;
           Pulsar(jr, "SeleccionarOpcion" + lado);
           break;
         case "esc":
