@@ -214,7 +214,8 @@ public class ImageManager : MonoBehaviour
 
     if (propia != null)
     {
-      if (bytes != null)
+      // A cancelled request gets no texture, as nobody would destroy it
+      if (bytes != null && _pendientes.ContainsKey(propia.id))
         Llamar(propia, RequestStatus.DONE, CrearTextura(bytes, propia.compressed, propia.ruta));
       else
         Llamar(propia, RequestStatus.FAILED, null);

@@ -50,8 +50,9 @@ public class NGUITabControl : MonoBehaviour {
 	{
 		if(check.isChecked)
 		{
-			// Panels are only deactivated when a different one was active before.
-			if(PanelActivo!=null && PanelActivo != Panel)
+			// Panels are only deactivated when a different one was active before and this tab is
+			// not inside it (a checked tab in a panel just shown must not hide that panel).
+			if(PanelActivo!=null && PanelActivo != Panel && !transform.IsChildOf(PanelActivo.transform))
 				NGUITools.SetActive(PanelActivo.gameObject, false);
 			
 			if(Panel!=null)

@@ -21,7 +21,7 @@ public class TweenParpadeo : UITweener
 	/// Tween's current value.
 	/// </summary>
 	
-	public float alpha { get { return mWidget.alpha; } set { 
+	public float alpha { get { if (this.mWidget == null) this.LoadWidget(); return mWidget.alpha; } set { 
 		
 		// Loaded lazily because Begin may read or set alpha before Awake runs.
 		if (this.mWidget == null)

@@ -40,9 +40,9 @@ public class TweenRotationAlternative : UITweener
 	/// Start the tweening operation.
 	/// </summary>
 	
-	static public TweenRotation Begin (GameObject go, float duration, Quaternion rot)
+	static public TweenRotationAlternative Begin (GameObject go, float duration, Quaternion rot)
 	{
-		TweenRotation comp = Begin<TweenRotation>(go, duration);
+		TweenRotationAlternative comp = Begin<TweenRotationAlternative>(go, duration);
 		comp.from = comp.rotation.eulerAngles;
 		comp.to = rot.eulerAngles;
 		return comp;

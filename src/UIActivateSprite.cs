@@ -23,6 +23,14 @@ public class UIActivateSprite : MonoBehaviour
         _activating = false;
     }
 
+    /// <summary>
+    /// Disabling stops the coroutine before it clears the flag, so it is cleared here.
+    /// </summary>
+    void OnDisable()
+    {
+        _activating = false;
+    }
+
     private void OnActivate(bool active)
     {
         if (Sprite != null)

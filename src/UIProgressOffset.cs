@@ -50,11 +50,10 @@ public class UIProgressOffset : MonoBehaviour
     void Update()
     {
         // Check if we must animate and if so, at what step we should be currently
-        if (_secsRemaining >= 0)
+        if (_secsRemaining > 0)
         {
             _secsRemaining = Mathf.Max(0, _secsRemaining - Time.deltaTime);
-            // Example: AnimationSeconds 0.5 with 0.125 s left gives alpha 0.75. If
-            // AnimationSeconds is 0, the division gives NaN.
+            // Example: AnimationSeconds 0.5 with 0.125 s left gives alpha 0.75.
             float alpha = 1 - _secsRemaining/AnimationSeconds;
             _curProgress = Mathf.Lerp(_lastProgress, _targetProgress, alpha);
         }

@@ -228,13 +228,13 @@ public class UtilidadesGUI{
         AlineaHorizontal(style, null, cb, null);
     }
     public static void AlineaArriba(GUIStyle style, DibujaCallback cb) {
-        AlineaVertical(style, null, null, cb);
+        AlineaVertical(style, cb, null, null);
     }
     /// <summary>
-    /// The callback goes in the first slot, before the flexible spaces.
+    /// The callback goes in the last slot, after the flexible spaces.
     /// </summary>
     public static void AlineaAbaj(GUIStyle style, DibujaCallback cb) {
-        AlineaVertical(style, cb, null, null);
+        AlineaVertical(style, null, null, cb);
     }
     public static void AlineaCentroVertical(GUIStyle style, DibujaCallback cb) {
         AlineaVertical(style, null, cb, null);
@@ -315,22 +315,22 @@ public class UtilidadesGUI{
     /// <param name="anchor"></param>
     /// <returns></returns>
     public static Rect GetAlignedRect(Rect rect_base, float w, float h, TextAnchor anchor) {
-        // The Upper cases place the area at the largest y and Lower at y = 0, so the vertical
-        // placement is reversed from GUI coordinates, where y grows downwards.
+        // In GUI coordinates y grows downwards: the Upper cases place the area at y = 0 and Lower
+        // at the largest y.
         var r = new Rect(0,0,rect_base.width*w, rect_base.height*h);
 
         switch (anchor) {
             #region TODO LO QUE SEA DE ARRIBA SE DIBUJA CENTRADO HORIZONTAL.
             case TextAnchor.UpperCenter:
-                r.y = rect_base.height - r.height;
+                r.y = 0;
                 r.x = rect_base.width / 2 - r.width / 2;
                 break;
             case TextAnchor.UpperLeft:
-                r.y = rect_base.height - r.height;
+                r.y = 0;
                 r.x = 0;
                 break;
             case TextAnchor.UpperRight:
-                r.y = rect_base.height - r.height;
+                r.y = 0;
                 r.x = rect_base.width - r.width;
                 break;
             #endregion
@@ -350,15 +350,15 @@ public class UtilidadesGUI{
             #endregion
             #region TODO LO QUE SEA DE INFERIOR SEGÚN PARAMETROS
             case TextAnchor.LowerCenter:
-                r.y = 0;
+                r.y = rect_base.height - r.height;
                 r.x = rect_base.width / 2 - r.width / 2;
                 break;
             case TextAnchor.LowerLeft:
-                r.y = 0;
+                r.y = rect_base.height - r.height;
                 r.x = 0;
                 break;
             case TextAnchor.LowerRight:
-                r.y = 0;
+                r.y = rect_base.height - r.height;
                 r.x = rect_base.width - r.width;
                 break;
             #endregion

@@ -48,7 +48,7 @@ static class PiezasJugador
   }
 
   /// <summary>Pestaña (casilla de radio) que muestra su panel; devuelve el panel</summary>
-  static GameObject Pestana(GameObject raiz, string nombre, bool marcada)
+  public static GameObject Pestana(GameObject raiz, string nombre, bool marcada)
   {
     UIPanel panel = Escenas.Crear<UIPanel>("Panel " + nombre, raiz.transform.parent.gameObject);
     GameObject go = Escenas.Hijo(nombre, raiz);

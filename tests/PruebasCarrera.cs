@@ -99,6 +99,18 @@ public class PruebasCarrera : PruebaJuego
     Assert.Equal("activo", carrera.MapaMundi.transform.Find("esp").renderer.material.name);
     Assert.Equal("bloqueado", carrera.MapaMundi.transform.Find("gbr").renderer.material.name);
 
+    // Un nodo que queda detras de la camara (tan lejos como el HUD delante) se lleva fuera de la
+    // pantalla, no se refleja en ella
+    Pasar(2f);
+    UnitHUD hud = Nodo("Madrid").GetComponent<UnitHUD>();
+    Camera camara = NGUITools.FindCameraForLayer(hud.gameObject.layer);
+    float lejos = camara.transform.InverseTransformPoint(hud.transform.position).z;
+    hud.offset = camara.transform.TransformPoint(new Vector3(1, 0, -lejos)) - hud.target.position;
+    Pasar(0.1f);
+    Vector3 visto = camara.WorldToViewportPoint(hud.transform.position);
+    Assert.False(visto.x >= 0 && visto.x <= 1 && visto.y >= 0 && visto.y <= 1);
+    hud.offset = Vector3.zero;
+
     // Arrastrar el mapa lo mueve hasta su limite, no mas alla
     Pulsar(carrera.ElementosCarrera.GetComponentInChildren<MapaScroll>(), "OnDrag", new Vector2(1e7f, 0));
     Pasar(2f);

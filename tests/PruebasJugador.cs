@@ -164,8 +164,12 @@ public class PruebasJugador : PruebaJuego
     Assert.Equal(40, medias.duracionactual);
     Assert.Equal(5, Yo.escudos);
 
-    // Habilidades: dos puntos a ataque y uno a defensa
+    // Habilidades, con una pestaña marcada dentro de su panel, que no lo esconde al mostrarse: dos
+    // puntos a ataque y uno a defensa
+    GameObject panelHabilidades = Ficha.GetComponentsInChildren<NGUITabControl>().First(t => t.nombre == "tab_habilidades").Panel.gameObject;
+    PiezasJugador.Pestana(Escenas.Hijo("Subpestañas", panelHabilidades), "tab_interior", true);
     Pestana("tab_habilidades");
+    Assert.True(panelHabilidades.activeInHierarchy);
     PanelHabilidadesController habilidades = Ficha.GetComponentInChildren<PanelHabilidadesController>();
     Correr(() => habilidades != null && habilidades.lbPuntos.text == "+5");
     Pulsar(habilidades, "AumentarAtaque");
