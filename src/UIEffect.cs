@@ -62,8 +62,8 @@ public class UIEffect : MonoBehaviour
         // Moves down by offset in 0.5 s while fading out over 1 s, so it is still visible after
         // stopping.
         TweenPosition pos = effect.gameObject.AddComponent<TweenPosition>();
-        pos.from = effect.transform.position;
-        pos.to = effect.transform.position + new Vector3(0, -offset, 0);
+        pos.from = effect.transform.localPosition;
+        pos.to = effect.transform.localPosition + new Vector3(0, -offset, 0);
         pos.duration = 0.5f;
         pos.method = UITweener.Method.EaseOut;
 
@@ -83,10 +83,9 @@ public class UIEffect : MonoBehaviour
         UIEffect effect = UIEffect.CrearLabel(origen, texto, autodestruir);
 
         TweenPosition pos = effect.gameObject.AddComponent<TweenPosition>();
-        // Positions are world values assigned to TweenPosition, which works in local space, so
-        // they only match when the parent has no offset.
-        pos.from = effect.transform.position;
-        pos.to = effect.transform.position + new Vector3(0, offset, 0);
+        // TweenPosition works in local space, so the positions are local ones.
+        pos.from = effect.transform.localPosition;
+        pos.to = effect.transform.localPosition + new Vector3(0, offset, 0);
         pos.duration = 0.5f;
         pos.method = UITweener.Method.EaseOut;
 

@@ -114,7 +114,7 @@ public class UIPanelPageController : MonoBehaviour
     /// </summary>
     public void GotoPage(int num, bool force)
     {
-        if (_pageElements.Length > 0)
+        if (_pageElements != null && _pageElements.Length > 0)
         {
             int oldPage = _currentPageElement;
             _currentPageElement = Mathf.Min(_pageElements.Length - 1, Mathf.Max(0, num));
