@@ -214,7 +214,7 @@ public class ImageManager : MonoBehaviour
 
     if (propia != null)
     {
-      // A cancelled request gets no texture, as nobody would destroy it
+      // Una peticion cancelada no recibe textura: nadie la destruiria
       if (bytes != null && _pendientes.ContainsKey(propia.id))
         Llamar(propia, RequestStatus.DONE, CrearTextura(bytes, propia.compressed, propia.ruta));
       else

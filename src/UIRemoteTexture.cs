@@ -81,7 +81,8 @@ public class UIRemoteTexture : MonoBehaviour
                 // The previous image must be released before the reference is overwritten, or it
                 // would stay held.
                 ReleaseRemote();
-                // A request still pending is cancelled, or its late callback would overwrite the new image.
+                // A request still pending is cancelled, or its late callback would overwrite the new
+                // image.
                 if (_currentRequestId > -1)
                 {
                     ImageManager.Instance.CancelRequest(_currentRequestId);

@@ -82,7 +82,8 @@ public class UnitHUD : MonoBehaviour
 			// Mirrors the point in front of the camera along its view axis so the viewport result
 			// has positive depth.
 			mPos = mGameCam.WorldToViewportPoint(mGameCam.transform.TransformPoint(v));
-			// The mirrored point may still be on screen, so it is pushed out along its direction from the centre.
+			// The mirrored point may still be on screen, so it is pushed out along its direction from
+			// the centre.
 			mPos += new Vector3(mPos.x - 0.5f, mPos.y - 0.5f, 0f).normalized * 2f;
 		}
 
