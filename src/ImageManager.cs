@@ -214,7 +214,8 @@ public class ImageManager : MonoBehaviour
 
     if (propia != null)
     {
-      if (bytes != null)
+      // Una peticion cancelada no recibe textura: nadie la destruiria
+      if (bytes != null && _pendientes.ContainsKey(propia.id))
         Llamar(propia, RequestStatus.DONE, CrearTextura(bytes, propia.compressed, propia.ruta));
       else
         Llamar(propia, RequestStatus.FAILED, null);
