@@ -810,7 +810,7 @@ public class DatosJugador : MonoBehaviour {
 	
 	private void GetFisico(ErrorRedBase error, Jugador_Caracteristicas caracteristicas){
 		// Checks the error code directly instead of using isOK, and shows no message on failure.
-		if(error.codigo == 0){
+		if(error.codigo == ErrorJuego.NO_ERROR){
 			_jugador.caracteristicas = caracteristicas;
 		}
 		--PeticionesPendientes;

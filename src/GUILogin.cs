@@ -94,7 +94,7 @@ public class GUILogin : GUIEstadoBase
         // A null error is ignored, so nothing changes state and the screen stays as it is.
         if (error != null)
         {
-            if(error.codigo != 0)
+            if(error.codigo != ErrorJuego.NO_ERROR)
             {
                 Debug.Log("No pude obtener ticket, activando datos del login ");
                 ComunRed.ServerStatusCallback = ServerStCallback;

@@ -39,7 +39,7 @@ public class GUILoginFTB : GUIEstadoBase
     private void RecibirLogin(ErrorRedBase error, UtilidadesRedRegistro.StatusLogin ticket)
     {
         // Assumes error is never null.
-        if (error.codigo != 0)
+        if (error.codigo != ErrorJuego.NO_ERROR)
         {
             // Mensaje de error
 			ColaMensajes.EncolarMensajeBasico("ERROR", error.mensaje);

@@ -39,7 +39,7 @@ public class GUILoginSelect : GUIEstadoBase
     {
         // Cleared first, so any result lets the user try again.
         _entrando = false;
-        if (error.codigo != 0)
+        if (error.codigo != ErrorJuego.NO_ERROR)
         {
             // Mensaje de error
             ColaMensajes.EncolarMensajeBasico("ERROR", error.mensaje);

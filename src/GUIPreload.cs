@@ -91,7 +91,7 @@ public class GUIPreload : MonoBehaviour
     {
         if (error != null)
         {
-            if (error.codigo != 0)
+            if (error.codigo != ErrorJuego.NO_ERROR)
             {
                 // Without a config the preload cannot go on: it starts again, as on a lost connection.
                 SetStatus(string.Format("GetConfig: Error {0} '{1}'", error.codigo, error.mensaje));
