@@ -157,13 +157,13 @@ public class GUICreadorPersonajes : GUIEstadoBase
 
 			if (texture_list != null) 
 			{
-				UITexture texture = (UITexture)g.GetComponentInChildren<UITexture> ();
-				UIRemoteTexture remoteTexture = (UIRemoteTexture)g.GetComponentInChildren<UIRemoteTexture> ();
+				UITexture texture = g.GetComponentInChildren<UITexture> ();
+				UIRemoteTexture remoteTexture = g.GetComponentInChildren<UIRemoteTexture> ();
 				texture.material = null;
 				remoteTexture.LoadTexture (Config.CDN, texture_list [i]);
 			} else 
 			{
-				UITexture texture = (UITexture)g.GetComponentInChildren<UITexture> ();
+				UITexture texture = g.GetComponentInChildren<UITexture> ();
 				texture.material = null;
 				texture.mainTexture = IconoPorDefecto;
 			}
@@ -193,7 +193,7 @@ public class GUICreadorPersonajes : GUIEstadoBase
 			g.transform.localPosition = new Vector3(0, 0, -5);
 			UtilidadesNGUI.PlayAllTweens(g, false, true);
 			
-			UITexture texture = (UITexture)g.GetComponentInChildren<UITexture>();
+			UITexture texture = g.GetComponentInChildren<UITexture>();
 			texture.material = null;
 			if (texture_list != null) 
 			{
@@ -276,7 +276,7 @@ public class GUICreadorPersonajes : GUIEstadoBase
 		if (this._firstTime) 
 		{
 			this._firstTime = false;
-			this._characterJugador = (Character)this.Jugador.GetComponentInChildren<Character>();
+			this._characterJugador = this.Jugador.GetComponentInChildren<Character>();
 			_characterJugador.ClearConfig ();
 			_characterJugador.ShowRandom ();
 			_controlesJugador = _characterJugador.GetComponent<ControlesJugador> ();

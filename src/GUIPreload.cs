@@ -278,13 +278,13 @@ public class GUIPreload : MonoBehaviour
                     "Downloading levels ({1}/{2}) {3}%",
                     string.Empty, _loadedLevels + 1, num_bundles, (int)(progress * 100)));
 
-                yield return new WaitForSeconds((float)1);
+                yield return new WaitForSeconds(1);
             }
             else
             { 
                 SetStatus("Network Error!: Retrying download");           
                 // Wait here for 2 seconds so we can see the msg
-                yield return new WaitForSeconds((float)2);
+                yield return new WaitForSeconds(2);
 
                 AssetBundleManager.Instance.CancelAllRequests();
                 AssetBundleManager.ClearInstance();
@@ -342,7 +342,7 @@ public class GUIPreload : MonoBehaviour
         {
             int imagenes_cargadas = total_imagenes-ImageManager.Instance.PendingRequests;
             // If total_imagenes is 0 while requests are pending, this divides by zero.
-            float perc  = (float)imagenes_cargadas/(float)total_imagenes;
+            float perc  = (float)imagenes_cargadas/total_imagenes;
             SetStatus(string.Format("Downloading images  ... {0}%", (int) (perc*100)));
             yield return new WaitForSeconds(1);
         }

@@ -80,7 +80,7 @@ public class I18N : MonoBehaviour
         if (datos != null)
         {
             // Copies the data so later changes to the given dictionary do not reach this one.
-            this.diccionario = new Dictionary<string, string>((Dictionary<string, string>)datos);
+            this.diccionario = new Dictionary<string, string>(datos);
         }
         else
         {
