@@ -826,10 +826,10 @@ public class DatosJugador : MonoBehaviour {
 		++dj.PeticionesPendientes;
 	}
 	
-	private void GetDatosMisiones(ErrorRedBase error, Misiones miss){
+	private void GetDatosMisiones(ErrorRedBase error, Misiones misiones){
 		OnError(error);
 		if(error.isOK){
-			_jugador.misiones = miss;
+			_jugador.misiones = misiones;
 		}
 		// Guarantees misiones is never null after a reply, whatever the outcome.
 		if(_jugador.misiones == null){
@@ -844,12 +844,12 @@ public class DatosJugador : MonoBehaviour {
 		++dj.PeticionesPendientes;
 	}
 	
-	private void GetMisionesAcabadas(ErrorRedBase error, Misiones miss){
+	private void GetMisionesAcabadas(ErrorRedBase error, Misiones misiones){
 		OnError(error);
 			if(error.isOK){
 				// Each finished mission is marked done and queued as its own message before
 				// resources are reloaded.
-				foreach(Mision m in miss.listado){
+				foreach(Mision m in misiones.listado){
 					m.MarcarAcabada();
 					ColaMensajes.EncolarMensajeObtencionesMisiones(m, m.OnCambiarSeccion, false);
 				}

@@ -81,25 +81,25 @@ public class GUIFirmaContrato : GUIEstadoBase
 	{
 		// Crear al jugador en nuestra cuenta
 		
-		GUICreadorPersonajes _creador = StateManager.Instance.GetComponentInChildren<GUICreadorPersonajes>();
-		GUIDatosPersonaje _datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
+		GUICreadorPersonajes creador = StateManager.Instance.GetComponentInChildren<GUICreadorPersonajes>();
+		GUIDatosPersonaje datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
 		
-		if (_creador != null && _datos != null) {
+		if (creador != null && datos != null) {
 			// PELO
-			int cabeza = _creador.CabezaSeleccionada;
-			int piel = _creador.PielSeleccionada;
-			int pelo = _creador.PeloSeleccionado;
-			int colorpelo = _creador.ColorPeloSeleccionado;
-			int barba = _creador.VelloSeleccionado;
-			int equipo = _creador.RopaSeleccionada;
+			int cabeza = creador.CabezaSeleccionada;
+			int piel = creador.PielSeleccionada;
+			int pelo = creador.PeloSeleccionado;
+			int colorpelo = creador.ColorPeloSeleccionado;
+			int barba = creador.VelloSeleccionado;
+			int equipo = creador.RopaSeleccionada;
 			
 			// DATOS
-			int edad = _datos.EdadJugador;
-			int posicion = (int)_datos.PosicionJugador;
-			int dorsal = _datos.DorsalJugador;
-			string pais = _datos.IdPaisJugador.ToString();
+			int edad = datos.EdadJugador;
+			int posicion = (int)datos.PosicionJugador;
+			int dorsal = datos.DorsalJugador;
+			string pais = datos.IdPaisJugador.ToString();
 			// An empty name is sent and stored as "JUGADOR".
-			string nombre = (string.IsNullOrEmpty(_datos.NombreJugador))?"JUGADOR":_datos.NombreJugador;
+			string nombre = (string.IsNullOrEmpty(datos.NombreJugador))?"JUGADOR":datos.NombreJugador;
 			
 			// Comunicar con el servidor
 			_datosPedidos = true;
@@ -163,25 +163,25 @@ public class GUIFirmaContrato : GUIEstadoBase
 	/// </summary>
 	void ActualizarDatos()
 	{
-		GUIDatosPersonaje _datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
+		GUIDatosPersonaje datos = StateManager.Instance.GetComponentInChildren<GUIDatosPersonaje>();
 		
-		if (_datos != null) {
-			Jugador_Habilidades _habilidades = DatosJugador.Jugador.habilidades;
-			Jugador_Recursos _recursos = DatosJugador.Jugador.recursos;
+		if (datos != null) {
+			Jugador_Habilidades habilidades = DatosJugador.Jugador.habilidades;
+			Jugador_Recursos recursos = DatosJugador.Jugador.recursos;
 			
-			this.LabelNombreJugador.text = _datos.LabelNombreJugadorInput.text;
-			this.LabelEdadJugador.text = _datos.LabelEdadJugadorInput.text;
-			this.LabelPosicionJugador.text = _datos.GetNombrePosicionBreve().ToUpper();
-			this.LabelDorsalJugador.text = _datos.LabelDorsalJugador.text;
-			this.LabelNacionalidad.text = string.Format("{0} {1}", I18N.GetString("NACIONALIDAD").ToUpper(), _datos.PaisJugador.ToUpper());
-			this.LabelDineroInicial.text = string.Format("{0:N0}", _recursos.dinero);
-			this.LabelEscudosInicial.text = string.Format("{0}", _recursos.escudos);
-			this.LabelAtaque.text = string.Format("+{0} {1}", _habilidades.ataque, I18N.GetString("ATAQUE").ToUpper());
-			this.LabelDefensa.text = string.Format("+{0} {1}", _habilidades.defensa, I18N.GetString("DEFENSA").ToUpper());
-			this.LabelMoral.text = string.Format("+{0} {1}", _habilidades.moral, I18N.GetString("MORAL").ToUpper());
-			this.LabelVelocidad.text = string.Format("+{0} {1}", _habilidades.velocidad, I18N.GetString("VELOCIDAD").ToUpper());
-			this.LabelTecnica.text = string.Format("+{0} {1}", _habilidades.tecnica, I18N.GetString("TECNICA").ToUpper());
-			this.LabelEnergia.text = string.Format("+{0} {1}", _habilidades.energia, I18N.GetString("ENERGIA").ToUpper());
+			this.LabelNombreJugador.text = datos.LabelNombreJugadorInput.text;
+			this.LabelEdadJugador.text = datos.LabelEdadJugadorInput.text;
+			this.LabelPosicionJugador.text = datos.GetNombrePosicionBreve().ToUpper();
+			this.LabelDorsalJugador.text = datos.LabelDorsalJugador.text;
+			this.LabelNacionalidad.text = string.Format("{0} {1}", I18N.GetString("NACIONALIDAD").ToUpper(), datos.PaisJugador.ToUpper());
+			this.LabelDineroInicial.text = string.Format("{0:N0}", recursos.dinero);
+			this.LabelEscudosInicial.text = string.Format("{0}", recursos.escudos);
+			this.LabelAtaque.text = string.Format("+{0} {1}", habilidades.ataque, I18N.GetString("ATAQUE").ToUpper());
+			this.LabelDefensa.text = string.Format("+{0} {1}", habilidades.defensa, I18N.GetString("DEFENSA").ToUpper());
+			this.LabelMoral.text = string.Format("+{0} {1}", habilidades.moral, I18N.GetString("MORAL").ToUpper());
+			this.LabelVelocidad.text = string.Format("+{0} {1}", habilidades.velocidad, I18N.GetString("VELOCIDAD").ToUpper());
+			this.LabelTecnica.text = string.Format("+{0} {1}", habilidades.tecnica, I18N.GetString("TECNICA").ToUpper());
+			this.LabelEnergia.text = string.Format("+{0} {1}", habilidades.energia, I18N.GetString("ENERGIA").ToUpper());
 		}
 	}
 

@@ -175,9 +175,9 @@ public class GUIMiCuenta : GUIEstadoBase
         // OnIdiomaChange casts it back.
         List<System.Object> opciones = new List<object>();
         I18N.ObtenerI18N().idiomasDisponibles.listado.ForEach(
-            delegate( Idioma obj )
+            delegate( Idioma idioma )
         {
-            opciones.Add( obj );
+            opciones.Add( idioma );
         }
         );
         ColaMensajes.EncolarMensajeSelector( opciones, I18N.ObtenerI18N().idiomaActual , new MensajeGUISelector.CallBackMensajeSelector(OnIdiomaChange) );

@@ -96,11 +96,11 @@ public class I18N : MonoBehaviour
 
         //Comprobamos que el idioma está disponible.
 
-        Idioma temp = _idiomas.Find(obj => obj.locale == _idiomaActual);
+        Idioma encontrado = _idiomas.Find(idioma => idioma.locale == _idiomaActual);
 
-        if (temp != null)
+        if (encontrado != null)
         {
-            idiomaActual = temp;
+            idiomaActual = encontrado;
         }
         else
         {

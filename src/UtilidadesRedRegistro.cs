@@ -47,10 +47,10 @@ public class UtilidadesRedRegistro
 
   private static void TryPushToken(WWWForm form, string token)
   {
-    int SentToken = PlayerPrefs.GetInt("UtilidadesRedRegistro:TokenSent", 0);
+    int tokenEnviado = PlayerPrefs.GetInt("UtilidadesRedRegistro:TokenSent", 0);
 
     // try to send token only if not sent yet AND token fetched
-    if (SentToken == 0 && !string.IsNullOrEmpty(token))
+    if (tokenEnviado == 0 && !string.IsNullOrEmpty(token))
     {
       form.AddField("token", token);
       PlayerPrefs.SetInt("UtilidadesRedRegistro:TokenSent", 1);
