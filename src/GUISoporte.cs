@@ -90,7 +90,7 @@ public class GUISoporte : GUIEstadoBase
         if( sePuedeEnviar )
         {
             StartCoroutine( 
-                    NombrePeticion( 
+                    EnviarSoporte( 
                         inEmail.text
                         ,plCategoria.selection
                         ,inAsunto.text
@@ -103,7 +103,7 @@ public class GUISoporte : GUIEstadoBase
 
     #endregion
 
-    public static IEnumerator NombrePeticion(
+    public static IEnumerator EnviarSoporte(
         string contacto
         ,string incidencia
         ,string asunto
