@@ -48,7 +48,7 @@ public class GUIFirmaContrato : GUIEstadoBase
 		NGUITools.SetActive(this.FirmaJugador, false);
 		NGUITools.SetActive(this.BotonFirmar, false);
 		
-		// Lanzar toda la animaciÃ³n de entrada
+		// Lanzar toda la animación de entrada
 		UtilidadesNGUI.PlayAllTweens(this.PanelFirma, true, true);
 		
 		ActualizarDatos();
@@ -136,7 +136,7 @@ public class GUIFirmaContrato : GUIEstadoBase
 		// Only the first press starts the signature, because _waitTimeout stays non-zero
 		// afterwards, unless the server refuses the character.
 		if(this._waitTimeout == 0) {
-			// Activar animaciÃ³n 
+			// Activar animación 
 			NGUITools.SetActive(this.FirmaJugador, true);
 			this._waitTimeout = UtilidadesNGUI.PlayAllTweens(this.FirmaJugador, true, true) + this.FirmaTimeout;
 			
