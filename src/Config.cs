@@ -19,11 +19,11 @@ public class Config
 			{
 				if (value.config.imagenesdiccionario != null)
 				{
-					foreach (ImagenDict id in _configActual.config.imagenesdiccionario)
+					foreach (ImagenDict entrada in _configActual.config.imagenesdiccionario)
 					{
 						// Dictionary.Add throws on a repeated nombre, so the server list must not
 						// contain duplicate names.
-						DiccionarioImagenes.Add(id.nombre, id.imagen);
+						DiccionarioImagenes.Add(entrada.nombre, entrada.imagen);
 					}
 				}
 				else
