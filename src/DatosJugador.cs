@@ -810,7 +810,7 @@ public class DatosJugador : MonoBehaviour {
 	
 	private void GetFisico(ErrorRedBase error, Jugador_Caracteristicas caracteristicas){
 		// Checks the error code directly instead of using isOK, and shows no message on failure.
-		if(error.codigo == 0){
+		if(error.codigo == ErrorJuego.NO_ERROR){
 			_jugador.caracteristicas = caracteristicas;
 		}
 		--PeticionesPendientes;
@@ -826,10 +826,10 @@ public class DatosJugador : MonoBehaviour {
 		++dj.PeticionesPendientes;
 	}
 	
-	private void GetDatosMisiones(ErrorRedBase error, Misiones miss){
+	private void GetDatosMisiones(ErrorRedBase error, Misiones misiones){
 		OnError(error);
 		if(error.isOK){
-			_jugador.misiones = miss;
+			_jugador.misiones = misiones;
 		}
 		// Guarantees misiones is never null after a reply, whatever the outcome.
 		if(_jugador.misiones == null){
@@ -844,12 +844,12 @@ public class DatosJugador : MonoBehaviour {
 		++dj.PeticionesPendientes;
 	}
 	
-	private void GetMisionesAcabadas(ErrorRedBase error, Misiones miss){
+	private void GetMisionesAcabadas(ErrorRedBase error, Misiones misiones){
 		OnError(error);
 			if(error.isOK){
 				// Each finished mission is marked done and queued as its own message before
 				// resources are reloaded.
-				foreach(Mision m in miss.listado){
+				foreach(Mision m in misiones.listado){
 					m.MarcarAcabada();
 					ColaMensajes.EncolarMensajeObtencionesMisiones(m, m.OnCambiarSeccion, false);
 				}

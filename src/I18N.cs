@@ -80,7 +80,7 @@ public class I18N : MonoBehaviour
         if (datos != null)
         {
             // Copies the data so later changes to the given dictionary do not reach this one.
-            this.diccionario = new Dictionary<string, string>((Dictionary<string, string>)datos);
+            this.diccionario = new Dictionary<string, string>(datos);
         }
         else
         {
@@ -96,11 +96,11 @@ public class I18N : MonoBehaviour
 
         //Comprobamos que el idioma está disponible.
 
-        Idioma temp = _idiomas.Find(obj => obj.locale == _idiomaActual);
+        Idioma encontrado = _idiomas.Find(idioma => idioma.locale == _idiomaActual);
 
-        if (temp != null)
+        if (encontrado != null)
         {
-            idiomaActual = temp;
+            idiomaActual = encontrado;
         }
         else
         {
