@@ -44,15 +44,11 @@ public class GUIPrincipal : GUIEstadoBase
 
        private bool _datosPedidos;
 
-       public GUIPrincipal()
-       {
-       }
-
        public override void BeginState()
        {
               base.BeginState();
-              ControlesJugador componentInChildren = this.Jugador.GetComponent<ControlesJugador>();
-              componentInChildren.CambiarZoomYFijar(EPosicionesCamaraJugador.General);
+              ControlesJugador controles = this.Jugador.GetComponent<ControlesJugador>();
+              controles.CambiarZoomYFijar(EPosicionesCamaraJugador.General);
               NGUITools.SetActive(this.SpinnerJugador, false);
               // Server refresh of equipment and physique is requested only on the first
               // BeginState; later entries reuse the flag and the cached data.
@@ -119,16 +115,16 @@ public class GUIPrincipal : GUIEstadoBase
               }
               // Pan step is the last drag delta times 0.04 world units; a drag of 50 moves the
               // camera 2 units on x.
-              Vector3 worldPos = new Vector3(this.deltaScroll * 0.04f, 0f, 0f);
-              float num = this.CamaraJugador.transform.position.x + worldPos.x;
+              Vector3 desplazamiento = new Vector3(this.deltaScroll * 0.04f, 0f, 0f);
+              float destinoX = this.CamaraJugador.transform.position.x + desplazamiento.x;
               // Clamp the target x between limitePanCamaraIzda and limitePanCamaraDrcha, then move
               // by the clamped difference so the camera stops exactly on the limit.
-              num = (num > this.DatosLoft.limitePanCamaraDrcha) ? this.DatosLoft.limitePanCamaraDrcha : ((num < this.DatosLoft.limitePanCamaraIzda) ? this.DatosLoft.limitePanCamaraIzda : num);
-              worldPos.x = num - this.CamaraJugador.transform.position.x;
-              this.CamaraJugador.transform.position += worldPos;
+              destinoX = (destinoX > this.DatosLoft.limitePanCamaraDrcha) ? this.DatosLoft.limitePanCamaraDrcha : ((destinoX < this.DatosLoft.limitePanCamaraIzda) ? this.DatosLoft.limitePanCamaraIzda : destinoX);
+              desplazamiento.x = destinoX - this.CamaraJugador.transform.position.x;
+              this.CamaraJugador.transform.position += desplazamiento;
               // The GUI camera moves by the same offset so the on-screen buttons stay aligned with
               // the room.
-              this.GUICamera.transform.position += worldPos;
+              this.GUICamera.transform.position += desplazamiento;
        }
 
        public void OnDrag(float drag)
@@ -324,13 +320,13 @@ public class GUIPrincipal : GUIEstadoBase
        {
               NGUITools.SetActive(this.btnMisionesNuevas, true);
               NGUITools.SetActive(this.btnMisiones, false);
-              UILabel componentInChildren = this.btnMisionesNuevas.GetComponentInChildren<UILabel>();
-              if (componentInChildren != null)
+              UILabel lbCuenta = this.btnMisionesNuevas.GetComponentInChildren<UILabel>();
+              if (lbCuenta != null)
               {
-                     componentInChildren.text = countNuevas.ToString();
+                     lbCuenta.text = countNuevas.ToString();
               }
-              TweenRotation componentInChildren2 = this.btnMisionesNuevas.GetComponentInChildren<TweenRotation>();
-              base.StartCoroutine(this.EncenderEsperarDetener(componentInChildren2));
+              TweenRotation giro = this.btnMisionesNuevas.GetComponentInChildren<TweenRotation>();
+              base.StartCoroutine(this.EncenderEsperarDetener(giro));
        }
 
        /// <summary>
