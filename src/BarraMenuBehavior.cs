@@ -70,7 +70,7 @@ public class BarraMenuBehavior : MonoBehaviour {
 		spIconoClub.LoadTexture(Config.CDN, Config.Imagenes.escudomenu);
 	}
 	
-	private void AplicarEstado(bool estado, GameObject boton, bool accesible)
+	private void AplicarEstado(bool actual, GameObject boton, bool accesible)
 	{
 		if(boton == null)
 			return;
@@ -78,7 +78,7 @@ public class BarraMenuBehavior : MonoBehaviour {
 		if(!accesible)
 		{
 			// Hiding is deferred to end of frame rather than done inside this loop.
-			StartCoroutine(DisableBotones(boton));
+			StartCoroutine(OcultarBoton(boton));
 			return;
 		}
 		
@@ -87,18 +87,18 @@ public class BarraMenuBehavior : MonoBehaviour {
 		
 		if(label != null)
 		{
-			label.font = estado ? fuenteActual : fuenteResto;
+			label.font = actual ? fuenteActual : fuenteResto;
 			// Current section is drawn fully opaque with its own font; the rest at half alpha.
-			label.alpha = estado ? 1.0f : 0.5f;
+			label.alpha = actual ? 1.0f : 0.5f;
 		}
 		
 		if(sprite != null)
 		{
-			sprite.alpha = estado ? 1.0f : 0.5f;			
+			sprite.alpha = actual ? 1.0f : 0.5f;			
 		}
 	}
 	
-	private IEnumerator DisableBotones(GameObject boton)
+	private IEnumerator OcultarBoton(GameObject boton)
 	{
 		yield return new WaitForEndOfFrame();
 		NGUITools.SetActive(boton, false);

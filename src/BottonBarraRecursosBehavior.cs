@@ -29,21 +29,21 @@ public class BottonBarraRecursosBehavior : MonoBehaviour {
 			ColaMensajes.EncolarMensajeTiendaEscudos();
 			break;
 		case EOpcionesBarraRecursos.Energia:
-			string texto = I18N.GetString("mensaje_recarga_energia_cuerpo").ToUpper();
+			string textoEnergia = I18N.GetString("mensaje_recarga_energia_cuerpo").ToUpper();
 			
 			// The body text is uppercased before formatting, so its placeholder receives the
 			// configured cost unchanged.
 			ColaMensajes.EncolarMensajeConfirmacion(
 					I18N.GetString("mensaje_recarga_energia_titulo"),
-					string.Format(texto,Config.ConfigActual.config.costerecargaenergia),
+					string.Format(textoEnergia,Config.ConfigActual.config.costerecargaenergia),
 					"aviso_energia", RecargarEnergia);
 			break;
 		case EOpcionesBarraRecursos.Tickets:
-			string texto2 = I18N.GetString("mensaje_recarga_tickets_cuerpo").ToUpper();
+			string textoTickets = I18N.GetString("mensaje_recarga_tickets_cuerpo").ToUpper();
 			
 			ColaMensajes.EncolarMensajeConfirmacion(
 					I18N.GetString("mensaje_recarga_tickets_titulo"),
-					string.Format(texto2,Config.ConfigActual.config.costerecargatickets),
+					string.Format(textoTickets,Config.ConfigActual.config.costerecargatickets),
 					"aviso_tickets",RecargarTickets);
 			break;
 		}

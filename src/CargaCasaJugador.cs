@@ -34,9 +34,9 @@ public class CargaCasaJugador : MonoBehaviour {
 			// there is no upper bound check against CasasDisponibles.
 			int casaActual = DatosJugador.Jugador.propiedades.GetCasaActual()-1;
 			casaActual = (casaActual < 0) ? 0 : casaActual;
-			string cCasa = CasasDisponibles[casaActual];
+			string escenaCasa = CasasDisponibles[casaActual];
 			
-			_loadOp = Application.LoadLevelAdditiveAsync(cCasa);
+			_loadOp = Application.LoadLevelAdditiveAsync(escenaCasa);
 			
 			yield return _loadOp;
 			CasaCargada = true;
