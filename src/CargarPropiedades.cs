@@ -199,32 +199,32 @@ public class CargarPropiedades : MonoBehaviour
 	public void Recargar( ETiposPropiedad tipo )
 	{
 		// Borramos la escena actual
-		string hijo = string.Empty;
+		string etiqueta = string.Empty;
 
 		switch( tipo )
 		{
 			case ETiposPropiedad.casa:
 				// These tags must be set on the root objects of each property scene, or the old
 				// scene is not removed before the reload.
-				hijo = "propiedades_casa";
+				etiqueta = "propiedades_casa";
 				break;
 			case ETiposPropiedad.jardin:
-				hijo = "propiedades_jardin";
+				etiqueta = "propiedades_jardin";
 				break;
 			case ETiposPropiedad.patio:
-				hijo = "propiedades_patio";
+				etiqueta = "propiedades_patio";
 				break;
 			case ETiposPropiedad.vehiculo:
-				hijo = "propiedades_coche";
+				etiqueta = "propiedades_coche";
 				break;
 		}
 
-		GameObject[] aux = GameObject.FindGameObjectsWithTag( hijo );
-		foreach( GameObject hij in aux )
+		GameObject[] objetosEscena = GameObject.FindGameObjectsWithTag( etiqueta );
+		foreach( GameObject objeto in objetosEscena )
 		{
 			// The old scene is destroyed at once so that its objects are gone before the new
 			// additive load adds a second copy.
-			GameObject.DestroyImmediate( hij );
+			GameObject.DestroyImmediate( objeto );
 		}
 
 		Cargar( tipo );

@@ -121,18 +121,18 @@ public class GUICompraPropiedades : GUIEstadoBase
 	{
 		yield return null;
 
-		List<UIPanelPageElement> obs = 
+		List<UIPanelPageElement> elementos = 
 			new List<UIPanelPageElement>(
 			      pcElementos.Grid.transform.GetComponentsInChildren<UIPanelPageElement>(true));
-		UIPanelPageElement page = obs.Find(
-			obj=>
+		UIPanelPageElement page = elementos.Find(
+			elemento=>
 			{
-				PropiedadGUI elem = obj.GetComponent<PropiedadGUI>();
+				PropiedadGUI elem = elemento.GetComponent<PropiedadGUI>();
 				return elem!=null?DatosJugador.Jugador.propiedades.IsNext(elem.propiedad):false;
 			});
 		// With no purchasable next property, fall back to the last page, which is the highest
 		// element listed.
-		int idPage = page!=null?page.PageNumber:obs.Count-1;
+		int idPage = page!=null?page.PageNumber:elementos.Count-1;
 		pcElementos.GotoPage(idPage,false);
 		
 		yield return null;
@@ -142,10 +142,10 @@ public class GUICompraPropiedades : GUIEstadoBase
 	{
 		propiedadActual = propiedad;
 		// Only the next property in sequence can be bought; all others hide the button.
-		bool bloqueado = DatosJugador.Jugador.propiedades.IsNext(propiedad);
-		NGUITools.SetActive(btnComprar,bloqueado);
+		bool comprable = DatosJugador.Jugador.propiedades.IsNext(propiedad);
+		NGUITools.SetActive(btnComprar,comprable);
 		
-		if (!bloqueado)
+		if (!comprable)
 			return;
 		
 		// Cost shows shields when shields is non-zero, otherwise credits; the icons follow the
