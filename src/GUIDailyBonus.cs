@@ -59,19 +59,19 @@ public class GUIDailyBonus:GUIEstadoBase
 		StateManager.Instance.currentState = "GUIPrincipal";
 	}
 
-	private void CargarDatos(ErrorRedBase error, DatosDailyBonus prD)
+	private void CargarDatos(ErrorRedBase error, DatosDailyBonus datos)
 	{
 		if (error.isOK)
 		{           
             // A successful reply with no data means there is nothing to show, so the screen
             // closes.
-            if (prD == null)
+            if (datos == null)
             {
                 this.OnCerrar();
             }
             else
             {
-                this.premios = prD;
+                this.premios = datos;
 
                 pnFullScreen.MostrarLoading(false);
 

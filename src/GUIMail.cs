@@ -352,37 +352,37 @@ public class MensajeMail
     {
         get
         {
-            System.TimeSpan tempo = new System.TimeSpan(10000000 * fecha);
-            string ret = I18N.GetString("formatofechamensajesmail");
-            string str1 = string.Empty;
-            string str2 = string.Empty;
-            if (tempo.Days > 0)
+            System.TimeSpan transcurrido = new System.TimeSpan(System.TimeSpan.TicksPerSecond * fecha);
+            string formato = I18N.GetString("formatofechamensajesmail");
+            string unidad = string.Empty;
+            string cantidad = string.Empty;
+            if (transcurrido.Days > 0)
             {
-                str2 = tempo.Days.ToString();
+                cantidad = transcurrido.Days.ToString();
 
-                str1 = (tempo.Days > 1 ? I18N.GetStringCap("dias") : I18N.GetStringCap("dia"));
+                unidad = (transcurrido.Days > 1 ? I18N.GetStringCap("dias") : I18N.GetStringCap("dia"));
             }
-            else if (tempo.Hours > 0)
+            else if (transcurrido.Hours > 0)
             {
-                str2 = tempo.Hours.ToString();
+                cantidad = transcurrido.Hours.ToString();
 
-                str1 = (tempo.Hours > 1 ? I18N.GetStringCap("horas") : I18N.GetStringCap("hora"));
+                unidad = (transcurrido.Hours > 1 ? I18N.GetStringCap("horas") : I18N.GetStringCap("hora"));
             }
-            else if (tempo.Minutes > 0)
+            else if (transcurrido.Minutes > 0)
             {
-                str2 = tempo.Minutes.ToString();
+                cantidad = transcurrido.Minutes.ToString();
 
-                str1 = (tempo.Minutes > 1 ? I18N.GetStringCap("minutos") : I18N.GetStringCap("minuto"));
+                unidad = (transcurrido.Minutes > 1 ? I18N.GetStringCap("minutos") : I18N.GetStringCap("minuto"));
             }            
             else
             {
-                str2 = "1";
+                cantidad = "1";
 
-                str1 = I18N.GetStringCap("minuto");
+                unidad = I18N.GetStringCap("minuto");
             }
             
             // The localized format takes the number as {0} and the unit word as {1}.
-            return string.Format(ret, str2, str1);
+            return string.Format(formato, cantidad, unidad);
         }
     }
 
@@ -393,7 +393,7 @@ public class MensajeMail
     {
         get
         {
-            return new System.TimeSpan(10000000 * fecha);            
+            return new System.TimeSpan(System.TimeSpan.TicksPerSecond * fecha);            
         }
     }
     #endregion

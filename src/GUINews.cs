@@ -55,18 +55,18 @@ public class GUINews : GUIEstadoBase
 	/// Callback a la petición de noticias realizada a la red que renderiza las noticias y eventos de banner
 	/// </summary>
 	/// <param name="error">Error al realizar la petición</param>
-	/// <param name="_news">Lista de noticias actualizadas</param>
-	public void CargarNoticias( ErrorRedBase error, ListaNoticias _news )
+	/// <param name="recibidas">Lista de noticias actualizadas</param>
+	public void CargarNoticias( ErrorRedBase error, ListaNoticias recibidas )
 	{
 		// The update is accepted only when the server returns exactly as many news items as there
 		// are slots in the prefab; a count mismatch is reported through the error queue even when
 		// the request itself succeeded.
-		if( !error.isOK || _news.listado.Count != this.noticias.listado.Count )
+		if( !error.isOK || recibidas.listado.Count != this.noticias.listado.Count )
 		{
 			ColaMensajes.EncolarMensajeBasicoServer( error );
 			return;
 		}
-		this.noticias.RellenarDatos( _news );
+		this.noticias.RellenarDatos( recibidas );
 		ConfigurarComponentes();
 	}
 
