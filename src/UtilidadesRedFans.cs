@@ -28,7 +28,7 @@ public class UtilidadesRedFans
     WWWForm form = msp.GenerarPeticionBase();
     form.AddField("seccion", "fans");
     form.AddField("task", "setAgregarAmigo");
-    form.AddField("codigo", codigo.ToString());
+    form.AddField("codigo", codigo);
     return msp.GetDatos(form, msp.GetJSONCallback<string>(callback));
   }
 
