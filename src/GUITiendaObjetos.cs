@@ -155,7 +155,7 @@ public class GUITiendaObjetos : GUIEstadoBase
 
         // The countdown runs on the client from the last server value. Time.deltaTime is in
         // seconds and a tick is 100 ns, so 0.5 s becomes 5,000,000 ticks. It can go below zero.
-        this.restante -= new System.TimeSpan((long)(Time.deltaTime * 10000000.0f));
+        this.restante -= new System.TimeSpan((long)(Time.deltaTime * System.TimeSpan.TicksPerSecond));
         this.lbTiempoRestante.text = this.CabeceraActualizacion + " [FFFFFF]" + this.restante.ToStringFormatShort() + "[-]";
     }
 
@@ -204,7 +204,7 @@ public class GUITiendaObjetos : GUIEstadoBase
 
         // tiemporecargaobjetos is in seconds. Times 10,000,000 gives ticks, so 90 gives a 1 min 30
         // s span.
-        this.restante = new System.TimeSpan(DatosJugador.Jugador.tienda.tiemporecargaobjetos * 10000000L);
+        this.restante = new System.TimeSpan(DatosJugador.Jugador.tienda.tiemporecargaobjetos * System.TimeSpan.TicksPerSecond);
         this.lbCosteActualizar.text = DatosJugador.Jugador.tienda.costerecargaobjetos.ToString();
         // Clearing the selection puts the saved outfit back on the character.
         probandoActual = null;

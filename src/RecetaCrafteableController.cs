@@ -143,7 +143,7 @@ public class RecetaCrafteableController : MonoBehaviour
             {
                 // The value is in seconds, and a second is 10,000,000 ticks. For example, 90 s
                 // gives 900,000,000 ticks, or 1:30.
-                widgets.Especial.lbTiempoEspecial.text = (new TimeSpan((long)recetaActual.tiempocaducidad * 10000000)).ToStringFormatShort();
+                widgets.Especial.lbTiempoEspecial.text = (new TimeSpan((long)recetaActual.tiempocaducidad * TimeSpan.TicksPerSecond)).ToStringFormatShort();
             }
 			
 			NGUITools.SetActive(widgets.Especial.goEspecial, true);
@@ -162,7 +162,7 @@ public class RecetaCrafteableController : MonoBehaviour
 		{
 			widgets.Fabricando.lbCosteTerminarYa.text = recetaActual.EscudosNecesariosParaTermnarFabricacionYa().ToString();
 			// Resets the local countdown from the server seconds every time the card is assigned.
-			recetaActual.tsTiempoFabricacion = new TimeSpan((long)recetaActual.tiempofabricacion * 10000000);
+			recetaActual.tsTiempoFabricacion = new TimeSpan((long)recetaActual.tiempofabricacion * TimeSpan.TicksPerSecond);
 			widgets.Fabricando.lbTiempoFabricacion.text = recetaActual.tsTiempoFabricacion.ToStringFormatShortPrecise();
 			
 			NGUITools.SetActive(widgets.Fabricando.goFabricando, true);
