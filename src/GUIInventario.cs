@@ -79,7 +79,7 @@ public class GUIInventario : GUIInventarioInterface
                 GameObject child = NGUITools.AddChild(grListaItems.gameObject, PrefabItem);
                 child.name = item.nombre;
 
-                ItemInventarioController itemController = (ItemInventarioController)child.GetComponent<ItemInventarioController>();
+                ItemInventarioController itemController = child.GetComponent<ItemInventarioController>();
                 itemController.CargarDatos(item);
                 itemController.Controlador = this;
             }
@@ -92,7 +92,7 @@ public class GUIInventario : GUIInventarioInterface
                 GameObject child = NGUITools.AddChild(grListaItems.gameObject, PrefabSloVacio);
                 child.name = "slot vacio";
 
-                ItemInventarioController itemController = (ItemInventarioController)child.GetComponent<ItemInventarioController>();
+                ItemInventarioController itemController = child.GetComponent<ItemInventarioController>();
                 itemController.SetVacio();
                 itemController.Controlador = this;
             }
