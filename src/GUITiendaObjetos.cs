@@ -184,8 +184,7 @@ public class GUITiendaObjetos : GUIEstadoBase
         ListadoItems.repositionNow = true;
         PanelItems.ResetPosition();
 
-        // Despite its name, this is true when at least one item matches the filter.
-        var vacio = false;
+        var hayElementos = false;
         foreach(Item item in DatosJugador.Jugador.tienda.objetos)
         {
             if(item.GetCategoria() != this.filtroActual)
@@ -197,7 +196,7 @@ public class GUITiendaObjetos : GUIEstadoBase
             var comp = go.GetComponent<ObjetoComprableTienda>();
             comp.Controlador = this;
             comp.ActualizarComponenteSlot(item);
-            vacio = true;
+            hayElementos = true;
         }
         ListadoItems.repositionNow = true;
         PanelItems.ResetPosition();
@@ -246,8 +245,8 @@ public class GUITiendaObjetos : GUIEstadoBase
             NGUITools.SetActive(Incremento3, false);
         }
 
-        NGUITools.SetActive(lbSinElementos.gameObject, !vacio);
-        if(!vacio)
+        NGUITools.SetActive(lbSinElementos.gameObject, !hayElementos);
+        if(!hayElementos)
         {
             // The text key is built from the enum name, for example "tienda_sinelementos_Botas".
             lbSinElementos.text = I18N.GetString("tienda_sinelementos_" + filtroActual.ToString());
