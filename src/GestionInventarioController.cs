@@ -18,7 +18,7 @@ public class GestionInventarioController : GUIInventarioInterface {
 	public string estadoRetorno;
 	
 	private bool cargaProcesandose=false;
-	private bool cargaIncorporacionrocesandose = false;
+	private bool cargaIncorporacionProcesandose = false;
 	/// <summary>
 	/// Adding waiting items is only allowed after some other change has completed in this session.
 	/// </summary>
@@ -45,7 +45,7 @@ public class GestionInventarioController : GUIInventarioInterface {
 		// the end.
 		if(cargaProcesandose && !DatosJugador.ObtenerDatosJugador().ResolviendoPeticiones)
 		{
-			if(cargaIncorporacionrocesandose)
+			if(cargaIncorporacionProcesandose)
 			{
 				// After an add attempt, the message depends on how many waiting items fit; only
 				// full success also closes the screen.
@@ -64,7 +64,7 @@ public class GestionInventarioController : GUIInventarioInterface {
 					// interface refresh below works on a closing screen.
 					RealmenteAceptar(true);
 				}
-				cargaIncorporacionrocesandose = false;
+				cargaIncorporacionProcesandose = false;
 			}
 			else
 			{
@@ -208,7 +208,7 @@ public class GestionInventarioController : GUIInventarioInterface {
 		{
 			DatosJugador.IncorporarItemInventario(item);
 			cargaProcesandose=true;
-			cargaIncorporacionrocesandose = true;
+			cargaIncorporacionProcesandose = true;
 		}
 		else
 			ColaMensajes.EncolarMensajeBasico(I18N.GetString("gestorinventario_incorporacionimposible"));
