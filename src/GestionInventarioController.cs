@@ -78,23 +78,23 @@ public class GestionInventarioController : GUIInventarioInterface {
 	
 	public void ActualizarInterfaz()
 	{
-		List<GameObject> gameObjectlistSobr = new List<GameObject>();
+		List<GameObject> hijos = new List<GameObject>();
 		
 		//destruyo totalmente los controles que ya no me sirven
 		foreach (Transform child in grListaItems.gameObject.transform) 
-			gameObjectlistSobr.Add(child.gameObject);
+			hijos.Add(child.gameObject);
 
 		// DestroyImmediate so the children are gone before the tables reposition in this same
 		// call; Destroy would leave them until frame end.
-		gameObjectlistSobr.ForEach(child => GameObject.DestroyImmediate(child));
+		hijos.ForEach(child => GameObject.DestroyImmediate(child));
 		
-		gameObjectlistSobr = new List<GameObject>();
+		hijos = new List<GameObject>();
 		
 		//destruyo totalmente los controles que ya no me sirven
 		foreach (Transform child in grListaItemsSobrantes.gameObject.transform) 
-			gameObjectlistSobr.Add(child.gameObject);
+			hijos.Add(child.gameObject);
 		
-		gameObjectlistSobr.ForEach(child => GameObject.DestroyImmediate(child));
+		hijos.ForEach(child => GameObject.DestroyImmediate(child));
 		
 		grListaItems.repositionNow = true;
 		grTablaGeneral.repositionNow = true;
@@ -103,9 +103,9 @@ public class GestionInventarioController : GUIInventarioInterface {
 		//pongo los items esperando a incorporar (si los habia)
 		if(DatosJugador.Jugador.ItemsNoCaben!=null)
 		foreach (MaterialInventario itemEspera in DatosJugador.Jugador.ItemsNoCaben) {
-			GameObject obj = NGUITools.AddChild(grListaItemsSobrantes.gameObject, PrefabItemSobrante);
-			obj.name = itemEspera.nombre;
-			ItemInventarioController itemCont = obj.GetComponent<ItemInventarioController>();
+			GameObject goItem = NGUITools.AddChild(grListaItemsSobrantes.gameObject, PrefabItemSobrante);
+			goItem.name = itemEspera.nombre;
+			ItemInventarioController itemCont = goItem.GetComponent<ItemInventarioController>();
 			itemCont.CargarDatosDePendientes(itemEspera);
 			itemCont.Controlador = this;
 		}
@@ -116,9 +116,9 @@ public class GestionInventarioController : GUIInventarioInterface {
 			Inventario inventario = DatosJugador.Jugador.inventario;
 			
 			foreach (MaterialInventario item in inventario.items) {
-				GameObject obj = NGUITools.AddChild(grListaItems.gameObject, PrefabItem);
-				obj.name = item.nombre;
-				ItemInventarioController itemCont = obj.GetComponent<ItemInventarioController>();
+				GameObject goItem = NGUITools.AddChild(grListaItems.gameObject, PrefabItem);
+				goItem.name = item.nombre;
+				ItemInventarioController itemCont = goItem.GetComponent<ItemInventarioController>();
 				itemCont.CargarDatos(item);
 				itemCont.Controlador = this;
 			}
@@ -128,11 +128,11 @@ public class GestionInventarioController : GUIInventarioInterface {
 			
 			for(int i=0;i<vacios;i++)
 			{
-				GameObject obj = NGUITools.AddChild(grListaItems.gameObject, PrefabSloVacio);
+				GameObject goItem = NGUITools.AddChild(grListaItems.gameObject, PrefabSloVacio);
 				
-				obj.name = "slot vacio";
+				goItem.name = "slot vacio";
 				
-				ItemInventarioController itemCont = obj.GetComponent<ItemInventarioController>();
+				ItemInventarioController itemCont = goItem.GetComponent<ItemInventarioController>();
 				itemCont.SetVacio();
 				itemCont.Controlador = this;
 			}
