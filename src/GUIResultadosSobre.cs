@@ -81,10 +81,10 @@ public class GUIResultadosSobre : GUIEstadoBase
 
         foreach (MaterialInventario mat in DatosJugador.Jugador.tienda.contenidoUltimoSobre.items)
         {
-            GameObject obj = NGUITools.AddChild(ContenedorItems.gameObject, PrefabItemSalidoSobre);
-            obj.name = mat.nombre;
+            GameObject goItem = NGUITools.AddChild(ContenedorItems.gameObject, PrefabItemSalidoSobre);
+            goItem.name = mat.nombre;
 
-            ItemSobreAnimado wid = obj.GetComponent<ItemSobreAnimado>();
+            ItemSobreAnimado wid = goItem.GetComponent<ItemSobreAnimado>();
             wid.Controlador = this;
             wid.Asignar(mat);
 

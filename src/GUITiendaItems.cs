@@ -74,10 +74,10 @@ public class GUITiendaItems : GUIEstadoBase
 
         foreach (Sobre act in DatosJugador.Jugador.tienda.sobres)
         {
-            GameObject obj = NGUITools.AddChild(ListadoItems.gameObject, PrefabSobre);
-            obj.name = act.nombre;
+            GameObject goSobre = NGUITools.AddChild(ListadoItems.gameObject, PrefabSobre);
+            goSobre.name = act.nombre;
 
-            SobreComprableTienda wid = obj.GetComponent<SobreComprableTienda>();
+            SobreComprableTienda wid = goSobre.GetComponent<SobreComprableTienda>();
             wid.Controlador = this;
             wid.ActualizarComponenteSlot(act);
         }
