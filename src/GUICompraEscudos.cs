@@ -170,9 +170,9 @@ public class GUICompraEscudos : GUIPanelesFront
         foreach (var producto in cat)
         {
             Debug.Log("Añadiendo " + producto.product);
-            GameObject kidkido = NGUITools.AddChild(tbElementos.gameObject, PrefabPaquete);
-            kidkido.name = producto.product;
-            PaqueteEscudos controlador = kidkido.GetComponent<PaqueteEscudos>();
+            GameObject goPaquete = NGUITools.AddChild(tbElementos.gameObject, PrefabPaquete);
+            goPaquete.name = producto.product;
+            PaqueteEscudos controlador = goPaquete.GetComponent<PaqueteEscudos>();
             controlador.Asignar(producto);
             controlador.Controlador = this;
         }
