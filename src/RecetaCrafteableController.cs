@@ -94,7 +94,7 @@ public class RecetaCrafteableController : MonoBehaviour
 	private void ActualizarBotones()
 	{
 
-		bool materialesSufciencias = (recetaActual.MaterialesSuficientes());
+		bool materialesSuficientes = recetaActual.MaterialesSuficientes();
 
 		//Si ya se esta fabricando no se muestra ningun boton
 		if(recetaActual.tiempofabricacion != null){
@@ -102,13 +102,13 @@ public class RecetaCrafteableController : MonoBehaviour
 			NGUITools.SetActive(widgets.Botones.goFabricar, false);
 			NGUITools.SetActive(widgets.Botones.goComprarFabricar, false);
 		}
-		else if(recetaActual.isEspecial || (!materialesSufciencias && recetaActual.unico))
+		else if(recetaActual.isEspecial || (!materialesSuficientes && recetaActual.unico))
 		{
 			NGUITools.SetActive(widgets.Botones.goCandado, true);
 			NGUITools.SetActive(widgets.Botones.goFabricar, false);
 			NGUITools.SetActive(widgets.Botones.goComprarFabricar, false);
 		}
-		else if(materialesSufciencias)
+		else if(materialesSuficientes)
 		{
 			NGUITools.SetActive(widgets.Botones.goCandado, false);
 			NGUITools.SetActive(widgets.Botones.goFabricar, true);
