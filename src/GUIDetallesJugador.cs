@@ -51,7 +51,7 @@ public class GUIDetallesJugador : GUIEstadoBase
 		this._controlesJugador = (ControlesJugador) Jugador.GetComponent(typeof(ControlesJugador));
 		this._controlesJugador.CambiarZoom(EPosicionesCamaraJugador.General, true);
 		
-		// Buscar texturas que deban actualizarse con la cÃ¡mara
+		// Buscar texturas que deban actualizarse con la cámara
 		foreach (UITexture _textura in PanelGUI.GetComponentsInChildren<UITexture>()) {
 			if (_textura.name == "TexturaPersonaje") {
 				_textura.mainTexture = this.TexturaCamaraJugador;
