@@ -214,10 +214,10 @@ public class PanelEquiparRepararController : MonoBehaviour {
 					items.Add(it);
 					GameObject go = NGUITools.AddChild(ListadoItems.gameObject, PrefabItems);
 					go.name = it.nombre;
-					ItemEquipableReparableController gis = go.GetComponent<ItemEquipableReparableController>();
-					gis.panelEquiparRomper = this;
-					gis.isEquipar = isMenuEquipar;
-					gis.ActualizarComponenteSlot(it);
+					ItemEquipableReparableController controlItem = go.GetComponent<ItemEquipableReparableController>();
+					controlItem.panelEquiparRomper = this;
+					controlItem.isEquipar = isMenuEquipar;
+					controlItem.ActualizarComponenteSlot(it);
 					hay_items = true;
 					
 					// The last item touched is remembered so the list can scroll back to it after
