@@ -187,8 +187,7 @@ public class GUIMateriales : GUIEstadoBase{
 				if(recetaActual != null)
 				{
 					DatosJugador.Jugador.ItemsNoCaben = new List<MaterialInventario>();
-					MaterialInventario tempmaterial = new MaterialInventario(){iditem= recetaActual.idResultado,imagen=recetaActual.imagen,nocaben=1};
-					DatosJugador.Jugador.ItemsNoCaben.Add(tempmaterial);
+					DatosJugador.Jugador.ItemsNoCaben.Add(new MaterialInventario(){iditem= recetaActual.idResultado,imagen=recetaActual.imagen,nocaben=1});
 				}
 			}
 			
