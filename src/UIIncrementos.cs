@@ -26,16 +26,16 @@ public class UIIncrementos : MonoBehaviour {
 	/// </summary>
 	public void Configurar(Incremento incrementos)
 	{
-		DatoIncremento temp = incrementos.GetIncremento(0);
+		DatoIncremento incremento = incrementos.GetIncremento(0);
 		
-		if(temp != null)
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento1, true);
 			// Zero and positive values get a plus sign; negatives already carry a minus.
-			lbIncremento1.text = (temp.Mejora>=0?"+":string.Empty)+temp.Mejora.ToString();
+			lbIncremento1.text = (incremento.Mejora>=0?"+":string.Empty)+incremento.Mejora.ToString();
 			// Sprite name is built from the attribute, so an attribute without a matching sprite
 			// shows no icon.
-			spIncremento1.spriteName = "icono-habilidad-"+temp.Atributo;
+			spIncremento1.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc1 = true;
 		}
 		else
@@ -44,12 +44,12 @@ public class UIIncrementos : MonoBehaviour {
 			inc1=false;
 		}
 		
-		temp = incrementos.GetIncremento(1);
-		if(temp != null)
+		incremento = incrementos.GetIncremento(1);
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento2, true);
-			lbIncremento2.text = (temp.Mejora>=0?"+":string.Empty)+temp.Mejora.ToString();
-			spIncremento2.spriteName = "icono-habilidad-"+temp.Atributo;
+			lbIncremento2.text = (incremento.Mejora>=0?"+":string.Empty)+incremento.Mejora.ToString();
+			spIncremento2.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc2=true;
 		}
 		else
@@ -58,12 +58,12 @@ public class UIIncrementos : MonoBehaviour {
 			inc2=false;
 		}
 		
-		temp = incrementos.GetIncremento(2);
-		if(temp != null)
+		incremento = incrementos.GetIncremento(2);
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento3, true);
-			lbIncremento3.text = (temp.Mejora>=0?"+":string.Empty)+temp.Mejora.ToString();
-			spIncremento3.spriteName = "icono-habilidad-"+temp.Atributo;
+			lbIncremento3.text = (incremento.Mejora>=0?"+":string.Empty)+incremento.Mejora.ToString();
+			spIncremento3.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc3=true;
 		}
 		else
@@ -78,13 +78,13 @@ public class UIIncrementos : MonoBehaviour {
 	/// </summary>
 	public void Configurar(IncrementosVariables incrementos)
 	{
-		DatoIncrementoVariable temp = incrementos.GetIncremento(0);
+		DatoIncrementoVariable incremento = incrementos.GetIncremento(0);
 		
-		if(temp != null)
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento1, true);
-			lbIncremento1.text = (temp.MejoraMax>=0?"+":string.Empty)+temp.MejoraMax.ToString();
-			spIncremento1.spriteName = "icono-habilidad-"+temp.Atributo;
+			lbIncremento1.text = (incremento.MejoraMax>=0?"+":string.Empty)+incremento.MejoraMax.ToString();
+			spIncremento1.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc1 = true;
 		}
 		else
@@ -93,12 +93,12 @@ public class UIIncrementos : MonoBehaviour {
 			inc1=false;
 		}
 		
-		temp = incrementos.GetIncremento(1);
-		if(temp != null)
+		incremento = incrementos.GetIncremento(1);
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento2, true);
-			lbIncremento2.text = (temp.MejoraMax>=0?"+":string.Empty)+temp.MejoraMax.ToString();
-			spIncremento2.spriteName = "icono-habilidad-"+temp.Atributo;
+			lbIncremento2.text = (incremento.MejoraMax>=0?"+":string.Empty)+incremento.MejoraMax.ToString();
+			spIncremento2.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc2=true;
 		}
 		else
@@ -107,12 +107,12 @@ public class UIIncrementos : MonoBehaviour {
 			inc2=false;
 		}
 		
-		temp = incrementos.GetIncremento(2);
-		if(temp != null)
+		incremento = incrementos.GetIncremento(2);
+		if(incremento != null)
 		{
 			NGUITools.SetActive(Incremento3, true);
-			lbIncremento3.text = (temp.MejoraMax>=0?"+":string.Empty)+temp.MejoraMax.ToString();
-			spIncremento3.spriteName = "icono-habilidad-"+temp.Atributo;
+			lbIncremento3.text = (incremento.MejoraMax>=0?"+":string.Empty)+incremento.MejoraMax.ToString();
+			spIncremento3.spriteName = "icono-habilidad-"+incremento.Atributo;
 			inc3=true;
 		}
 		else
