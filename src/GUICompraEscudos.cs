@@ -19,19 +19,19 @@ public class GUICompraEscudos : GUIPanelesFront
     {
         base.ConfigurarWidgets(mensaje);
 
-        bool hayq = false;
+        bool hayCatalogo = false;
         //Primero comprobamos si ya tenemos catálogo
         if (Dinero && Catalogo.Dinero!=null)
         {
-            hayq = true;
+            hayCatalogo = true;
         }
         else if (Dinero==false && Catalogo.Escudos!=null)
         {
-            hayq = true;
+            hayCatalogo = true;
         }
 
         //Si no hay que obtenerlo
-        if (hayq==false)
+        if (hayCatalogo==false)
         {
             StartCoroutine(UtilidadesRedTienda.GetCatalogo(Dinero, GetCatalogo));
             NGUITools.SetActive(SpinnerCompra, true);
