@@ -155,7 +155,7 @@ public class GUITiendaObjetos : GUIEstadoBase
 
         // The countdown runs on the client from the last server value. Time.deltaTime is in
         // seconds and a tick is 100 ns, so 0.5 s becomes 5,000,000 ticks. It can go below zero.
-        this.restante -= new System.TimeSpan((long)(Time.deltaTime * 10000000.0f));
+        this.restante -= new System.TimeSpan((long)(Time.deltaTime * System.TimeSpan.TicksPerSecond));
         this.lbTiempoRestante.text = this.CabeceraActualizacion + " [FFFFFF]" + this.restante.ToStringFormatShort() + "[-]";
     }
 
@@ -184,8 +184,7 @@ public class GUITiendaObjetos : GUIEstadoBase
         ListadoItems.repositionNow = true;
         PanelItems.ResetPosition();
 
-        // Despite its name, this is true when at least one item matches the filter.
-        var vacio = false;
+        var hayElementos = false;
         foreach(Item item in DatosJugador.Jugador.tienda.objetos)
         {
             if(item.GetCategoria() != this.filtroActual)
@@ -197,14 +196,14 @@ public class GUITiendaObjetos : GUIEstadoBase
             var comp = go.GetComponent<ObjetoComprableTienda>();
             comp.Controlador = this;
             comp.ActualizarComponenteSlot(item);
-            vacio = true;
+            hayElementos = true;
         }
         ListadoItems.repositionNow = true;
         PanelItems.ResetPosition();
 
         // tiemporecargaobjetos is in seconds. Times 10,000,000 gives ticks, so 90 gives a 1 min 30
         // s span.
-        this.restante = new System.TimeSpan(DatosJugador.Jugador.tienda.tiemporecargaobjetos * 10000000L);
+        this.restante = new System.TimeSpan(DatosJugador.Jugador.tienda.tiemporecargaobjetos * System.TimeSpan.TicksPerSecond);
         this.lbCosteActualizar.text = DatosJugador.Jugador.tienda.costerecargaobjetos.ToString();
         // Clearing the selection puts the saved outfit back on the character.
         probandoActual = null;
@@ -246,8 +245,8 @@ public class GUITiendaObjetos : GUIEstadoBase
             NGUITools.SetActive(Incremento3, false);
         }
 
-        NGUITools.SetActive(lbSinElementos.gameObject, !vacio);
-        if(!vacio)
+        NGUITools.SetActive(lbSinElementos.gameObject, !hayElementos);
+        if(!hayElementos)
         {
             // The text key is built from the enum name, for example "tienda_sinelementos_Botas".
             lbSinElementos.text = I18N.GetString("tienda_sinelementos_" + filtroActual.ToString());

@@ -94,7 +94,7 @@ public class RecetaCrafteableController : MonoBehaviour
 	private void ActualizarBotones()
 	{
 
-		bool materialesSufciencias = (recetaActual.MaterialesSuficientes());
+		bool materialesSuficientes = recetaActual.MaterialesSuficientes();
 
 		//Si ya se esta fabricando no se muestra ningun boton
 		if(recetaActual.tiempofabricacion != null){
@@ -102,13 +102,13 @@ public class RecetaCrafteableController : MonoBehaviour
 			NGUITools.SetActive(widgets.Botones.goFabricar, false);
 			NGUITools.SetActive(widgets.Botones.goComprarFabricar, false);
 		}
-		else if(recetaActual.isEspecial || (!materialesSufciencias && recetaActual.unico))
+		else if(recetaActual.isEspecial || (!materialesSuficientes && recetaActual.unico))
 		{
 			NGUITools.SetActive(widgets.Botones.goCandado, true);
 			NGUITools.SetActive(widgets.Botones.goFabricar, false);
 			NGUITools.SetActive(widgets.Botones.goComprarFabricar, false);
 		}
-		else if(materialesSufciencias)
+		else if(materialesSuficientes)
 		{
 			NGUITools.SetActive(widgets.Botones.goCandado, false);
 			NGUITools.SetActive(widgets.Botones.goFabricar, true);
@@ -143,7 +143,7 @@ public class RecetaCrafteableController : MonoBehaviour
             {
                 // The value is in seconds, and a second is 10,000,000 ticks. For example, 90 s
                 // gives 900,000,000 ticks, or 1:30.
-                widgets.Especial.lbTiempoEspecial.text = (new TimeSpan((long)recetaActual.tiempocaducidad * 10000000)).ToStringFormatShort();
+                widgets.Especial.lbTiempoEspecial.text = (new TimeSpan((long)recetaActual.tiempocaducidad * TimeSpan.TicksPerSecond)).ToStringFormatShort();
             }
 			
 			NGUITools.SetActive(widgets.Especial.goEspecial, true);
@@ -162,7 +162,7 @@ public class RecetaCrafteableController : MonoBehaviour
 		{
 			widgets.Fabricando.lbCosteTerminarYa.text = recetaActual.EscudosNecesariosParaTermnarFabricacionYa().ToString();
 			// Resets the local countdown from the server seconds every time the card is assigned.
-			recetaActual.tsTiempoFabricacion = new TimeSpan((long)recetaActual.tiempofabricacion * 10000000);
+			recetaActual.tsTiempoFabricacion = new TimeSpan((long)recetaActual.tiempofabricacion * TimeSpan.TicksPerSecond);
 			widgets.Fabricando.lbTiempoFabricacion.text = recetaActual.tsTiempoFabricacion.ToStringFormatShortPrecise();
 			
 			NGUITools.SetActive(widgets.Fabricando.goFabricando, true);
