@@ -28,9 +28,9 @@ public class GUIMensajeSelector : GUIPanelesFront
         opciones = new Dictionary<GameObject, object>();
         config.opciones.ForEach(opcion => 
             {
-                GameObject kidkido = NGUITools.AddChild(tbOpciones.gameObject, PrefabOpcion);
-                kidkido.name = opcion.ToString();
-                UILabel texto = kidkido.GetComponentInChildren<UILabel>();
+                GameObject goOpcion = NGUITools.AddChild(tbOpciones.gameObject, PrefabOpcion);
+                goOpcion.name = opcion.ToString();
+                UILabel texto = goOpcion.GetComponentInChildren<UILabel>();
                 texto.text = opcion.ToString();
 
                 if (config.defecto!=null && opcion.Equals(config.defecto))
@@ -38,11 +38,11 @@ public class GUIMensajeSelector : GUIPanelesFront
                     texto.color = colorActivo;
                 }
 
-                UIButtonMessage message = kidkido.GetComponent<UIButtonMessage>();
+                UIButtonMessage message = goOpcion.GetComponent<UIButtonMessage>();
                 message.target = base.gameObject;
 
 
-                opciones.Add(kidkido, opcion);
+                opciones.Add(goOpcion, opcion);
             });
 
         tbOpciones.Reposition();

@@ -24,12 +24,12 @@ public class TweenPositionPanelClip : UITweener
 		if( this.panel != null ) {
 			// The clip centre moves opposite to the object, so the visible area stays fixed on
 			// screen while the contents scroll.
-			var pos = new Vector4(
+			var clip = new Vector4(
 				-cachedTransform.localPosition.x, 
 				-cachedTransform.localPosition.y,
 				this.panel.clipRange.z, 
 				this.panel.clipRange.w );
-			this.panel.clipRange = pos;
+			this.panel.clipRange = clip;
 		}
 	}
 

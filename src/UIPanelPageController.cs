@@ -92,32 +92,32 @@ public class UIPanelPageController : MonoBehaviour
     {
         // Assumes every marker slot is assigned; a null entry here throws before the null check
         // below.
-        for (int count = 0; count < PageMarkers.Length; ++count)
+        for (int i = 0; i < PageMarkers.Length; ++i)
         {
-            NGUITools.SetActive(PageMarkers[count].gameObject, (count < _pageElements.Length));
+            NGUITools.SetActive(PageMarkers[i].gameObject, (i < _pageElements.Length));
         }
 
         // With more pages than markers, pages beyond the last marker check nothing.
         if (_currentPageElement >= 0 && _currentPageElement < PageMarkers.Length)
         {
-            UICheckbox page = PageMarkers[_currentPageElement];
-            if (page != null)
+            UICheckbox marker = PageMarkers[_currentPageElement];
+            if (marker != null)
             {
-                page.isChecked = true;
+                marker.isChecked = true;
             }
         }
     }
 
     /// <summary>
-    /// num is clamped to the valid page range, so -1 stays on page 0 and Length stays on the last
-    /// page; does nothing when there are no pages.
+    /// pageIndex is clamped to the valid page range, so -1 stays on page 0 and Length stays on the
+    /// last page; does nothing when there are no pages.
     /// </summary>
-    public void GotoPage(int num, bool force)
+    public void GotoPage(int pageIndex, bool force)
     {
         if (_pageElements != null && _pageElements.Length > 0)
         {
             int oldPage = _currentPageElement;
-            _currentPageElement = Mathf.Min(_pageElements.Length - 1, Mathf.Max(0, num));
+            _currentPageElement = Mathf.Min(_pageElements.Length - 1, Mathf.Max(0, pageIndex));
 
 
             if (oldPage != _currentPageElement || force)

@@ -63,8 +63,8 @@ public class UIRemoteTexture : MonoBehaviour
         	}
         	else
         	{
-        	    UITexture tex1 = this.GetComponent<UITexture>();
-        	    GameObject.Destroy(tex1.mainTexture);
+        	    UITexture tex = this.GetComponent<UITexture>();
+        	    GameObject.Destroy(tex.mainTexture);
         	}
 			// Cleared so a second release does nothing.
 			_remoteTexture = null;

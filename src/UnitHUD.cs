@@ -94,15 +94,15 @@ public class UnitHUD : MonoBehaviour
         // visible.
         if (MaxCamDist > 0 ){
             // Marcador a una distancia menor a la máxma.
-            float RState = (worldPos - mGameCam.transform.position).magnitude;
-            finVisible = ((MaxCamDist < 0 || MaxCamDist > RState) && finVisible);
+            float distancia = (worldPos - mGameCam.transform.position).magnitude;
+            finVisible = ((MaxCamDist < 0 || MaxCamDist > distancia) && finVisible);
         }
 
         
         if (mVisible != finVisible){
             mVisible = finVisible;
-            UIWidget[] uids = this.gameObject.GetComponentsInChildren<UIWidget>();
-            foreach (var item in uids)
+            UIWidget[] widgets = this.gameObject.GetComponentsInChildren<UIWidget>();
+            foreach (var item in widgets)
             {
                 item.enabled = mVisible;
             }
