@@ -80,22 +80,21 @@ public class UtilidadesGUI{
     }
 
     /// <summary>
-    /// Returns the biggest rectangle with width = height * ratio that fits in limites, centred in
-    /// it. Despite their names, ancho holds the height and altobloque the width.
+    /// Returns the biggest rectangle with width = height * ratio that fits in limites, centred in it.
     /// </summary>
     public static Rect CalcularAreaMaximaRatio(Rect limites, float ratioAMantener) {
-		float ancho = limites.height;
+		float alto = limites.height;
         
         // With limits 900x300 and ratio 1.5 this gives 450 wide by 300 high; with 300x900 the
         // width is clamped to 300 and the height becomes 200.
-        float altobloque = ancho*ratioAMantener;
+        float ancho = alto*ratioAMantener;
 
-        if (altobloque > limites.width){
-			altobloque = limites.width;
-			ancho = altobloque / ratioAMantener;
+        if (ancho > limites.width){
+			ancho = limites.width;
+			alto = ancho / ratioAMantener;
 		}
 
-        return new Rect(limites.x + limites.width/2 - altobloque/2, limites.y + limites.height/2 - ancho/2, altobloque, ancho);
+        return new Rect(limites.x + limites.width/2 - ancho/2, limites.y + limites.height/2 - alto/2, ancho, alto);
 	}
 
 
