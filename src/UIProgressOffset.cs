@@ -68,7 +68,7 @@ public class UIProgressOffset : MonoBehaviour
         // El razonamiento es el siguiente: en el editor de Flash, el desplazamiento en pixeles es relativo
         // al ANCHO DE PANTALLA; la posicion actual viene relativa al algoritmo de distancia que ya tenemos
         // Solo falta convertir lo uno a lo otro
-        float aspectRatio = (float) Screen.width / BaseWidth;
+        float aspectRatio = Screen.width / BaseWidth;
         float initialOffset = InitialXOffset * aspectRatio;
         float finalOffset = FinalXOffset * aspectRatio;
         Vector3 pos = transform.localPosition;
