@@ -12,28 +12,28 @@ public static class TimeSpanExtension
     public static string ToStringFormatShort(this TimeSpan self)
     {
         var t = string.Empty;
-        var plural = string.Empty;
-        var cadena = string.Empty;
+        var unidad = string.Empty;
+        var cifra = string.Empty;
 
         if(self.Days > 0)
         {
-            cadena = self.Days.ToString();
-            plural = I18N.GetStringCap("diashort");
-            t += cadena + plural;
+            cifra = self.Days.ToString();
+            unidad = I18N.GetStringCap("diashort");
+            t += cifra + unidad;
         }
 
         if(self.Hours > 0)
         {
-            cadena = self.Hours.ToString();
-            plural = I18N.GetStringCap("horashort");
-            t += " " + cadena + plural;
+            cifra = self.Hours.ToString();
+            unidad = I18N.GetStringCap("horashort");
+            t += " " + cifra + unidad;
         }
 
         if(self.Minutes > 0)
         {
-            cadena = self.Minutes.ToString();
-            plural = I18N.GetStringCap("minutoshort");
-            t += " " + cadena + plural;
+            cifra = self.Minutes.ToString();
+            unidad = I18N.GetStringCap("minutoshort");
+            t += " " + cifra + unidad;
         }
 
         // Trim removes the leading space left when there are no days.
@@ -46,35 +46,35 @@ public static class TimeSpanExtension
     public static string ToStringFormatShortPrecise(this TimeSpan self)
     {
         var t = string.Empty;
-        var plural = string.Empty;
-        var cadena = string.Empty;
+        var unidad = string.Empty;
+        var cifra = string.Empty;
 
         if(self.Days > 0)
         {
-            cadena = self.Days.ToString();
-            plural = I18N.GetStringCap("diashort");
-            t += cadena + plural;
+            cifra = self.Days.ToString();
+            unidad = I18N.GetStringCap("diashort");
+            t += cifra + unidad;
         }
 
         if(self.Hours > 0)
         {
-            cadena = self.Hours.ToString();
-            plural = I18N.GetStringCap("horashort");
-            t += " " + cadena + plural;
+            cifra = self.Hours.ToString();
+            unidad = I18N.GetStringCap("horashort");
+            t += " " + cifra + unidad;
         }
 
         if(self.Minutes > 0)
         {
-            cadena = self.Minutes.ToString();
-            plural = I18N.GetStringCap("minutoshort");
-            t += " " + cadena + plural;
+            cifra = self.Minutes.ToString();
+            unidad = I18N.GetStringCap("minutoshort");
+            t += " " + cifra + unidad;
         }
 
         if(self.Seconds > 0)
         {
-            cadena = self.Seconds.ToString();
-            plural = I18N.GetStringCap("segundoshort");
-            t += " " + cadena + plural;
+            cifra = self.Seconds.ToString();
+            unidad = I18N.GetStringCap("segundoshort");
+            t += " " + cifra + unidad;
         }
 
         return t.Trim();
@@ -88,31 +88,31 @@ public static class TimeSpanExtension
     {
         var t = I18N.GetString("formatofechamensajesmail");
         string cifra;
-        string plural;
+        string unidad;
 
         if(self.Days > 0)
         {
             cifra = self.Days.ToString();
-            plural = (self.Days > 1) ? I18N.GetStringCap("dias") : I18N.GetStringCap("dia");
+            unidad = (self.Days > 1) ? I18N.GetStringCap("dias") : I18N.GetStringCap("dia");
         }
         else if(self.Hours > 0)
         {
             cifra = self.Hours.ToString();
-            plural = (self.Hours > 1) ? I18N.GetStringCap("horas") : I18N.GetStringCap("hora");
+            unidad = (self.Hours > 1) ? I18N.GetStringCap("horas") : I18N.GetStringCap("hora");
         }
         else if(self.Minutes > 0)
         {
             cifra = self.Minutes.ToString();
-            plural = (self.Minutes > 1) ? I18N.GetStringCap("minutos") : I18N.GetStringCap("minuto");
+            unidad = (self.Minutes > 1) ? I18N.GetStringCap("minutos") : I18N.GetStringCap("minuto");
         }
         else
         {
             // Spans under a minute, including negative ones, are shown as one minute.
             cifra = "1";
-            plural = I18N.GetStringCap("minuto");
+            unidad = I18N.GetStringCap("minuto");
         }
             
-        return string.Format(t, cifra, plural);
+        return string.Format(t, cifra, unidad);
     }
 }
 
