@@ -78,22 +78,22 @@ public class GUIAlineacion : GUIEstadoBase
 
        private float FadeIn()
        {
-              TweenAlpha componentInChildren = this.FadeObject.GetComponentInChildren<TweenAlpha>();
-              if (componentInChildren)
+              TweenAlpha tweenAlpha = this.FadeObject.GetComponentInChildren<TweenAlpha>();
+              if (tweenAlpha)
               {
-                     componentInChildren.from = 1f;
-                     componentInChildren.to = 0f;
+                     tweenAlpha.from = 1f;
+                     tweenAlpha.to = 0f;
               }
               return UtilidadesNGUI.PlayAllTweens(this.FadeObject, true, true);
        }
 
        private float FadeOut()
        {
-              TweenAlpha componentInChildren = this.FadeObject.GetComponentInChildren<TweenAlpha>();
-              if (componentInChildren)
+              TweenAlpha tweenAlpha = this.FadeObject.GetComponentInChildren<TweenAlpha>();
+              if (tweenAlpha)
               {
-                     componentInChildren.from = 0f;
-                     componentInChildren.to = 1f;
+                     tweenAlpha.from = 0f;
+                     tweenAlpha.to = 1f;
               }
               return UtilidadesNGUI.PlayAllTweens(this.FadeObject, true, true);
        }
@@ -207,88 +207,88 @@ public class GUIAlineacion : GUIEstadoBase
        /// </summary>
        private void ActualizarJugadores()
        {
-              Retos.JugadorPartido[] array = Retos.PartidoJugado.alineacion;
-              Debug.Log("Recibida alineacion de " + array.Length);
+              Retos.JugadorPartido[] alineacion = Retos.PartidoJugado.alineacion;
+              Debug.Log("Recibida alineacion de " + alineacion.Length);
               // Sorting by posicion makes the received players fill slots in position order,
               // skipping the player's own slot.
-              Array.Sort<Retos.JugadorPartido>(array, (Retos.JugadorPartido a, Retos.JugadorPartido b) => a.posicion.CompareTo(b.posicion));
-              Debug.Log("Total de jugadores obtenidos " + array.Length);
+              Array.Sort<Retos.JugadorPartido>(alineacion, (Retos.JugadorPartido a, Retos.JugadorPartido b) => a.posicion.CompareTo(b.posicion));
+              Debug.Log("Total de jugadores obtenidos " + alineacion.Length);
               this.MiJugador = Config.ConfigActual.cuenta.idposicion;
-              int num = 0;
+              int indiceRecibido = 0;
               for (int i = 0; i < this.Jugadores.Length; i++)
               {
-                     bool flag = i + 1 == this.MiJugador;
+                     bool esMiJugador = i + 1 == this.MiJugador;
                      Retos.JugadorPartido jugadorPartido;
-                     if (flag)
+                     if (esMiJugador)
                      {
                             jugadorPartido = new Retos.JugadorPartido();
                      }
                      else
                      {
-                            jugadorPartido = array[num];
+                            jugadorPartido = alineacion[indiceRecibido];
                             // The index stops at the last player, so if slots outnumber players
                             // the last one is shown again rather than reading past the array.
-                            if (num < array.Length - 1)
+                            if (indiceRecibido < alineacion.Length - 1)
                             {
-                                   num++;
+                                   indiceRecibido++;
                             }
                      }
                      GUIAlineacion.JugadorPrevia jugadorPrevia = this.Jugadores[i];
                      GameObject contenedor = jugadorPrevia.Contenedor;
                      NGUITools.SetActive(contenedor, true);
-                     string text = jugadorPartido.nombre;
-                     string text2 = jugadorPartido.numero.ToString();
-                     if (flag)
+                     string nombre = jugadorPartido.nombre;
+                     string numero = jugadorPartido.numero.ToString();
+                     if (esMiJugador)
                      {
                             if (Config.ConfigActual != null)
                             {
-                                   text = Config.ConfigActual.cuenta.nombreusuario;
-                                   text2 = Config.ConfigActual.cuenta.dorsal.ToString();
+                                   nombre = Config.ConfigActual.cuenta.nombreusuario;
+                                   numero = Config.ConfigActual.cuenta.dorsal.ToString();
                             }
                      }
                      else if (jugadorPartido.numero == Config.ConfigActual.cuenta.dorsal)
                      {
-                            text2 = jugadorPartido.dorsalalternativo.ToString();
+                            numero = jugadorPartido.dorsalalternativo.ToString();
                      }
-                     UILabel[] componentsInChildren = contenedor.GetComponentsInChildren<UILabel>();
-                     for (int j = 0; j < componentsInChildren.Length; j++)
+                     UILabel[] labels = contenedor.GetComponentsInChildren<UILabel>();
+                     for (int j = 0; j < labels.Length; j++)
                      {
-                            UILabel uILabel = componentsInChildren[j];
-                            if (uILabel.name == "LabelNombre")
+                            UILabel label = labels[j];
+                            if (label.name == "LabelNombre")
                             {
-                                   uILabel.text = text;
-                                   if (flag)
+                                   label.text = nombre;
+                                   if (esMiJugador)
                                    {
-                                          uILabel.color = Color.black;
+                                          label.color = Color.black;
                                    }
                             }
-                            else if (uILabel.name == "LabelNumero")
+                            else if (label.name == "LabelNumero")
                             {
-                                   uILabel.text = text2;
+                                   label.text = numero;
                             }
                      }
-                     UIRemoteTexture componentInChildren = contenedor.GetComponentInChildren<UIRemoteTexture>();
-                     if (componentInChildren != null)
+                     UIRemoteTexture texturaRemota = contenedor.GetComponentInChildren<UIRemoteTexture>();
+                     if (texturaRemota != null)
                      {
-                            UITexture uITexture = componentInChildren.GetComponent<UITexture>();
-                            if (flag)
+                            UITexture textura = texturaRemota.GetComponent<UITexture>();
+                            if (esMiJugador)
                             {
-                                   uITexture.mainTexture = this.TexturaAlineacion;
+                                   textura.mainTexture = this.TexturaAlineacion;
                             }
                             else if (jugadorPartido.imagen != null)
                             {
-                                   componentInChildren.LoadTexture(Config.CDN, jugadorPartido.imagen);
+                                   texturaRemota.LoadTexture(Config.CDN, jugadorPartido.imagen);
                             }
                             else
                             {
                                    Debug.LogWarning("El jugador " + jugadorPartido.nombre + " no tiene textura para descarga ");
-                                   uITexture.mainTexture = jugadorPrevia.Textura;
+                                   textura.mainTexture = jugadorPrevia.Textura;
                             }
                      }
-                     UISprite componentInChildren2 = contenedor.GetComponentInChildren<UISprite>();
-                     if (componentInChildren2 != null)
+                     UISprite sprite = contenedor.GetComponentInChildren<UISprite>();
+                     if (sprite != null)
                      {
-                            componentInChildren2.spriteName = this.GetNombreSprite(i + 1);
+                            sprite.spriteName = this.GetNombreSprite(i + 1);
                      }
               }
        }
@@ -425,22 +425,22 @@ public class GUIAlineacion : GUIEstadoBase
        /// </summary>
        private void CachearIcono(Retos.LineaPartido linea)
        {
-              int num = linea.acciones.idjugada1.GetValueOrDefault();
-              int num2 = linea.acciones.idjugada2.GetValueOrDefault();
-              if (this._jugadas[num].imagen != null)
+              int idJugada1 = linea.acciones.idjugada1.GetValueOrDefault();
+              int idJugada2 = linea.acciones.idjugada2.GetValueOrDefault();
+              if (this._jugadas[idJugada1].imagen != null)
               {
-                     ImageManager.Instance.RequestImage(Config.CDN, this._jugadas[num].imagen.ruta, this._jugadas[num].imagen.version, true, true, true, new ImageManager.ImageRequestCallback(this.RecibirIcono));
+                     ImageManager.Instance.RequestImage(Config.CDN, this._jugadas[idJugada1].imagen.ruta, this._jugadas[idJugada1].imagen.version, true, true, true, new ImageManager.ImageRequestCallback(this.RecibirIcono));
               }
               else
               {
-                     Debug.LogWarning("No pude pillar el icono de imagen para la jugada " + num);
+                     Debug.LogWarning("No pude pillar el icono de imagen para la jugada " + idJugada1);
               }
-              if (this._jugadas[num2].imagen != null)
+              if (this._jugadas[idJugada2].imagen != null)
               {
-                     ImageManager.Instance.RequestImage(Config.CDN, this._jugadas[num2].imagen.ruta, this._jugadas[num2].imagen.version, true, true, true, new ImageManager.ImageRequestCallback(this.RecibirIcono));
+                     ImageManager.Instance.RequestImage(Config.CDN, this._jugadas[idJugada2].imagen.ruta, this._jugadas[idJugada2].imagen.version, true, true, true, new ImageManager.ImageRequestCallback(this.RecibirIcono));
                      return;
               }
-              Debug.LogWarning("No pude pillar el icono de imagen para la jugada " + num2);
+              Debug.LogWarning("No pude pillar el icono de imagen para la jugada " + idJugada2);
        }
 
        private void GetStatusPartido(ErrorRedBase error, Retos.StatusGetPartido status)
