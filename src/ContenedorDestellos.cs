@@ -62,41 +62,41 @@ public class ContenedorDestellos : MonoBehaviour
               NGUITools.SetActive(destello, true);
               // One duration is drawn per flash and shared by all its tweens so rotation, scale
               // and fade end together.
-              float jittered = this.GetJittered(this.Duration, this.DurationJitter);
-              TweenRotationAlternative component = destello.GetComponent<TweenRotationAlternative>();
-              if (component != null)
+              float duracion = this.GetJittered(this.Duration, this.DurationJitter);
+              TweenRotationAlternative tweenRotacion = destello.GetComponent<TweenRotationAlternative>();
+              if (tweenRotacion != null)
               {
-                     Vector3 jittered2 = this.GetJittered(this.RotationFrom, this.RotationJitter);
-                     Vector3 jittered3 = this.GetJittered(this.RotationTo, this.RotationJitter);
+                     Vector3 rotacionDesde = this.GetJittered(this.RotationFrom, this.RotationJitter);
+                     Vector3 rotacionHasta = this.GetJittered(this.RotationTo, this.RotationJitter);
                      // Only the z rotation is used and forced non-negative, whatever the x and y
                      // settings.
-                     component.from = new Vector3(0f, 0f, Mathf.Abs(jittered2.z));
-                     component.to = new Vector3(0f, 0f, Mathf.Abs(jittered3.z));
-                     component.duration = jittered;
-                     component.Reset();
-                     component.Play(true);
+                     tweenRotacion.from = new Vector3(0f, 0f, Mathf.Abs(rotacionDesde.z));
+                     tweenRotacion.to = new Vector3(0f, 0f, Mathf.Abs(rotacionHasta.z));
+                     tweenRotacion.duration = duracion;
+                     tweenRotacion.Reset();
+                     tweenRotacion.Play(true);
               }
-              TweenScale component2 = destello.GetComponent<TweenScale>();
-              if (component2 != null)
+              TweenScale tweenEscala = destello.GetComponent<TweenScale>();
+              if (tweenEscala != null)
               {
-                     component2.from = this.GetJittered(this.ScaleFrom, this.ScaleJitter);
-                     component2.to = this.GetJittered(this.ScaleTo, this.ScaleJitter);
-                     component2.duration = jittered;
-                     component2.Reset();
-                     component2.Play(true);
+                     tweenEscala.from = this.GetJittered(this.ScaleFrom, this.ScaleJitter);
+                     tweenEscala.to = this.GetJittered(this.ScaleTo, this.ScaleJitter);
+                     tweenEscala.duration = duracion;
+                     tweenEscala.Reset();
+                     tweenEscala.Play(true);
               }
-              TweenAlpha component3 = destello.GetComponent<TweenAlpha>();
-              if (component3 != null)
+              TweenAlpha tweenAlpha = destello.GetComponent<TweenAlpha>();
+              if (tweenAlpha != null)
               {
-                     component3.from = this.GetJittered(this.AlphaFrom, this.AlphaJitter);
-                     component3.to = this.GetJittered(this.AlphaTo, this.AlphaJitter);
-                     component3.duration = jittered;
-                     component3.Reset();
-                     component3.Play(true);
+                     tweenAlpha.from = this.GetJittered(this.AlphaFrom, this.AlphaJitter);
+                     tweenAlpha.to = this.GetJittered(this.AlphaTo, this.AlphaJitter);
+                     tweenAlpha.duration = duracion;
+                     tweenAlpha.Reset();
+                     tweenAlpha.Play(true);
                      // Only the alpha tween hides the flash when done; a flash without TweenAlpha
                      // stays active until the next Desactivar.
-                     component3.callWhenFinished = "DesactivarObjeto";
-                     component3.eventReceiver = base.gameObject;
+                     tweenAlpha.callWhenFinished = "DesactivarObjeto";
+                     tweenAlpha.eventReceiver = base.gameObject;
               }
        }
 
