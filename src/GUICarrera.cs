@@ -227,7 +227,7 @@ public class GUICarrera : GUIEstadoBase
 			
 			// Buscamos la malla correspondiente al país
 			// La encontramos instanciada en el resources corresponderrá a la que ha definido el server en el xml de la carrera.
-			Transform t = MapaMundi.transform.FindChild(pais.clave.ToString()) as Transform;
+			Transform t = MapaMundi.transform.FindChild(pais.clave.ToString());
 			// Only logged: a country key with no matching child mesh gets its node without a mesh.
 			if (t == null) Debug.Log ("No encuentro el nodo de pais dentro de la malla del mapa");
 			

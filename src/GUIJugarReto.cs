@@ -733,7 +733,7 @@ public class GUIJugarReto : GUIEstadoBase
 			// si no hay ninguna escena para la jugada cargar una aleatoria
 			int numzona = UnityEngine.Random.Range(4,10);
 			
-			ancla =(RetosPlayer.AnclasJugada) (RetosPlayer.AnclasJugada.CENTRO);
+			ancla = RetosPlayer.AnclasJugada.CENTRO;
 			
 			_retosPlayer.LoadEscena("prejugada", numzona.ToString(), ancla, !_ultimaAtaque, false, SegundosEscena, false );
 		}
@@ -741,7 +741,7 @@ public class GUIJugarReto : GUIEstadoBase
 		{
 			// por ahora cojo siempre el ancla central
 			RetosPlayer.EscenaReto esc = RetosPlayer.GetEscenaReto( nombrescena.ToLower() );
-			ancla =(RetosPlayer.AnclasJugada) (RetosPlayer.AnclasJugada.CENTRO);
+			ancla = RetosPlayer.AnclasJugada.CENTRO;
 			
 			_retosPlayer.LoadEscena( esc.categoria, esc.escena, ancla, !_ultimaAtaque, false, SegundosEscena, false  );
 		}
@@ -1669,7 +1669,7 @@ public class GUIJugarReto : GUIEstadoBase
 		NGUITools.SetActive( FotoJugador, true);
 		NGUITools.SetActive( FotoOponente, true);
 		
-		GUIAlineacion gal = StateManager.Instance.GetComponentInChildren<GUIAlineacion>() as GUIAlineacion;
+		GUIAlineacion gal = StateManager.Instance.GetComponentInChildren<GUIAlineacion>();
 		if ( gal != null )
 		{
 			GetImagenPerso( gal.TexturaJugador );

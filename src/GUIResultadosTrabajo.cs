@@ -325,7 +325,7 @@ public class GUIResultadosTrabajo : GUIEstadoBase
 		NGUITools.SetActive(widgets.vtMejora, false);
 		NGUITools.SetActive(widgets.plDesbloqueos, false);
 		NGUITools.SetActive(widgets.plSubidaNivel, false);
-		GameObject recom = (GameObject)NGUITools.AddChild(widgets.vtNormal, RecompensasPrefab);
+		GameObject recom = NGUITools.AddChild(widgets.vtNormal, RecompensasPrefab);
 		recompensasActuales = recom.GetComponent<RecompensasControl>();
 		recompensasActuales.Init(trabajoActual, _resultados, widgets.btnSiguiente);
 

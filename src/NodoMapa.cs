@@ -150,14 +150,14 @@ public class NodoMapa : MonoBehaviour
 		{
 				GameObject ob = NGUITools.AddChild(this.gameObject, SiguienteEsPais?segmentoPaisCaminoCarreraPrefab:segmentoCiudadCaminoCarreraPrefab);
 				ob.name = "Segmento " + this.gameObject.name + " " + i.ToString();
-				SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>() as SegmentoCamino;
+				SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>();
 			segmentosCaminoCiudad.Add(segmento);
 				if(i==0){
 					segmento.SetReferenciasOrigen(posicion.target, Vector3.zero);
 				}
 				else
 				{
-					Coordenada _vecponto = ciudad.camino[(int)i-1];
+					Coordenada _vecponto = ciudad.camino[i-1];
 					// Waypoints are stored as map coordinates; the offset from the city is city
 					// minus waypoint, turned into a position by CoordenadasToPosition.
 					_vecponto = _punto-_vecponto;
@@ -199,7 +199,7 @@ public class NodoMapa : MonoBehaviour
 		{
 			GameObject ob = NGUITools.AddChild(this.gameObject, segmentoPaisCaminoCarreraPrefab);
 			ob.name = "Segmento"+(SiguienteEsPais?"aPais":"aCiudad") + " " + this.gameObject.name + " " + i.ToString();
-			SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>() as SegmentoCamino;
+			SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>();
 			if(SiguienteEsPais){
 				segmentosCaminoPais.Add(segmento);
 			}
@@ -211,7 +211,7 @@ public class NodoMapa : MonoBehaviour
 			}
 			else
 			{
-				Coordenada _vecponto = SiguienteEsPais? pais.caminopais[(int)i-1] : pais.caminociudad[(int)i-1];
+				Coordenada _vecponto = SiguienteEsPais? pais.caminopais[i-1] : pais.caminociudad[i-1];
 				_vecponto = _punto-_vecponto;
 				segmento.SetReferenciasOrigen(posicion.target, _vecponto.CoordenadasToPosition());
 				

@@ -529,7 +529,7 @@ public class RetosPlayer : MonoBehaviour
 			if (instantiate)
 				newInstance = (GameObject)GameObject.Instantiate(prefab);
 			else
-				newInstance = (GameObject)prefab;
+				newInstance = prefab;
 
 			newInstance.transform.parent = root;
 			newInstance.transform.localPosition = Vector3.zero;
@@ -701,7 +701,7 @@ public class RetosPlayer : MonoBehaviour
 		
 		for (int i = 0; i < length; ++i)
 		{
-			Transform t = (Transform)allchilds[i];
+			Transform t = allchilds[i];
 			GameObject instancia = null;
 			
 			if (t != root.transform)
