@@ -235,17 +235,17 @@ public class NodoMapa : MonoBehaviour
 		{
 			// The country-to-city path shows only when this country is neither hidden nor
 			// maximized, has both next nodes, and the next country is the maximized one.
-			bool fake = !_oculto && !_maximizado && siguienteNodoCiudad!=null && siguienteNodoPais!=null && siguienteNodoPais._maximizado;
+			bool mostrarCaminoCiudad = !_oculto && !_maximizado && siguienteNodoCiudad!=null && siguienteNodoPais!=null && siguienteNodoPais._maximizado;
 
 			// The country-to-country path shows otherwise, while neither this country nor the next
 			// country is hidden.
-			bool pfake = !fake && !_oculto && !_maximizado && siguienteNodoPais!=null && !siguienteNodoPais._oculto;
-			MostrarCaminosCiudad(fake);
+			bool mostrarCaminoPais = !mostrarCaminoCiudad && !_oculto && !_maximizado && siguienteNodoPais!=null && !siguienteNodoPais._oculto;
+			MostrarCaminosCiudad(mostrarCaminoCiudad);
 			
-			if(segmentosCaminoCiudad!=null && fake)foreach(SegmentoCamino cc in segmentosCaminoCiudad){cc.ActualizarCoordenadas();}
+			if(segmentosCaminoCiudad!=null && mostrarCaminoCiudad)foreach(SegmentoCamino cc in segmentosCaminoCiudad){cc.ActualizarCoordenadas();}
 			
-			MostrarCaminosPais(pfake);
-			if(segmentosCaminoPais!=null && pfake){ foreach(SegmentoCamino cp in segmentosCaminoPais)cp.ActualizarCoordenadas();}
+			MostrarCaminosPais(mostrarCaminoPais);
+			if(segmentosCaminoPais!=null && mostrarCaminoPais){ foreach(SegmentoCamino cp in segmentosCaminoPais)cp.ActualizarCoordenadas();}
 		}
 		else
 		{
