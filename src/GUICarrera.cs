@@ -290,11 +290,11 @@ public class GUICarrera : GUIEstadoBase
 		Vector3 posición = coordenadas.CoordenadasToPosition();
 		// A plain empty GameObject under CiudadesParent that only marks the node's map position;
 		// it is placed with localPosition, so it follows the world map as it scrolls.
-		GameObject gameObject = new GameObject ();
-		gameObject.transform.parent = CiudadesParent.transform;
-		gameObject.transform.localPosition = posición;
-		gameObject.name = nombre;
-		return gameObject; 
+		GameObject nodo = new GameObject ();
+		nodo.transform.parent = CiudadesParent.transform;
+		nodo.transform.localPosition = posición;
+		nodo.name = nombre;
+		return nodo; 
 	}
 	
 	private void RecalcularCiudadActual()
