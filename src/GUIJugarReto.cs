@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FTB;
 using JsonFx.Json;
-using DataExportado = Config.Jugada;
 
 using UnityEngine;
 
@@ -206,10 +205,10 @@ public class GUIJugarReto : GUIEstadoBase
 	Character 						_characterOponente;
 	
 	// diccionario con todas las jugadas
-	Dictionary<int, DataExportado>	_jugadas;
+	Dictionary<int, Config.Jugada>	_jugadas;
 	
 	// ultim jugada seleccionada
-	DataExportado					_ultimaJugada;
+	Config.Jugada					_ultimaJugada;
 	// ultima prejugada seleccionada
 	bool							_ultimaAtaque;
 	
@@ -378,9 +377,9 @@ public class GUIJugarReto : GUIEstadoBase
 		// mapear de idjugada a la jugada
 		if (_jugadas == null )
 		{
-			_jugadas = new Dictionary<int, DataExportado>();
+			_jugadas = new Dictionary<int, Config.Jugada>();
 				
-			foreach( DataExportado jugada in Config.ConfigActual.config.jugadas )
+			foreach( Config.Jugada jugada in Config.ConfigActual.config.jugadas )
 			{
 				_jugadas[jugada.idjugada] = jugada;
 			}
@@ -1601,7 +1600,7 @@ public class GUIJugarReto : GUIEstadoBase
 	}
 	
 	// actualizar destello
-	void ActivarDestello( ContenedorDestellos destello, DataExportado jugada )
+	void ActivarDestello( ContenedorDestellos destello, Config.Jugada jugada )
 	{
 
 		bool ataque = false;
