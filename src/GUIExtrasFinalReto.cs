@@ -39,7 +39,7 @@ public class GUIExtrasFinalReto : GUIEstadoBase
 		
 		// A negative IdTrabajo means the match was not a career job.
 		if (Retos.IdTrabajo >= 0) {
-			// Obtener el trabajo en cuestiÃ³n
+			// Obtener el trabajo en cuestión
 			foreach(DatosPaisCarrera _pais in DatosJugador.Jugador.carrera.paises) {
 				foreach(DatosCiudadCarrera _ciudad in _pais.ciudades) {
 					foreach(TrabajoCarrera _trab in _ciudad.trabajos) {
