@@ -110,8 +110,7 @@ public class GUIFinalReto : GUIEstadoBase {
 			
 			DatosJugador.ActualizarRecursos();
 
-			Retos.Rival rival = Retos.RivalSeleccionado;
-			RivalActual = rival;
+			RivalActual = Retos.RivalSeleccionado;
 			
 			// When there is no match result, placeholder rewards and goals are filled in so the
 			// screen can still be laid out.
