@@ -209,7 +209,7 @@ public class GUIMenuRival : GUIEstadoBase
 		{
 			int index = ObtenerIndiceRival(row, col);
 			// Returns null when the cell is beyond the received list.
-			return index < _listadoRivales.Length ? _listadoRivales[ObtenerIndiceRival(row, col)] : null;
+			return index < _listadoRivales.Length ? _listadoRivales[index] : null;
 		}
 		return null;
 	}
