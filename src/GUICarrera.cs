@@ -227,7 +227,7 @@ public class GUICarrera : GUIEstadoBase
 			
 			// Buscamos la malla correspondiente al país
 			// La encontramos instanciada en el resources corresponderrá a la que ha definido el server en el xml de la carrera.
-			Transform t = MapaMundi.transform.FindChild(pais.clave.ToString()) as Transform;
+			Transform t = MapaMundi.transform.FindChild(pais.clave.ToString());
 			// Only logged: a country key with no matching child mesh gets its node without a mesh.
 			if (t == null) Debug.Log ("No encuentro el nodo de pais dentro de la malla del mapa");
 			
@@ -290,11 +290,11 @@ public class GUICarrera : GUIEstadoBase
 		Vector3 posición = coordenadas.CoordenadasToPosition();
 		// A plain empty GameObject under CiudadesParent that only marks the node's map position;
 		// it is placed with localPosition, so it follows the world map as it scrolls.
-		GameObject gameObject = new GameObject ();
-		gameObject.transform.parent = CiudadesParent.transform;
-		gameObject.transform.localPosition = posición;
-		gameObject.name = nombre;
-		return gameObject; 
+		GameObject nodo = new GameObject ();
+		nodo.transform.parent = CiudadesParent.transform;
+		nodo.transform.localPosition = posición;
+		nodo.name = nombre;
+		return nodo; 
 	}
 	
 	private void RecalcularCiudadActual()

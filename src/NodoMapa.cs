@@ -150,14 +150,14 @@ public class NodoMapa : MonoBehaviour
 		{
 				GameObject ob = NGUITools.AddChild(this.gameObject, SiguienteEsPais?segmentoPaisCaminoCarreraPrefab:segmentoCiudadCaminoCarreraPrefab);
 				ob.name = "Segmento " + this.gameObject.name + " " + i.ToString();
-				SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>() as SegmentoCamino;
+				SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>();
 			segmentosCaminoCiudad.Add(segmento);
 				if(i==0){
 					segmento.SetReferenciasOrigen(posicion.target, Vector3.zero);
 				}
 				else
 				{
-					Coordenada _vecponto = ciudad.camino[(int)i-1];
+					Coordenada _vecponto = ciudad.camino[i-1];
 					// Waypoints are stored as map coordinates; the offset from the city is city
 					// minus waypoint, turned into a position by CoordenadasToPosition.
 					_vecponto = _punto-_vecponto;
@@ -199,7 +199,7 @@ public class NodoMapa : MonoBehaviour
 		{
 			GameObject ob = NGUITools.AddChild(this.gameObject, segmentoPaisCaminoCarreraPrefab);
 			ob.name = "Segmento"+(SiguienteEsPais?"aPais":"aCiudad") + " " + this.gameObject.name + " " + i.ToString();
-			SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>() as SegmentoCamino;
+			SegmentoCamino segmento = ob.GetComponent<SegmentoCamino>();
 			if(SiguienteEsPais){
 				segmentosCaminoPais.Add(segmento);
 			}
@@ -211,7 +211,7 @@ public class NodoMapa : MonoBehaviour
 			}
 			else
 			{
-				Coordenada _vecponto = SiguienteEsPais? pais.caminopais[(int)i-1] : pais.caminociudad[(int)i-1];
+				Coordenada _vecponto = SiguienteEsPais? pais.caminopais[i-1] : pais.caminociudad[i-1];
 				_vecponto = _punto-_vecponto;
 				segmento.SetReferenciasOrigen(posicion.target, _vecponto.CoordenadasToPosition());
 				
@@ -235,17 +235,17 @@ public class NodoMapa : MonoBehaviour
 		{
 			// The country-to-city path shows only when this country is neither hidden nor
 			// maximized, has both next nodes, and the next country is the maximized one.
-			bool fake = !_oculto && !_maximizado && siguienteNodoCiudad!=null && siguienteNodoPais!=null && siguienteNodoPais._maximizado;
+			bool mostrarCaminoCiudad = !_oculto && !_maximizado && siguienteNodoCiudad!=null && siguienteNodoPais!=null && siguienteNodoPais._maximizado;
 
 			// The country-to-country path shows otherwise, while neither this country nor the next
 			// country is hidden.
-			bool pfake = !fake && !_oculto && !_maximizado && siguienteNodoPais!=null && !siguienteNodoPais._oculto;
-			MostrarCaminosCiudad(fake);
+			bool mostrarCaminoPais = !mostrarCaminoCiudad && !_oculto && !_maximizado && siguienteNodoPais!=null && !siguienteNodoPais._oculto;
+			MostrarCaminosCiudad(mostrarCaminoCiudad);
 			
-			if(segmentosCaminoCiudad!=null && fake)foreach(SegmentoCamino cc in segmentosCaminoCiudad){cc.ActualizarCoordenadas();}
+			if(segmentosCaminoCiudad!=null && mostrarCaminoCiudad)foreach(SegmentoCamino cc in segmentosCaminoCiudad){cc.ActualizarCoordenadas();}
 			
-			MostrarCaminosPais(pfake);
-			if(segmentosCaminoPais!=null && pfake){ foreach(SegmentoCamino cp in segmentosCaminoPais)cp.ActualizarCoordenadas();}
+			MostrarCaminosPais(mostrarCaminoPais);
+			if(segmentosCaminoPais!=null && mostrarCaminoPais){ foreach(SegmentoCamino cp in segmentosCaminoPais)cp.ActualizarCoordenadas();}
 		}
 		else
 		{
