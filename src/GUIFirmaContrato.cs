@@ -62,7 +62,7 @@ public class GUIFirmaContrato : GUIEstadoBase
 	{
 		if (error != null) {
 			if (error.isOK) {
-				Debug.Log("Personaje creado con Ã©xito !");
+				Debug.Log("Personaje creado con éxito !");
 			} else {
 				ColaMensajes.EncolarMensajeBasicoServer(error);
 				StopCoroutine("AnimacionFirma");
@@ -127,7 +127,7 @@ public class GUIFirmaContrato : GUIEstadoBase
 
 			StateManager.Instance.LoadLevel("Home");
 		} else {
-			Debug.Log("No pude obtener los datos del personaje ni sus caracterÃ\u00ADsticas fÃ\u00ADsicas");
+			Debug.Log("No pude obtener los datos del personaje ni sus características físicas");
 		}
 	}
 
