@@ -83,7 +83,7 @@ public class NodoMapa : MonoBehaviour
 	{
 		if(_paisMesh == null)
 		{
-			Debug.Log("No se encontrÃ³ el nodo de pais para el pais " + _pais.clave);
+			Debug.Log("No se encontró el nodo de pais para el pais " + _pais.clave);
 		}
 		else
 		{
