@@ -200,12 +200,12 @@ public class Character : MonoBehaviour
     /// </summary>
     private void AddPartEntry(string name)
     {
-        var p_tuple = getItemDenomination(name);
+        var denomination = getItemDenomination(name);
 
-        if (!string.IsNullOrEmpty(p_tuple.part))
+        if (!string.IsNullOrEmpty(denomination.part))
         {
-            string part = p_tuple.part;
-            string part_type = p_tuple.part_type;
+            string part = denomination.part;
+            string part_type = denomination.part_type;
             CharacterPartType part_type_list;
             Renderer part_renderer = null;
             if (_characterParts.TryGetValue(part, out part_renderer))
@@ -537,10 +537,10 @@ public class Character : MonoBehaviour
         var tex = GetMaterialTexture(texture_name);
         if (tex != null)
         {
-            ItemDenomination mtuple = Character.getItemDenomination(texture_name);
+            ItemDenomination denomination = Character.getItemDenomination(texture_name);
             // The part comes from the texture name, not from the caller's argument, so the first
             // argument of this overload is not used.
-            DoShowPart(mtuple.part, tex, false, 0, texture_name);
+            DoShowPart(denomination.part, tex, false, 0, texture_name);
         }
         else
         {
@@ -790,9 +790,9 @@ public class Character : MonoBehaviour
     {
         int len = 0;
         HideGroup hide_group = null;
-        foreach (var p_tuple in GetCurrentItemDenominations())
+        foreach (var denomination in GetCurrentItemDenominations())
         {
-            if (_hideGroupDict.TryGetValue(p_tuple.part, out hide_group))
+            if (_hideGroupDict.TryGetValue(denomination.part, out hide_group))
             {
                 len = hide_group.HideParts.Length;
                 for (int j = 0; j < len; ++j)
@@ -926,13 +926,13 @@ public class Character : MonoBehaviour
         // parts 0 is the prefix, then groups of part type, remote, version and texture
         for (var j = 1; j < parts.Length; j += 4)
         {
-            var ptuple = Character.getItemDenomination(parts[j + 3]);
+            var denomination = Character.getItemDenomination(parts[j + 3]);
             // bool.ToString writes "True" or "False", so the flag is lowercased before matching;
             // any other value skips the group.
             switch (parts[j + 1].ToLower())
             {
                 case "true":
-                    ShowRemotePart(ptuple.part, Config.CDN, parts[j + 3], int.Parse(parts[j + 2]));
+                    ShowRemotePart(denomination.part, Config.CDN, parts[j + 3], int.Parse(parts[j + 2]));
                     break;
                 case "false":
                     DoShowPart(parts[j], parts[j + 3]);
